@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour beyond the base state script; it exists so BikeDealer has its own component to
+/// register.
+/// </summary>
+public class MenuBikeDealer : MenuStateBaseScript 
+{
+	
+
+}

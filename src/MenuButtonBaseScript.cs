@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class MenuButtonBaseScript : MonoBehaviour 
+{
+	public MenuStateBaseScript parent;
+	public MenuMainScript.MenuState transition;
+	
+	/// <summary>
+	/// The state switch runs before the parent is notified, so the parent already sees the new
+	/// state; Null means no transition.
+	/// </summary>
+	public virtual void OnPressed()
+	{
+		if(transition != MenuMainScript.MenuState.Null) {
+			Singleton<MenuMainScript>.Instance.SwitchState(transition, true);
+		}
+		if(parent != null) {
+			parent.OnButtonPressed(gameObject);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Menu state with no behaviour beyond the base class.
+/// </summary>
+public class MenuInGameStateScript : MenuStateBaseScript 
+{
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace OBRIFEN
+{
+	public class MenuConsumableShopOpenButton : MonoBehaviour 
+	{
+		// Use this for initialization
+		void Start () 
+		{
+		
+		}
+		
+		// Update is called once per frame
+		void Update () 
+		{
+		
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PurchaseColor : MonoBehaviour 
+{
+	public void OnPurchase()
+	{
+	}
+}

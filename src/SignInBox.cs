@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SignInBox : MonoBehaviour
+{
+    /*  INSPECTOR    */
+    public OpenClose m_OpenClose;
+}
