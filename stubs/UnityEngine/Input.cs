@@ -1,0 +1,82 @@
+// Stand-in for UnityEngine.Input: keys, mouse, touches and the gyroscope, fed by the host (its
+// key/touch/release commands) instead of a device.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Escape = 27, Space = 32, A = 97, E = 101, L = 108, O = 111, Q = 113, S = 115, W = 119,
+        PageUp = 280, PageDown = 281, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F12 = 293, Pause = 19,
+        Mouse0 = 323, Mouse1 = 324
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+        public Vector2 deltaPosition;
+        public TouchPhase phase;
+        public int tapCount;
+    }
+
+    public class Gyroscope
+    {
+        public bool enabled { get; set; }
+        public Quaternion attitude { get; set; } = Quaternion.identity;
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_PendingDown = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_PendingUp = new HashSet<KeyCode>();
+        static readonly List<Touch> s_Touches = new List<Touch>();
+        static bool s_PendingTouch, s_PendingRelease;
+        static Vector2 s_TouchPosition;
+
+        public static readonly Gyroscope gyro = new Gyroscope();
+        public static bool mousePresent { get; set; }
+        public static Vector3 mousePosition { get { return s_TouchPosition; } }
+        public static int touchCount { get { return mousePresent ? 0 : s_Touches.Count; } }
+        public static Touch GetTouch(int index) { return s_Touches[index]; }
+
+        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
+        public static bool GetMouseButton(int button) { return s_Held.Contains(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return s_Down.Contains(KeyCode.Mouse0 + button); }
+
+        /// <summary>Host: a key goes down on the next frame and stays held until Release.</summary>
+        public static void Press(KeyCode key) { s_PendingDown.Add(key); }
+        public static void Release(KeyCode key) { s_PendingUp.Add(key); }
+        /// <summary>Host: a finger (and mouse button 0) goes down at a screen point on the next frame.</summary>
+        public static void Touch(Vector2 position) { s_TouchPosition = position; s_PendingTouch = true; Press(KeyCode.Mouse0); }
+        public static void ReleaseTouch() { s_PendingRelease = true; Release(KeyCode.Mouse0); }
+
+        internal static void BeginFrame()
+        {
+            foreach (KeyCode k in s_PendingDown) { if (s_Held.Add(k)) s_Down.Add(k); }
+            foreach (KeyCode k in s_PendingUp) { if (s_Held.Remove(k)) s_Up.Add(k); }
+            s_PendingDown.Clear(); s_PendingUp.Clear();
+            for (int i = s_Touches.Count - 1; i >= 0; i--)
+            {
+                Touch t = s_Touches[i];
+                if (t.phase == TouchPhase.Ended) { s_Touches.RemoveAt(i); continue; }
+                t.phase = TouchPhase.Stationary;
+                s_Touches[i] = t;
+            }
+            if (s_PendingTouch) s_Touches.Add(new Touch { fingerId = s_Touches.Count, position = s_TouchPosition, phase = TouchPhase.Began, tapCount = 1 });
+            else if (s_PendingRelease && s_Touches.Count > 0)
+            {
+                Touch t = s_Touches[s_Touches.Count - 1]; t.phase = TouchPhase.Ended; s_Touches[s_Touches.Count - 1] = t;
+            }
+            s_PendingTouch = s_PendingRelease = false;
+        }
+        internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
+    }
+}

@@ -1,0 +1,251 @@
+// Stand-in for Unity's physics: colliders are boxes (oriented with their transform for raycasts,
+// their world bounds for overlaps); Physics.Raycast/RaycastAll test them; trigger and collision
+// messages are sent when bounds meet and part; Rigidbody moves by its velocity (and gravity when
+// not kinematic) and takes MovePosition/MoveRotation. No collision response.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        static readonly List<string> s_Layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        int m_Mask;
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+        public static implicit operator int(LayerMask m) { return m.m_Mask; }
+        public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
+        /// <summary>Layers are named on first use (the project's tag manager is not here).</summary>
+        public static int NameToLayer(string name)
+        {
+            int i = s_Layers.IndexOf(name);
+            if (i >= 0) return i;
+            if (s_Layers.Count >= 32) return -1;
+            s_Layers.Add(name);
+            return s_Layers.Count - 1;
+        }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Layers.Count ? s_Layers[layer] : ""; }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+    }
+
+    public class Collision
+    {
+        public Collider collider { get; internal set; }
+        public GameObject gameObject { get { return collider.gameObject; } }
+        public Transform transform { get { return collider.transform; } }
+        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+        public Vector3 relativeVelocity { get; internal set; }
+        public ContactPoint[] contacts { get; internal set; }
+    }
+
+    public class Collider : Component
+    {
+        public bool m_Enabled = true;
+        public bool isTrigger;
+        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        /// <summary>The box in the collider's own space.</summary>
+        internal virtual Bounds LocalBox { get { return new Bounds(Vector3.zero, Vector3.one); } }
+        public Bounds bounds
+        {
+            get
+            {
+                Bounds l = LocalBox;
+                var b = new Bounds(transform.TransformPoint(l.center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(l.center + Vector3.Scale(l.extents,
+                        new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                return b;
+            }
+        }
+
+        public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = new RaycastHit();
+            Vector3 scale = transform.lossyScale;
+            Quaternion inv = Quaternion.Inverse(transform.rotation);
+            Bounds l = LocalBox;
+            var box = new Bounds(Vector3.Scale(l.center, scale), Vector3.Scale(l.size, new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z))));
+            var local = new Ray(inv * (ray.origin - transform.position), inv * ray.direction);
+            float d;
+            if (!box.IntersectRay(local, out d) || d > maxDistance) return false;
+            Vector3 p = local.GetPoint(d), rel = p - box.center, n = Vector3.zero;
+            float best = float.MaxValue;
+            for (int i = 0; i < 3; i++)
+            {
+                float gap = Mathf.Abs(Mathf.Abs(rel[i]) - box.extents[i]);
+                if (gap < best) { best = gap; n = Vector3.zero; n[i] = Mathf.Sign(rel[i]); }
+            }
+            hit = new RaycastHit { point = ray.GetPoint(d), normal = transform.rotation * n, distance = d, collider = this };
+            return true;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
+        internal override Bounds LocalBox { get { return new Bounds(center, size); } }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public float radius = 0.5f;
+        internal override Bounds LocalBox { get { return new Bounds(center, Vector3.one * radius * 2f); } }
+    }
+
+    public class MeshCollider : Collider { }
+
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public Vector3 angularVelocity;
+        public float mass = 1f;
+        public float drag;
+        public bool useGravity = true;
+        public bool isKinematic;
+        internal Vector3? m_MoveTo;
+        internal Quaternion? m_RotateTo;
+
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public void MovePosition(Vector3 p) { m_MoveTo = p; }
+        public void MoveRotation(Quaternion r) { m_RotateTo = r; }
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (isKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
+                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: velocity += force / mass; break;
+                default: velocity += force; break;
+            }
+        }
+        public bool IsSleeping() { return !isKinematic && velocity.sqrMagnitude < 1e-6f; }
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        public const int DefaultRaycastLayers = -5;
+        static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        static IEnumerable<Collider> Colliders()
+        {
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+                if (c.enabled) yield return c;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction)
+        {
+            RaycastHit h; return Raycast(new Ray(origin, direction), out h, float.PositiveInfinity, DefaultRaycastLayers);
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
+        {
+            RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask);
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
+        {
+            return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
+        }
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
+        {
+            RaycastHit[] all = RaycastAll(ray, distance, layerMask);
+            hit = all.Length > 0 ? all[0] : new RaycastHit();
+            return all.Length > 0;
+        }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
+        {
+            return RaycastAll(new Ray(origin, direction), distance, layerMask);
+        }
+        /// <summary>Hits nearest first; triggers count, as by Unity's default.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Colliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                RaycastHit h;
+                if (c.Raycast(ray, out h, distance)) hits.Add(h);
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
+
+        /// <summary>One physics step: bodies move, then enter/exit messages for meeting bounds.</summary>
+        internal static void Simulate(float dt)
+        {
+            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
+            {
+                if (rb.m_MoveTo.HasValue) { rb.transform.position = rb.m_MoveTo.Value; rb.m_MoveTo = null; }
+                if (rb.m_RotateTo.HasValue) { rb.transform.rotation = rb.m_RotateTo.Value; rb.m_RotateTo = null; }
+                if (rb.isKinematic) continue;
+                if (rb.useGravity) rb.velocity += gravity * dt;
+                rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
+                rb.transform.position += rb.velocity * dt;
+            }
+            var colliders = new List<Collider>(Colliders());
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if ((ra == null && rb == null) || (ra != null && ra == rb)) continue;
+                    if (a.bounds.Intersects(b.bounds)) now.Add(a.m_InstanceID < b.m_InstanceID ? (a, b) : (b, a));
+                }
+            foreach (var pair in now)
+                if (!s_Touching.Contains(pair)) Contact(pair.Item1, pair.Item2, true);
+            foreach (var pair in s_Touching)
+                if (!now.Contains(pair) && pair.Item1 && pair.Item2) Contact(pair.Item1, pair.Item2, false);
+            s_Touching.Clear();
+            s_Touching.UnionWith(now);
+        }
+
+        static void Contact(Collider a, Collider b, bool enter)
+        {
+            if (a.isTrigger || b.isTrigger)
+            {
+                string m = enter ? "OnTriggerEnter" : "OnTriggerExit";
+                Notify(a, m, b);
+                Notify(b, m, a);
+            }
+            else if (enter)
+            {
+                Vector3 rel = (a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero)
+                            - (b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero);
+                Vector3 p = (a.bounds.center + b.bounds.center) * 0.5f;
+                Notify(a, "OnCollisionEnter", new Collision { collider = b, relativeVelocity = rel, contacts = new[] { new ContactPoint { point = p } } });
+                Notify(b, "OnCollisionEnter", new Collision { collider = a, relativeVelocity = -rel, contacts = new[] { new ContactPoint { point = p } } });
+            }
+        }
+
+        /// <summary>The collider's object gets the message, and the rigidbody's object when that is another.</summary>
+        static void Notify(Collider self, string message, object arg)
+        {
+            if (!self) return;
+            Engine.Send(self.gameObject, message, arg);
+            Rigidbody rb = self.attachedRigidbody;
+            if (rb != null && rb.gameObject != self.gameObject) Engine.Send(rb.gameObject, message, arg);
+        }
+    }
+}

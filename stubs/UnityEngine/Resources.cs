@@ -1,0 +1,82 @@
+// Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject: Resources.Load reads the
+// project's data/Resources folder where a file of that path exists (text as a TextAsset, images as
+// blank textures, sounds as blank clips, prefabs built by the host), else answers null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public TextAsset() { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; internal set; } = "";
+        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+        public override string ToString() { return text; }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.Call(so, "Awake", new object[0]);
+            Engine.Call(so, "OnEnable", new object[0]);
+            return so;
+        }
+    }
+
+    public static class Resources
+    {
+        /// <summary>The folder Resources.Load reads (set by the host).</summary>
+        public static string root = Path.Combine("data", "Resources");
+        /// <summary>Builds a prefab asset from a file of the Resources folder (set by the host).</summary>
+        public static Func<string, GameObject> prefabLoader;
+        static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static Object Load(string path, Type type)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            string key = type.Name + ":" + path;
+            Object o;
+            if (s_Loaded.TryGetValue(key, out o) && o) return o;
+            string file = FindFile(path);
+            if (file == null) return null;
+            string ext = Path.GetExtension(file).ToLowerInvariant();
+            if (ext == ".prefab" && type.IsAssignableFrom(typeof(GameObject))) o = prefabLoader != null ? prefabLoader(file) : null;
+            else if ((ext == ".png" || ext == ".jpg") && type.IsAssignableFrom(typeof(Texture2D))) o = new Texture2D(8, 8);
+            else if ((ext == ".wav" || ext == ".ogg") && type.IsAssignableFrom(typeof(AudioClip))) o = new AudioClip();
+            else if (type.IsAssignableFrom(typeof(TextAsset)) && ext != ".prefab") o = new TextAsset(File.ReadAllText(file));
+            if (o == null) return null;
+            o.name = Path.GetFileName(path);
+            s_Loaded[key] = o;
+            return o;
+        }
+        static string FindFile(string path)
+        {
+            string dir = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(dir)) return null;
+            foreach (string f in Directory.GetFiles(dir, Path.GetFileName(path) + ".*")) return f;
+            return null;
+        }
+
+        /// <summary>Inactive objects too; the array's element type is the type asked for.</summary>
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            var found = new List<Object>();
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (type.IsInstanceOfType(go)) found.Add(go);
+                foreach (Component c in go.m_Components) if (type.IsInstanceOfType(c)) found.Add(c);
+            }
+            Array a = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
+            return (Object[])a;
+        }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
+    }
+}
