@@ -1,0 +1,141 @@
+// Stand-in for the Everyplay gameplay recording SDK: recording sessions (start, stop, metadata),
+// replay of the last recording, the face camera session and its microphone permission, and the
+// ReadyForRecording and FaceCamRecordingPermission events. Nothing is captured: a recording keeps
+// its start and end time and its metadata. Events are raised from the frame loop, after the call
+// that asked for them has returned.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Everyplay
+{
+    /// <summary>Setting of the host/tests: whether this device can record.</summary>
+    public static bool recordingSupported = true;
+    /// <summary>Setting of the host/tests: the player's answer to the microphone permission request.</summary>
+    public static bool faceCamPermissionGranted = false;
+
+    public static event Action<bool> ReadyForRecording;
+    public static event Action<bool> FaceCamRecordingPermission;
+
+    class Recording
+    {
+        public float startTime;
+        public float endTime;
+        public readonly Dictionary<string, object> metadata = new Dictionary<string, object>();
+        public int timesPlayed;
+    }
+
+    static bool s_Initialized;
+    static bool s_LowMemoryDevice;
+    static Recording s_Current;
+    static Recording s_Last;
+    static bool s_FaceCamSessionRunning;
+
+    public static void Initialize()
+    {
+        s_Initialized = true;
+        EveryplayDispatcher.Later(() => { if (ReadyForRecording != null) ReadyForRecording(IsRecordingSupported()); });
+    }
+
+    public static void SetLowMemoryDevice(bool state)
+    {
+        s_LowMemoryDevice = state;
+    }
+
+    public static bool IsRecordingSupported()
+    {
+        return s_Initialized && recordingSupported;
+    }
+
+    public static bool IsRecording()
+    {
+        return s_Current != null;
+    }
+
+    public static void StartRecording()
+    {
+        if (!IsRecordingSupported() || s_Current != null) return;
+        s_Current = new Recording();
+        s_Current.startTime = Time.realtimeSinceStartup;
+    }
+
+    public static void StopRecording()
+    {
+        if (s_Current == null) return;
+        s_Current.endTime = Time.realtimeSinceStartup;
+        s_Last = s_Current;
+        s_Current = null;
+    }
+
+    /// <summary>Tags the recording in progress, else the last one.</summary>
+    public static void SetMetadata(string key, object value)
+    {
+        Recording rec = s_Current ?? s_Last;
+        if (rec != null) rec.metadata[key] = value;
+    }
+
+    public static void PlayLastRecording()
+    {
+        if (s_Last == null)
+        {
+            Debug.Log("[Everyplay] No recording to play");
+            return;
+        }
+        s_Last.timesPlayed++;
+        Debug.Log("[Everyplay] Playing the last recording (" + (s_Last.endTime - s_Last.startTime).ToString("0.0") + " s)");
+    }
+
+    public static void FaceCamRequestRecordingPermission()
+    {
+        EveryplayDispatcher.Later(() =>
+        {
+            if (FaceCamRecordingPermission != null) FaceCamRecordingPermission(faceCamPermissionGranted);
+        });
+    }
+
+    public static void FaceCamStartSession()
+    {
+        // The face camera records the microphone, so it runs only with the player's permission.
+        if (faceCamPermissionGranted) s_FaceCamSessionRunning = true;
+    }
+
+    public static bool FaceCamIsSessionRunning()
+    {
+        return s_FaceCamSessionRunning;
+    }
+
+    public static void FaceCamStopSession()
+    {
+        s_FaceCamSessionRunning = false;
+    }
+}
+
+/// <summary>Raises Everyplay's events from the frame loop: each queued call runs in the next
+/// frame's Update. Lives on its own kept object, made when first needed.</summary>
+internal class EveryplayDispatcher : MonoBehaviour
+{
+    static EveryplayDispatcher s_Instance;
+    readonly List<Action> m_Pending = new List<Action>();
+
+    internal static void Later(Action action)
+    {
+        if (s_Instance == null)
+        {
+            var go = new GameObject("Everyplay");
+            DontDestroyOnLoad(go);
+            s_Instance = go.AddComponent<EveryplayDispatcher>();
+        }
+        s_Instance.m_Pending.Add(action);
+    }
+
+    void Update()
+    {
+        Action[] due = m_Pending.ToArray();
+        m_Pending.Clear();
+        foreach (Action action in due)
+        {
+            try { action(); }
+            catch (Exception e) { Engine.LogException(e); }
+        }
+    }
+}
