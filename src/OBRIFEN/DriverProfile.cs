@@ -6,7 +6,6 @@ using System.CodeDom;
 using System.Collections.Generic;
 
 using ProtoBuf;
-using JsonFx.Json;
 
 using Newtonsoft.Json;
 
