@@ -214,7 +214,7 @@ public class MonsterColorCustomizationImporter : BaseGameData
         {
             bw.Write(this.Name);
 			
-			PlayerProfile.WriteColor(bw, this.Paint);
+			OBRIFEN_Beta.PlayerProfile.WriteColor(bw, this.Paint);
 			
             bw.Write(this.Style_bonus);
             bw.Write(this.Gold_cost);
@@ -229,7 +229,7 @@ public class MonsterColorCustomizationImporter : BaseGameData
         {
             this.Name = br.ReadString();
 			
-			this.Paint = PlayerProfile.ReadColor(br);
+			this.Paint = OBRIFEN_Beta.PlayerProfile.ReadColor(br);
 			
 			this.Style_bonus = br.ReadInt32();
 			this.Gold_cost = br.ReadInt32();
@@ -389,7 +389,7 @@ public class MonsterGameSettingsImporter : BaseGameData
 			
 			SaveList<MonsterGameSettingsImporter.Setting>(bw, this.settingList);
 			
-			PlayerProfile.WriteStringList(bw, this.groupList);
+			OBRIFEN_Beta.PlayerProfile.WriteStringList(bw, this.groupList);
 		
 		}
 
@@ -404,7 +404,7 @@ public class MonsterGameSettingsImporter : BaseGameData
 			
 			LoadList<MonsterGameSettingsImporter.Setting>(br, this.settingList);
 			
-			PlayerProfile.ReadStringList(br, this.groupList);
+			OBRIFEN_Beta.PlayerProfile.ReadStringList(br, this.groupList);
 		}
 	}
 

@@ -73,7 +73,7 @@ public class MonsterObjectBuilder : Singleton<MonsterObjectBuilder>
 	/// </summary>
 	public GameObject BuildBikeMenu()
 	{
-		string curBike = OBRIFEN.MonsterProfileManager.Instance.activeProfile.vehicleDatabase.selectedVehicleName;
+		string curBike = MonsterProfileManager.Instance.activeProfile.vehicleDatabase.selectedVehicleName;
 
 		Entity_Bike_Basic_Info.BikeElement be = GameManager.Instance.playerBikeData.GetBikeByName(curBike);
 
@@ -91,7 +91,7 @@ public class MonsterObjectBuilder : Singleton<MonsterObjectBuilder>
 
 		gobike.GetComponent<Animator>().Play("MenuIdleState");
 
-		OBRIFEN.VehicleProfile vp = OBRIFEN.MonsterProfileManager.Instance.activeProfile.vehicleDatabase.GetActiveVehicleProfile();
+		OBRIFEN.VehicleProfile vp = MonsterProfileManager.Instance.activeProfile.vehicleDatabase.GetActiveVehicleProfile();
 
 		if (vp != null)
 		{

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using OBRIFEN;
+using OBRIFEN_Beta;
 
 namespace OBRIFEN
 {

@@ -53,6 +53,21 @@ namespace OBRIFEN_Beta
       tutorialProgression = new TutorialProgression();
     }
 
+    public static void WriteColor(BinaryWriter bw, Color c)
+    {
+      bw.Write(c.r);
+      bw.Write(c.g);
+      bw.Write(c.b);
+      bw.Write(c.a);
+    }
+
+    public static void WriteStringList(BinaryWriter bw, List<string> list)
+    {
+      bw.Write(list.Count);
+      foreach (string s in list)
+        bw.Write(s);
+    }
+
     public static Color ReadColor(BinaryReader br)
     {
       float r = br.ReadSingle();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace OBRIFEN_Beta
@@ -150,14 +151,77 @@ namespace OBRIFEN_Beta
 
   public class GameProgression
   {
+    [JsonProperty]
     private string _lastPlayedTier = string.Empty;
     public List<string> wonTracks = new List<string>();
     public List<string> playedTracks = new List<string>();
+    public string lastPlayedRaceType = string.Empty;
+    public uint trainingDifficulty;
+    public List<int> tierCompleteNotificationsShown = new List<int>();
 
+    [JsonIgnore]
     public string lastPlayedTier
     {
       get { return _lastPlayedTier; }
       set { _lastPlayedTier = value; }
+    }
+
+    /// <summary>
+    /// The number that ends the last played tier's name ("Tier02" gives 2), 0 when there is none.
+    /// </summary>
+    [JsonIgnore]
+    public int lastPlayedTierNum
+    {
+      get
+      {
+        int num;
+        if (_lastPlayedTier.Length >= 2 && int.TryParse(_lastPlayedTier.Substring(_lastPlayedTier.Length - 2), out num))
+          return num;
+        return 0;
+      }
+    }
+
+    public bool wasTrackPlayed(string trackName)
+    {
+      return playedTracks.Contains(trackName);
+    }
+
+    /// <summary>
+    /// The highest tier with a race type the active profile has unlocked, 0 when none is.
+    /// </summary>
+    public int GetMaxUnlockedTierNum()
+    {
+      int maxTier = 0;
+      foreach (MonsterMenuTrackData.TrackTierGroup tierGroup in Singleton<GameManager>.Instance.trackData.tierDictionary.Values)
+      {
+        foreach (MonsterMenuTrackData.TrackList trackList in tierGroup.raceTypes.Values)
+        {
+          if (Singleton<MonsterProfileManager>.Instance.activeProfile.isTrackTypeUnlocked(trackList))
+            maxTier = Mathf.Max(maxTier, trackList.list[0].GetTierInt());
+        }
+      }
+      return maxTier;
+    }
+
+    public bool WasTierCompleteNotificationShown(int tier)
+    {
+      return tierCompleteNotificationsShown.Contains(tier);
+    }
+
+    public void OnTierCompleteNotificationShow(int tier)
+    {
+      if (!tierCompleteNotificationsShown.Contains(tier))
+        tierCompleteNotificationsShown.Add(tier);
+    }
+
+    public void DebugRemoveTrack(string trackName)
+    {
+      wonTracks.Remove(trackName);
+    }
+
+    public void DebugClearTierCompleteNotification(int tier)
+    {
+      tierCompleteNotificationsShown.Remove(tier);
     }
 
     /// <summary>
@@ -173,35 +237,45 @@ namespace OBRIFEN_Beta
 
   public class DailyRaceProgress
   {
+    [JsonProperty]
     private int _progress;
+    [JsonProperty]
     private int _trackIndex;
+    [JsonProperty]
     private long _dailyStartedTime;
     /// <summary>
     /// Defaults to true until a load overwrites it.
     /// </summary>
+    [JsonProperty]
     private bool _waitingToStart = true;
+    [JsonProperty]
     private bool _dayWon;
 
+    [JsonIgnore]
     public int progress
     {
       get { return _progress; }
     }
 
+    [JsonIgnore]
     public int trackIndex
     {
       get { return _trackIndex; }
     }
 
+    [JsonIgnore]
     public long dailyStartedTime
     {
       get { return _dailyStartedTime; }
     }
 
+    [JsonIgnore]
     public bool waitingToStart
     {
       get { return _waitingToStart; }
     }
 
+    [JsonIgnore]
     public bool dayWon
     {
       get { return _dayWon; }
@@ -210,6 +284,46 @@ namespace OBRIFEN_Beta
     /// <summary>
     /// Progress and trackIndex are taken as stored; no range check is applied here.
     /// </summary>
+    /// <summary>
+    /// The first daily race played starts the day.
+    /// </summary>
+    public void StartDailyRaceTimer()
+    {
+      _dailyStartedTime = System.DateTime.Now.Ticks;
+      _waitingToStart = false;
+      _dayWon = false;
+    }
+
+    /// <summary>
+    /// Back to day one, waiting for the first daily race.
+    /// </summary>
+    public void ResetDaily()
+    {
+      _progress = 0;
+      _dailyStartedTime = 0;
+      _waitingToStart = true;
+      _dayWon = false;
+    }
+
+    /// <summary>
+    /// The next day starts one day after the last one started.
+    /// </summary>
+    public void AdvanceDaily(int dayInSeconds)
+    {
+      _progress++;
+      _dailyStartedTime += MonsterUtility.SecondsToTicks(dayInSeconds);
+      _dayWon = false;
+    }
+
+    /// <summary>
+    /// A win counts for the day; a later loss does not undo it.
+    /// </summary>
+    public void DailyPlayed(bool won)
+    {
+      if (won)
+        _dayWon = true;
+    }
+
     public void Load(BinaryReader br)
     {
       _progress = br.ReadInt32();
@@ -225,11 +339,69 @@ namespace OBRIFEN_Beta
     public bool tutorialModeActive = true;
     public List<string> tutorialList = new List<string>();
 
+    public bool IsTutorialCompleted(string tutorial)
+    {
+      return tutorialList.Contains(tutorial);
+    }
+
+    public void SetTutorialCompleted(string tutorial)
+    {
+      if (!tutorialList.Contains(tutorial))
+        tutorialList.Add(tutorial);
+    }
+
     public void Load(BinaryReader br)
     {
       // The flag is read before the list, so it must be written first.
       tutorialModeActive = br.ReadBoolean();
       PlayerProfile.ReadStringList(br, tutorialList);
     }
+  }
+
+  public class GameOptions
+  {
+    public bool recordVideo = true;
+    public bool recordFace;
+    public bool muteMusic;
+    public bool muteSFX;
+
+    /// <summary>
+    /// Four flags in this order.
+    /// </summary>
+    public void Load(BinaryReader br)
+    {
+      recordVideo = br.ReadBoolean();
+      recordFace = br.ReadBoolean();
+      muteMusic = br.ReadBoolean();
+      muteSFX = br.ReadBoolean();
+    }
+  }
+
+  public class DriverProfile
+  {
+    public string driverName = string.Empty;
+    public string usedCostumeName = string.Empty;
+    public List<string> unlockedCostumes = new List<string>();
+
+    public void Load(BinaryReader br)
+    {
+      driverName = br.ReadString();
+      usedCostumeName = br.ReadString();
+      PlayerProfile.ReadStringList(br, unlockedCostumes);
+    }
+  }
+
+  /// <summary>
+  /// The old item list; the old profile file holds none, so only its shape is kept.
+  /// </summary>
+  public class PlayerInventory
+  {
+    public class Item
+    {
+      public int m_Type;
+      public int m_Count;
+    }
+
+    public List<Item> m_ItemList = new List<Item>();
   }
 }
