@@ -327,7 +327,7 @@ public class AudioEvent : MonoBehaviour
 		
 		InitVolume = Random.Range( RealEventData.InitVolumeMin, RealEventData.InitVolumeMax );
 		InitPitch = Random.Range( RealEventData.InitPitchMin, RealEventData.InitPitchMax );
-		if (RealEventData.TimerType != AdvancedTime.DilationTimerType.Normal)
+		if (RealEventData.TimerType != AdvancedTime.TimeType.ttSystem)
 			InitPitch = InitPitch * AdvancedTime.GetScale (RealEventData.TimerType);
 		
 		// A MaxPlayBack of 0 or less means no limit; otherwise a full event or category drops the

@@ -57,3 +57,72 @@ public abstract class IAudioEventData : MonoBehaviour
 	/// </summary>
 	public abstract AudioEventData GetAudioEventData( params string[] keys );
 }
+
+/// <summary>
+/// One sound event: the clips to pick from, how to pick them, and the volume, pitch, limit, fade
+/// and occlusion settings. The AudioSource beside it holds the 3D settings events copy.
+/// </summary>
+[RequireComponent (typeof (AudioSource))]
+public class AudioEventData : IAudioEventData
+{
+	public enum EPlaybackMode
+	{
+		ModeRandom,
+		ModeRandomNoRepeat,
+		ModeSequential,
+		ModeProbability
+	};
+
+	/// <summary>
+	/// Null falls back to the master category when an event is initialised.
+	/// </summary>
+	public AudioEventCategory Category;
+
+	public EPlaybackMode PlaybackMode = EPlaybackMode.ModeRandom;
+	public AudioEventDataSoundDefinition[] SoundDefinitions = new AudioEventDataSoundDefinition[0];
+
+	/// <summary>
+	/// Each play picks a volume and pitch between these limits.
+	/// </summary>
+	[Range(0f, 1f)]
+	public float InitVolumeMin = 1f;
+	[Range(0f, 1f)]
+	public float InitVolumeMax = 1f;
+	[Range(-3f, 3f)]
+	public float InitPitchMin = 1f;
+	[Range(-3f, 3f)]
+	public float InitPitchMax = 1f;
+
+	/// <summary>
+	/// Any clock but the unscaled system one also scales the pitch by that clock's time scale.
+	/// </summary>
+	public AdvancedTime.TimeType TimerType = AdvancedTime.TimeType.ttSystem;
+
+	/// <summary>
+	/// Most events of this name playing at once; 0 or less means no limit.
+	/// </summary>
+	public int MaxPlayBack = 0;
+
+	public bool BypassEffects;
+	public bool BypassListenerEffects;
+	public bool BypassReverbZones;
+
+	public AudioEventDataFade FadeInOut = new AudioEventDataFade();
+	public AudioEventDataOcclusion Occlusion = new AudioEventDataOcclusion();
+
+	/// <summary>
+	/// Events sharing this name share one play count, so it is the object's name.
+	/// </summary>
+	public string EventDataName
+	{
+		get { return name; }
+	}
+
+	/// <summary>
+	/// A single event is its own data, whatever the keys.
+	/// </summary>
+	public override AudioEventData GetAudioEventData( params string[] keys )
+	{
+		return this;
+	}
+}
