@@ -12,6 +12,12 @@ public enum ENetSyncMode
 	Extrapolate
 }
 
+// These six smoothers are defined again in FloatLinearExtrapolator.cs, Vector3Extrapolator.cs,
+// FloatLinearInterpolator.cs and Vector3Interpolator.cs, and a class is built once. The sync
+// objects below need those ones: they add the extrapolator's per-update step to the current
+// value, and the Reset after the first sample must go straight to it, not back to zero. So these
+// are left out of the build.
+#if false
 [Serializable]
 public class FloatLinearExtrapolator
 {
@@ -162,6 +168,7 @@ public class QuaternionLinearInterpolator
 	}
 	
 }
+#endif
 
 
 [Serializable]
