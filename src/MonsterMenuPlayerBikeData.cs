@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Classes_As_DLL;
 using OBRIFEN;
 
 public class MonsterMenuPlayerBikeData : MonoBehaviour {

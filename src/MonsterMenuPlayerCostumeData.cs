@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using OBRIFEN;
-using System.Classes_As_DLL;
 
 public class MonsterMenuPlayerCostumeData : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using OBRIFEN;
-using System.Classes_As_DLL;
 using System.Collections.Generic;
 
 //Contains a list of available stunts at any level

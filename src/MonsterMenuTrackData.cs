@@ -1,7 +1,6 @@
 using UnityEngine;
 using OBRIFEN;
 using System.Collections.Generic;
-using System.Classes_As_DLL;
 
 public class MonsterMenuTrackData : MonoBehaviour {
 	public TrackImporter trackData;
