@@ -164,10 +164,9 @@ public class AddsManager : Singleton<AddsManager>
 		m_CacheTimer += Time.deltaTime;
 		// No caching is requested during the finish and result states. The timer keeps running, so
 		// a cache fires right after they end.
-		if (Singleton<RaceManager>.Instance.raceState == RaceState.OnFinishRaceEnter ||
-		    Singleton<RaceManager>.Instance.raceState == RaceState.OnFinishRaceExit ||
-		    Singleton<RaceManager>.Instance.raceState == RaceState.RaceResult ||
-		    Singleton<RaceManager>.Instance.raceState == RaceState.OnRaceEnterAndResult)
+		if (Singleton<RaceManager>.Instance.raceState == RaceManager.RaceState.FinishLine ||
+		    Singleton<RaceManager>.Instance.raceState == RaceManager.RaceState.Outro ||
+		    Singleton<RaceManager>.Instance.raceState == RaceManager.RaceState.OutroDone)
 		{
 			// don't cache
 		}

@@ -15,7 +15,7 @@ public class AnimationEvents : MonoBehaviour
 		// nothing.
 		IAudioEventData audioeventdata = go.GetComponent<IAudioEventData>();
 		if (audioeventdata)
-			AudioManager.PlayAudioEvent(audioeventdata.GetAudioEventData());
+			AudioManager.PlayAudioEvent(audioeventdata.GetAudioEventData(), null);
 	}
 
 	public void PlaySoundHead(GameObject go)

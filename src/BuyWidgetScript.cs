@@ -60,7 +60,7 @@ public class BuyWidgetScript : MonoBehaviour
 	/// <summary>
 	/// Stores premium so a click on the single button reports the currency shown here.
 	/// </summary>
-	public void Activate(int price, bool premium, bool sale, int discount)
+	public void Activate(int price, bool premium, bool sale = false, int discount = 0)
 	{
 		Initialize();
 

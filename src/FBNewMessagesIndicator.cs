@@ -57,9 +57,8 @@ public class FBNewMessagesIndicator : Singleton<FBNewMessagesIndicator>
         bool letterBoxOpen = false;
         if (FBLetterBox.Instance != null) 
         {
-            // Despite its name, this is true while the letter box is closed, so polling runs only
-            // while the letter box is open.
-            letterBoxOpen = !FBLetterBox.Instance.gameObject.activeSelf;
+            // The open letter box loads the requests and sets the count itself.
+            letterBoxOpen = FBLetterBox.Instance.gameObject.activeSelf;
         }
 
         if (gameObject.activeSelf && !letterBoxOpen )

@@ -116,7 +116,7 @@ public class FriendChallengeLeaderboardScreenScript : Singleton<FriendChallengeL
 
     public void GetLeaderboardDataCallback(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
     {
-        if (erval == TELRONEXServerError.Value.SUCCESS && RaceLeaderboard.Instance.leaderboardData.TryGetValue(friendlyID,out leaderboardData)) {
+        if (erval == TELRONEXServerError.Value.OK && RaceLeaderboard.Instance.leaderboardData.TryGetValue(friendlyID,out leaderboardData)) {
 			if (labelNoEntries != null) {
 				labelNoEntries.gameObject.SetActive(leaderboardData.data.Count <= 0);
 			}

@@ -288,7 +288,7 @@ public class GameManager : Singleton<GameManager>
         // the order of the RaceState values.
         if(Singleton<RaceManager>.Instance.raceState != RaceManager.RaceState.RacePlayerCrash)
         { 
-            if(Singleton<RaceManager>.Instance.raceState > RaceManager.RaceState.RaceCountdown && Singleton<RaceManager>.Instance.raceState < RaceManager.RaceState.RaceFinalizing)
+            if(Singleton<RaceManager>.Instance.raceState > RaceManager.RaceState.Countdown && Singleton<RaceManager>.Instance.raceState < RaceManager.RaceState.FinishLine)
             {
                 if(focusstate == false)
                 {

@@ -114,7 +114,7 @@ public class LikeUsOnFacebook : MonoBehaviour {
 
         Debug.Log("OnCheckIsFBLikeRegistered");
         
-        if (erval == TELRONEXServerError.Value.Ok)
+        if (erval == TELRONEXServerError.Value.OK)
         {
             // A stored object means the reward was already given, so stop checking.
             busyCheckProcess = false;
@@ -205,7 +205,7 @@ public class LikeUsOnFacebook : MonoBehaviour {
 
         Debug.Log("OnRegisterFBPageLike");
 
-        if (erval == TELRONEXServerError.Value.Ok)
+        if (erval == TELRONEXServerError.Value.OK)
         {
             // Awarded only after the server has stored the record, so a later check returns Ok and
             // it is not paid again.

@@ -205,11 +205,11 @@ public class MenuBikeDealerStart : MenuStateBaseScript
         if (selectedBike != null && selectedBike.Prefab_Name.Length > 0)
         {
             OBRIFEN.VehicleProfile.eStatus vehicleStatus = Singleton<MonsterProfileManager>.Instance.activeProfile.vehicleDatabase.GetVehicleStatus(selectedBike.Prefab_Name);
-            // Equipped, owned and available count as owned; owned alone means bought but possibly
-            // not yet delivered.
-            if (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eEquipped || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eOwned || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eAvailable)
+            // Equipped, on delivery and available count as owned; on delivery means bought but
+            // possibly not yet delivered.
+            if (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eEquipped || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eDelivery || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eAvailable)
             {
-                if (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eOwned)
+                if (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eDelivery)
                 {
                     OBRIFEN.DeliveryBase deliveryData = Singleton<OBRIFEN.DeliveryManager>.Instance.GetVehicleDeliveryData(selectedBike.Prefab_Name);
                     if (deliveryData == null)
@@ -414,7 +414,7 @@ public class MenuBikeDealerStart : MenuStateBaseScript
         foreach (Entity_Bike_Basic_Info.BikeElement bike in bikelist.list)
         {
             OBRIFEN.VehicleProfile.eStatus vehicleStatus = Singleton<MonsterProfileManager>.Instance.activeProfile.vehicleDatabase.GetVehicleStatus(bike.Prefab_Name);
-            if (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eOwned)
+            if (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eDelivery)
             {
                 return bike;
             }
@@ -455,7 +455,7 @@ public class MenuBikeDealerStart : MenuStateBaseScript
     public bool isOwned(Entity_Bike_Basic_Info.BikeElement bike)
     {
         OBRIFEN.VehicleProfile.eStatus vehicleStatus = Singleton<MonsterProfileManager>.Instance.activeProfile.vehicleDatabase.GetVehicleStatus(bike.Prefab_Name);
-        return (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eEquipped || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eOwned || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eAvailable);
+        return (vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eEquipped || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eDelivery || vehicleStatus == OBRIFEN.VehicleProfile.eStatus.eAvailable);
     }
 
     private void Purchase(bool premium)

@@ -7,11 +7,11 @@ public class MenuButtonBaseScript : MonoBehaviour
 	
 	/// <summary>
 	/// The state switch runs before the parent is notified, so the parent already sees the new
-	/// state; Null means no transition.
+	/// state; Inactive, the default, means no transition.
 	/// </summary>
 	public virtual void OnPressed()
 	{
-		if(transition != MenuMainScript.MenuState.Null) {
+		if(transition != MenuMainScript.MenuState.Inactive) {
 			Singleton<MenuMainScript>.Instance.SwitchState(transition, true);
 		}
 		if(parent != null) {

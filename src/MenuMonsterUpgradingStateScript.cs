@@ -96,7 +96,7 @@ public class MenuMonsterUpgradingStateScript : MenuStateBaseScript
 	public void GetSelectedPartLevelInfo()
 	{
 		// Both panels start hidden and only one is shown again below: the delivery panel for a
-		// locked next level, or the buy widget otherwise.
+		// next level on delivery, or the buy widget otherwise.
 		buyWidget.Deactivate();
 		deliveryPanel.gameObject.SetActive(false);
 
@@ -121,9 +121,9 @@ public class MenuMonsterUpgradingStateScript : MenuStateBaseScript
 			// Detect if the next level is already owned by the player
 			OBRIFEN.VehicleProfile.PartStatus status		= vehicleDatabase.GetVehiclePartStatus(selectedVehicleName, selectedPartType, nextLevelIndex);
 
-			// A locked next level means it has been ordered and is still on its way, so the
+			// A next level on delivery has been ordered and is still on its way, so the
 			// delivery panel is shown instead of the buy widget.
-			if (status.status == OBRIFEN.VehicleProfile.PartStatus.eStatus.eLocked)
+			if (status.status == OBRIFEN.VehicleProfile.eStatus.eDelivery)
 			{
 				OBRIFEN.DeliveryBase delivery			= Singleton<OBRIFEN.DeliveryManager>.Instance.GetVehiclePartDeliveryData(selectedVehicleName, selectedPartType, nextLevelIndex);
 											

@@ -22,11 +22,11 @@ public class MenuUpgradingStatsPanel : MonoBehaviour {
 
 
 			GenerateBikeSettings.MaxStatValues maxStats = Singleton<GameManager>.Instance.playerBikeData.playerBikeSettings.maxStatValues;
-			float maxPower = maxStats.maxPower.value;
-			float maxControl = maxStats.maxControl.value;
-			float maxGrip = maxStats.maxGrip.value;
-			float maxWeight = maxStats.maxWeight.value;
-			float maxBoost = maxStats.maxBoost.value;
+			float maxPower = (float)maxStats.maxPower.value;
+			float maxControl = (float)maxStats.maxControl.value;
+			float maxGrip = (float)maxStats.maxGrip.value;
+			float maxWeight = (float)maxStats.maxWeight.value;
+			float maxBoost = (float)maxStats.maxBoost.value;
 	
 			if (powerStatDisplay) {
 				powerStatDisplay.SetValueDiff (combinedStats.power, 

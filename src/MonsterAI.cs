@@ -34,7 +34,7 @@ public class MonsterAI : MonsterComponent {
 	public override void UpdateComponent () 
 	{
 		// Only AI-controlled racers are driven here.
-		if(main.controllerType != MonsterMain.ControllerType.AI)
+		if(main.controllerType != MonsterMain.ControllerType.Bot)
 		{
 			return;
 		}

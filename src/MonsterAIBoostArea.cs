@@ -8,7 +8,7 @@ public class MonsterAIBoostArea : MonsterArea
 		base.OnMonsterEnterArea(mm);
 		if (mm.controllerType == MonsterMain.ControllerType.Bot)
 		{
-			mm.monsterAI.SetBoost(enable: true);
+			mm.monsterAI.SetBoost(true);
 		}
 	}
 }

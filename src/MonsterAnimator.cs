@@ -433,8 +433,8 @@ public class MonsterAnimator : MonsterComponent
 			anim.SetBool( pBoosting.id, isBoosting );
 			anim.SetInteger( pEndRacePosition.id, main.monsterRaceResult.raceFinalPosition );
 			
-			// Any state at or after Racing counts as started.
-			bool raceStarted = ( raceState >= ( int )RaceManager.Racestate.Racing );
+			// Any state at or after Race counts as started.
+			bool raceStarted = ( raceState >= ( int )RaceManager.RaceState.Race );
 			anim.SetBool( pRaceStarted.id, raceStarted );
 			anim.SetInteger( pJumpData.id, jumpData );
 			

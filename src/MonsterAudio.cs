@@ -40,7 +40,7 @@ public class MonsterAudio : MonsterComponent
     	
         int index = main.monsterAnimator.animators[ 0 ].GetInteger( pIndex.id );
 
-        bool ai = ( main.controllerType == MonsterMain.ControllerType.AI );
+        bool ai = ( main.controllerType == MonsterMain.ControllerType.Bot );
 
         if( ai )
         {

@@ -67,7 +67,7 @@ public class MonsterBoost : MonsterComponent
             return;
         }
         
-        if( Singleton<RaceManager>.Instance.raceState <= RaceManager.Racestate.Racing )
+        if( Singleton<RaceManager>.Instance.raceState < RaceManager.RaceState.Race )
         {
             return;
         }

@@ -14,7 +14,7 @@ public class MonsterMenuCameraPosition : MonoBehaviour {
 	private static Dictionary<MonsterMenuCamera.Positions,MonsterMenuCameraPosition> dict = new Dictionary<MonsterMenuCamera.Positions,MonsterMenuCameraPosition>();
 
 	/// <summary>
-	/// Rebuilds the lookup from scratch, including inactive children; NotAssigned markers are
+	/// Rebuilds the lookup from scratch, including inactive children; markers with ID None are
 	/// skipped and for duplicate IDs only the first one found is kept.
 	/// </summary>
 	public static void InitializeAll(List<GameObject> scenes) {
@@ -22,7 +22,7 @@ public class MonsterMenuCameraPosition : MonoBehaviour {
 		foreach(GameObject scene in scenes) {
 			MonsterMenuCameraPosition[] positions = scene.GetComponentsInChildren<MonsterMenuCameraPosition>( true );
 			foreach(MonsterMenuCameraPosition p in positions){
-				if(p.ID != MonsterMenuCamera.Positions.NotAssigned && !dict.ContainsKey(p.ID)){
+				if(p.ID != MonsterMenuCamera.Positions.None && !dict.ContainsKey(p.ID)){
 					dict.Add(p.ID,p);
 				}
 			}

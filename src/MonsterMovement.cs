@@ -557,7 +557,7 @@ public class MonsterMovement : MonsterComponent {
                 activeJumpSettings.Setup(finalspeed);
             }
             else
-                if (main.controllerType == MonsterMain.ControllerType.AI) {
+                if (main.controllerType == MonsterMain.ControllerType.Bot) {
                     SelectJumpCurveFromCurrentObstacle();
                     // AI racers skip accuracy and modifiers and use their raw speed.
                     activeJumpSettings.Setup(accumulatedHorizontalSpeedWoBonuses);
@@ -745,7 +745,7 @@ public class MonsterMovement : MonsterComponent {
         if (monsterStartRace.Active) {
             accumulatedHorizontalSpeedWoBonuses = 0f;
             monsterStartRace.Evaluate(time);
-            if (main.controllerType == MonsterMain.ControllerType.AI) {
+            if (main.controllerType == MonsterMain.ControllerType.Bot) {
                 monsterStartRace.Multiplier = monsterStartRace.aiOverrideValue;
             }
             monsterStartAcceleration.Activate(monsterStartRace.Multiplier);

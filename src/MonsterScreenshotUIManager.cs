@@ -93,8 +93,8 @@ public class MonsterScreenshotUIManager : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		// Thumbnails are shown only in race states after Playing.
-		if (Singleton<RaceManager>.Instance.raceState > RaceManager.RaceState.Playing)
+		// Thumbnails are shown only in race states after Race.
+		if (Singleton<RaceManager>.Instance.raceState > RaceManager.RaceState.Race)
 		{
 			HackDeleteOverflow();
 			if (!displayingScreenshot)

@@ -48,7 +48,7 @@ public class MonsterStatsEngine : MonsterComponent
 			combinedStats.boostChargeRate.value *= Singleton<GameManager>.Instance.globalModifiers.boostChargeModifier;
 			
 			// let ai racers catch up with the player's top speed
-			if ( main.controllerType == MonsterMain.ControllerType.AI )
+			if ( main.controllerType == MonsterMain.ControllerType.Bot )
 			{
 				// The player's combined stats must already be computed before an AI racer
 				// combines, or the catch-up uses stale values.

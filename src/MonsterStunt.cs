@@ -251,7 +251,7 @@ public class MonsterStunt : MonsterComponent
 			{
 				bool canStunt = false;
 				
-				if (main.controllerType == MonsterMain.ControllerType.AI)
+				if (main.controllerType == MonsterMain.ControllerType.Bot)
 				{
 					canStunt = true;
 				}

@@ -20,7 +20,7 @@ public class PlayerSpeedDebug : MonoBehaviour
 			{
 				// In the air this shows the active jump's speed; on the ground it shows horizontal
 				// speed without bonuses.
-				if( monster.monsterMovement.heightState != MonsterMovement.eHeightState.Ground )
+				if( monster.monsterMovement.heightState != MonsterMovement.EHeightState.grounded )
 				{
 					guiText.text = monster.monsterMovement.activeJumpSettings.speed.ToString();
 				}

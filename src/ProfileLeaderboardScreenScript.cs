@@ -105,7 +105,7 @@ public class ProfileLeaderboardScreenScript : Singleton<ProfileLeaderboardScreen
   {
     // Cleared first, so OnDisable won't try to remove a request that has already finished.
     activeRequest   = 0;
-    if (erval == TELRONEXServerError.Value.SUCCESS && RaceLeaderboard.Instance.leaderboardData.TryGetValue(friendlyID,out leaderboardData)) {
+    if (erval == TELRONEXServerError.Value.OK && RaceLeaderboard.Instance.leaderboardData.TryGetValue(friendlyID,out leaderboardData)) {
 			
 			// populate wrap content.
 			wrap.minIndex = -(leaderboardData.data.Count - 1);

@@ -168,7 +168,7 @@ public class RaceFinishResults : MonoBehaviour
                 // did not complete the speed challenge due to not having high enough speed.
                 if (Singleton<RaceManager>.Instance.currentRaceSetupData.track.Type == "BigJump")
                 {
-                    float targetValue = Singleton<RaceManager>.Instance.currentRaceSetupData.track.Rating;
+                    float targetValue = (float)Singleton<RaceManager>.Instance.currentRaceSetupData.track.Rating;
                     OBRIFEN.VehicleProfile profile = Singleton<MonsterProfileManager>.Instance.activeProfile.vehicleDatabase.GetActiveVehicleProfile();
                     CalculatedBikeUpgradeMatrix.Level level = Singleton<GameManager>.Instance.playerBikeData.GetVehicleStatsFromProfile(profile);
                     float playerMaxSpeed = level.speed;

@@ -401,7 +401,7 @@ public class RaceManager : Singleton<RaceManager>
 	public void OnFriendChallengeLeaderboardResponse(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
 	{
 		bool success = false;
-		if (erval == TELRONEXServerError.Value.TELRONEX_NO_ERROR)
+		if (erval == TELRONEXServerError.Value.OK)
 		{
 			LeaderboardData ld = null;
 			Singleton<RaceLeaderboard>.Instance.leaderboardData.TryGetValue(challengeTier + challengeType, out ld);
@@ -500,7 +500,7 @@ public class RaceManager : Singleton<RaceManager>
 	private void SpawnMonster(Transform laneGroup, MonsterMain main, int index)
 	{
 		main.transform.parent = spawnedMonsters.transform;
-		if (main.controllerType == MonsterMain.ControllerType.Computer)
+		if (main.controllerType == MonsterMain.ControllerType.Bot)
 		{
 			main.gameObject.tag = "NPC";
 		}
@@ -522,7 +522,7 @@ public class RaceManager : Singleton<RaceManager>
 		main.laneIndex = index;
 		main.monsterWaypoint.Initialize(main);
 
-		if (main.controllerType == MonsterMain.ControllerType.Computer)
+		if (main.controllerType == MonsterMain.ControllerType.Bot)
 		{
 			Singleton<MonsterAIManager>.Instance.AddAI(main);
 		}
@@ -563,9 +563,9 @@ public class RaceManager : Singleton<RaceManager>
 				{
 					var bike = Singleton<GameManager>.Instance.playerBikeData.bikeDictionary[currentRaceSetupData.playerBikeName];
 					currentRaceSetupData.playerStats = new MonsterStats();
-					currentRaceSetupData.playerStats.acceleration.value = bike.Base_Acc;
-					currentRaceSetupData.playerStats.boostChargeRate.value = bike.Base_Boost;
-					currentRaceSetupData.playerStats.maxRunSpeed.value = bike.Base_Speed;
+					currentRaceSetupData.playerStats.acceleration.value = (float)bike.Base_Acc;
+					currentRaceSetupData.playerStats.boostChargeRate.value = (float)bike.Base_Boost;
+					currentRaceSetupData.playerStats.maxRunSpeed.value = (float)bike.Base_Speed;
 					currentRaceSetupData.playerBikeName = bike.Vehicle_Model;
 				}
 
@@ -1044,7 +1044,7 @@ public class RaceManager : Singleton<RaceManager>
 
 	private void OnFriendChallengeScoreUpload(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
 	{
-		if (erval == TELRONEXServerError.Value.TELRONEX_NO_ERROR)
+		if (erval == TELRONEXServerError.Value.OK)
 		{
 			// Ask for leaderboards to see if player gets achievment
 			string category = Singleton<MonsterProfileManager>.Instance.activeProfile.gameProgression.lastPlayedTier + "Friend";
@@ -1055,7 +1055,7 @@ public class RaceManager : Singleton<RaceManager>
 
 	private void OnGetFriendChallengeLeaderboardData(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
 	{
-		if (erval == TELRONEXServerError.Value.TELRONEX_NO_ERROR)
+		if (erval == TELRONEXServerError.Value.OK)
 		{
 			string category = Singleton<MonsterProfileManager>.Instance.activeProfile.gameProgression.lastPlayedTier + "Friend";
 			LeaderboardData ld = null;

@@ -558,7 +558,7 @@ public class TELRONEXAccountManager : Singleton<TELRONEXAccountManager>
         JSONArray facebookList = new JSONArray();
         foreach ( KeyValuePair<string, FBFriend> friend in Singleton<FBFriends>.Instance.friends )
         {
-            if(friend.Value.friendType != FBFriendType.ONLYINVITABLE)
+            if(friend.Value.friendType != FBFriend.FriendType.InviteOnlyFriend)
             {
                 facebookList.Add(new JSONValue(friend.Value.id));
             }

@@ -35,7 +35,7 @@ public class TELRONEXPlayerProfilerManager : Singleton<TELRONEXPlayerProfilerMan
 	void OnUploadActiveProfileToCloud(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
 	{
 		m_UploadActive = false;
-		if(erval == TELRONEXServerError.Value.Success)
+		if(erval == TELRONEXServerError.Value.OK)
 		{
 			Debug.Log("[TELRONEX] active profile uploaded");
 			return;
@@ -69,7 +69,7 @@ public class TELRONEXPlayerProfilerManager : Singleton<TELRONEXPlayerProfilerMan
 	/// </summary>
 	void OnDownloadCloudProfile(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
 	{
-		if(erval == TELRONEXServerError.Value.Success)
+		if(erval == TELRONEXServerError.Value.OK)
 		{
 			// Kept in a field because UseCloud deserializes it again, possibly later from a
 			// message box callback.
@@ -134,7 +134,7 @@ public class TELRONEXPlayerProfilerManager : Singleton<TELRONEXPlayerProfilerMan
 	/// </summary>
 	void UseCloud()
 	{
-		if(Singleton<RaceManager>.Instance.raceState != RaceManager.RaceState.None)
+		if(Singleton<RaceManager>.Instance.raceState != RaceManager.RaceState.Inactive)
 		{ // back to menus
 			Singleton<RaceManager>.Instance.QuitRace();
 		}else if(Singleton<MenuMainScript>.Instance.menuState != MenuMainScript.MenuState.Options 
@@ -201,7 +201,7 @@ public class TELRONEXPlayerProfilerManager : Singleton<TELRONEXPlayerProfilerMan
 	/// </summary>
 	void OnDownloadIBCodes(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
 	{
-		if(erval == TELRONEXServerError.Value.Success)
+		if(erval == TELRONEXServerError.Value.OK)
 		{
 			Boomlagoon.JSON.JSONObject jsonData = Boomlagoon.JSON.JSONObject.Parse(rw.www.text);
 			if(jsonData != null)

@@ -338,7 +338,7 @@ public class UIManager : Singleton<UIManager> {
     {
         Color c;
         string txt;
-        if(type == RaceManager.EPlayerActionEvent.Jump){
+        if(type == RaceManager.EPlayerActionEvent.eJump){
             GetAccuracySettings(multiplierStartData, value, out c, out txt);
             
         }else{
@@ -356,7 +356,7 @@ public class UIManager : Singleton<UIManager> {
         int iScore;
         string txt = string.Empty;
         Color c = Color.white;
-        if(type == RaceManager.EPlayerActionEvent.Jump){
+        if(type == RaceManager.EPlayerActionEvent.eJump){
             iScore = GetAccuracySettings(multiplierStartData, accuracy, out c, out txt);
         }else{
             iScore = GetAccuracySettings(multiplierJumpData, accuracy, out c, out txt);
@@ -447,8 +447,8 @@ public class UIManager : Singleton<UIManager> {
                 m_HidableHUDElementsContainer.gameObject.SetActive(true);
                 // The pause button is also hidden during the tutorial and in the finished state
                 // and any state after it.
-                if (Singleton<RaceManager>.Instance.raceState == RaceManager.ERaceState.Tutorial ||
-                    Singleton<RaceManager>.Instance.raceState >= RaceManager.ERaceState.Finished)
+                if (!Singleton<RaceManager>.Instance.CanShowPauseButton() ||
+                    Singleton<RaceManager>.Instance.raceState >= RaceManager.RaceState.FinishLine)
                 {
                     bEnabled = false;
                 }

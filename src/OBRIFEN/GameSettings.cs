@@ -50,7 +50,7 @@ namespace OBRIFEN
 		}
 		
 		public delegate void OnSettingsChanged();
-		public static bool Check(SettingsGroup sg, OnSettingsChanged osc) { // THIS WILL ONLY RETURN FALSE IF YOU TRY TO UPDATE WITH THE WRONG GROUP NAME. 
+		public static bool Check(SettingsGroup sg, OnSettingsChanged osc = null) { // THIS WILL ONLY RETURN FALSE IF YOU TRY TO UPDATE WITH THE WRONG GROUP NAME. 
 			if(!sg.IsInitialized()) {
 				if(registeredSettingsGroups.ContainsKey(sg.name)) {
 					sg.Apply((SettingsGroup)registeredSettingsGroups[sg.name]);

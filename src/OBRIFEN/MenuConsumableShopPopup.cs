@@ -121,15 +121,15 @@ namespace OBRIFEN
 			bool isCash = true;
 			int price = button.m_Data.m_Price;
 			int count = button.m_Data.m_Count;
-			if(Singleton<MonsterProfileManager>.Instance.activeProfile.economy.canPurchase(price,isCash) == true)
+			if(Singleton<MonsterProfileManager>.Instance.activeProfile.economy.canPurchase(price,!isCash) == true)
 			{
 				// Nothing is charged yet. The purchase runs in PurchaseConfirmed after the player
 				// confirms.
 				m_QueuedPurchase = new ConsumablePurchase(button.m_Type, price ,count);
-				Singleton<MenuMainScript>.Instance.DisplayPurchaseConfirmation(this, price, isCash, "Consumable");
+				Singleton<MenuMainScript>.Instance.DisplayPurchaseConfirmation(this, price, !isCash, "Consumable");
 			}else
 			{
-				Singleton<MenuMainScript>.Instance.DisplayNotEnoughCashMessage(price,isCash);
+				Singleton<MenuMainScript>.Instance.DisplayNotEnoughCashMessage(price,!isCash);
 			}
 		}
 
@@ -150,7 +150,7 @@ namespace OBRIFEN
 			}
 			// Remove price
 
-			if(Singleton<MonsterProfileManager>.Instance.activeProfile.economy.Purchase(m_QueuedPurchase.m_Price, true) == true)
+			if(Singleton<MonsterProfileManager>.Instance.activeProfile.economy.Purchase(m_QueuedPurchase.m_Price, false) == true)
 			{
 				// Add to inventory
 				Singleton<MonsterProfileManager>.Instance.activeProfile.playerInventory.AddItem(m_QueuedPurchase.m_Type,m_QueuedPurchase.m_Count);

@@ -107,7 +107,7 @@ public class RaceRecorder : Singleton<RaceRecorder>
     /// <summary>
     /// Adds one event; RecordMonsterStart must have run first, or the event array is null.
     /// </summary>
-    public void RecordMonsterEvent(RaceEventType eventType, float time, float accuracy, float speed)
+    public void RecordMonsterEvent(RaceEventType eventType, float time, float accuracy = 0.0f, float speed = 0.0f)
     {
         if (enableRecording == false) return;
 
