@@ -1,0 +1,350 @@
+// The host's typed commands, one a line: they build scenes and prefabs (new, set, add) as Unity's
+// scene files would, and play the game as the player and the inspector would (send, call, key,
+// touch, release, wait, show, quit). Each command prints what it did; an error names the command.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public class CommandError : Exception
+{
+    public CommandError(string message) : base(message) { }
+}
+
+public class Commands
+{
+    readonly GameHost m_Host;
+    readonly TextWriter m_Out;
+    /// <summary>While a scene or prefab file runs, paths are looked up among its own objects first.</summary>
+    GameObject m_PrefabRoot;
+    public bool quit;
+
+    public Commands(GameHost host, TextWriter output)
+    {
+        m_Host = host;
+        m_Out = output;
+    }
+
+    public void RunFile(string file, GameObject prefabRoot = null)
+    {
+        GameObject outer = m_PrefabRoot;
+        m_PrefabRoot = prefabRoot;
+        try
+        {
+            int n = 0;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                n++;
+                try { Execute(line); }
+                catch (CommandError e) { throw new CommandError(Path.GetFileName(file) + ":" + n + ": " + e.Message); }
+            }
+        }
+        finally { m_PrefabRoot = outer; }
+    }
+
+    /// <summary>Runs one command line; a bad command throws CommandError naming it.</summary>
+    public void Execute(string line)
+    {
+        line = m_Host.Expand(line.Trim());
+        if (line.Length == 0 || line.StartsWith("#")) return;
+        string[] w = Split(line);
+        try
+        {
+            switch (w[0])
+            {
+                case "new": New(w); break;
+                case "set": Set(w, false); break;
+                case "add": Set(w, true); break;
+                case "send": Send(w); break;
+                case "call": Call(w); break;
+                case "key": Key(w); break;
+                case "touch": Touch(w); break;
+                case "release": Input.ReleaseTouch(); Engine.RunFrames(1); Say("release"); break;
+                case "wait": Wait(w); break;
+                case "show": Show(w); break;
+                case "quit": quit = true; Say("quit"); break;
+                default: throw new CommandError("unknown command");
+            }
+        }
+        catch (CommandError e) { throw new CommandError(line + ": " + e.Message); }
+        catch (TargetInvocationException e) { throw new CommandError(line + ": " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
+        catch (Exception e) when (!(e is CommandError)) { throw new CommandError(line + ": " + e.GetType().Name + ": " + e.Message); }
+    }
+
+    void Say(string s) { if (m_PrefabRoot == null && !m_Host.loadingScene) m_Out.WriteLine(s); }
+
+    static string[] Split(string line)
+    {
+        var words = new List<string>();
+        int i = 0;
+        while (i < line.Length)
+        {
+            if (char.IsWhiteSpace(line[i])) { i++; continue; }
+            if (line[i] == '"')
+            {
+                int end = line.IndexOf('"', i + 1);
+                if (end < 0) end = line.Length;
+                words.Add(line.Substring(i + 1, end - i - 1));
+                i = end + 1;
+                continue;
+            }
+            int start = i;
+            while (i < line.Length && !char.IsWhiteSpace(line[i])) i++;
+            words.Add(line.Substring(start, i - start));
+        }
+        return words.ToArray();
+    }
+
+    static void Need(string[] w, int count, string usage)
+    {
+        if (w.Length < count) throw new CommandError("usage: " + usage);
+    }
+
+    // ------------------------------------------------------------------ objects
+
+    /// <summary>new PATH [Component ...]: makes the object (and missing parents), adds the components.</summary>
+    void New(string[] w)
+    {
+        Need(w, 2, "new PATH [Component ...]");
+        GameObject go = Find(w[1], true);
+        var added = new List<string>();
+        for (int i = 2; i < w.Length; i++)
+        {
+            Type t = GameHost.FindType(w[i], typeof(Component));
+            if (t == null) throw new CommandError("no component type " + w[i]);
+            if (go.GetComponent(t) == null || t == typeof(Transform)) go.AddComponent(t);
+            added.Add(t.Name);
+        }
+        Say("new " + w[1] + (added.Count > 0 ? " (" + string.Join(", ", added) + ")" : ""));
+    }
+
+    public GameObject Find(string path, bool create)
+    {
+        path = path.Trim('/');
+        if (m_PrefabRoot != null)
+        {
+            if (path == ".") return m_PrefabRoot;
+            Transform t = m_PrefabRoot.transform.Find(path);
+            if (t != null) return t.gameObject;
+            if (!create) throw new CommandError("no object " + path);
+            return MakePath(m_PrefabRoot.transform, path);
+        }
+        string[] parts = path.Split(new[] { '/' }, 2);
+        GameObject root = m_Host.FindRoot(parts[0]);
+        if (root == null)
+        {
+            if (!create) throw new CommandError("no object " + path);
+            root = new GameObject(parts[0]);
+        }
+        if (parts.Length == 1) return root;
+        Transform found = root.transform.Find(parts[1]);
+        if (found != null) return found.gameObject;
+        if (!create) throw new CommandError("no object " + path);
+        return MakePath(root.transform, parts[1]);
+    }
+
+    static GameObject MakePath(Transform parent, string path)
+    {
+        foreach (string name in path.Split('/'))
+        {
+            Transform next = parent.Find(name);
+            if (next == null)
+            {
+                next = new GameObject(name).transform;
+                next.SetParent(parent, false);
+            }
+            parent = next;
+        }
+        return parent.gameObject;
+    }
+
+    /// <summary>The object itself ("GameObject") or its component of that type.</summary>
+    object Target(string path, string component)
+    {
+        GameObject go = Find(path, false);
+        if (component == "GameObject") return go;
+        Type t = GameHost.FindType(component, typeof(Component));
+        if (t == null) throw new CommandError("no component type " + component);
+        Component c = go.GetComponent(t);
+        if (c == null) throw new CommandError(path + " has no " + component);
+        return c;
+    }
+
+    // ------------------------------------------------------------------ fields
+
+    /// <summary>set PATH Component member.path VALUE; add appends VALUE to a list or array.</summary>
+    void Set(string[] w, bool add)
+    {
+        Need(w, 5, (add ? "add" : "set") + " PATH Component member VALUE");
+        object target = Target(w[1], w[2]);
+        string value = string.Join(" ", w.Skip(4));
+        string[] members = w[3].Split('.');
+        for (int i = 0; i < members.Length - 1; i++)
+        {
+            object next = GetMember(target, members[i]);
+            if (next == null) throw new CommandError(members[i] + " is null");
+            target = next;
+        }
+        string last = members[members.Length - 1];
+        Type type = MemberType(target, last);
+        if (add)
+        {
+            object list = GetMember(target, last);
+            Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            object item = m_Host.Parse(value, element, this);
+            if (type.IsArray)
+            {
+                var a = (Array)list;
+                Array grown = Array.CreateInstance(element, a == null ? 1 : a.Length + 1);
+                if (a != null) Array.Copy(a, grown, a.Length);
+                grown.SetValue(item, grown.Length - 1);
+                SetMember(target, last, grown);
+            }
+            else
+            {
+                if (list == null) { list = Activator.CreateInstance(type); SetMember(target, last, list); }
+                ((IList)list).Add(item);
+            }
+        }
+        else SetMember(target, last, m_Host.Parse(value, type, this));
+        Say((add ? "add " : "set ") + w[1] + " " + w[2] + " " + w[3] + " " + value);
+    }
+
+    const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+
+    static object GetMember(object target, string name)
+    {
+        int index = -1;
+        int open = name.IndexOf('[');
+        if (open > 0)
+        {
+            index = int.Parse(name.Substring(open + 1, name.Length - open - 2), CultureInfo.InvariantCulture);
+            name = name.Substring(0, open);
+        }
+        object value;
+        FieldInfo f = FindField(target.GetType(), name);
+        if (f != null) value = f.GetValue(target);
+        else
+        {
+            PropertyInfo p = target.GetType().GetProperty(name, Members);
+            if (p == null) throw new CommandError(target.GetType().Name + " has no member " + name);
+            value = p.GetValue(target);
+        }
+        if (index < 0) return value;
+        if (value is IList list) return list[index];
+        if (value is IDictionary dict)
+            foreach (DictionaryEntry e in dict) if (index-- == 0) return e.Value;
+        throw new CommandError(name + " is not a list");
+    }
+
+    static FieldInfo FindField(Type t, string name)
+    {
+        for (; t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return f;
+        }
+        return null;
+    }
+
+    static Type MemberType(object target, string name)
+    {
+        FieldInfo f = FindField(target.GetType(), name);
+        if (f != null) return f.FieldType;
+        PropertyInfo p = target.GetType().GetProperty(name, Members);
+        if (p == null) throw new CommandError(target.GetType().Name + " has no member " + name);
+        return p.PropertyType;
+    }
+
+    static void SetMember(object target, string name, object value)
+    {
+        FieldInfo f = FindField(target.GetType(), name);
+        if (f != null) { f.SetValue(target, value); return; }
+        PropertyInfo p = target.GetType().GetProperty(name, Members);
+        if (p == null || !p.CanWrite) throw new CommandError(target.GetType().Name + " has no settable member " + name);
+        p.SetValue(target, value);
+    }
+
+    // ------------------------------------------------------------------ playing
+
+    /// <summary>send PATH Message [arg]: a tap or NGUI event (SendMessage), then one frame.</summary>
+    void Send(string[] w)
+    {
+        Need(w, 3, "send PATH Message [arg]");
+        GameObject go = Find(w[1], false);
+        object arg = w.Length > 3 ? GameHost.ParseLiteral(w[3]) : null;
+        go.SendMessage(w[2], arg, SendMessageOptions.DontRequireReceiver);
+        Engine.RunFrames(1);
+        Say("send " + w[1] + " " + w[2] + (arg != null ? " " + w[3] : ""));
+    }
+
+    /// <summary>call PATH Component Method [args]: an inspector binding, arguments by parameter type.</summary>
+    void Call(string[] w)
+    {
+        Need(w, 4, "call PATH Component Method [args]");
+        object target = Target(w[1], w[2]);
+        string[] args = w.Skip(4).ToArray();
+        MethodInfo m = target.GetType().GetMethods(Members)
+            .FirstOrDefault(x => x.Name == w[3] && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
+        if (m == null) throw new CommandError(target.GetType().Name + " has no method " + w[3] + " taking " + args.Length + " arguments");
+        ParameterInfo[] ps = m.GetParameters();
+        var values = new object[ps.Length];
+        for (int i = 0; i < ps.Length; i++)
+            values[i] = i < args.Length ? m_Host.Parse(args[i], ps[i].ParameterType, this) : ps[i].DefaultValue;
+        object result = m.Invoke(target, values);
+        if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+        Engine.RunFrames(1);
+        Say("call " + string.Join(" ", w.Skip(1)) + (m.ReturnType != typeof(void) && !(result is IEnumerator) ? " -> " + GameHost.Format(result) : ""));
+    }
+
+    /// <summary>key KEYCODE: pressed for one frame, released on the next.</summary>
+    void Key(string[] w)
+    {
+        Need(w, 2, "key KEYCODE");
+        KeyCode k;
+        if (!Enum.TryParse(w[1], true, out k)) throw new CommandError("no key " + w[1]);
+        Input.Press(k);
+        Engine.RunFrames(1);
+        Input.Release(k);
+        Engine.RunFrames(1);
+        Say("key " + k);
+    }
+
+    /// <summary>touch [X Y]: a finger goes down (at the screen's centre unless given) and stays.</summary>
+    void Touch(string[] w)
+    {
+        var p = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        if (w.Length >= 3) p = new Vector2(GameHost.ParseFloat(w[1]), GameHost.ParseFloat(w[2]));
+        Input.Touch(p);
+        Engine.RunFrames(1);
+        Say("touch " + p.x + " " + p.y);
+    }
+
+    void Wait(string[] w)
+    {
+        Need(w, 2, "wait SECONDS");
+        float s = GameHost.ParseFloat(w[1]);
+        int frames = Mathf.Max(1, Mathf.CeilToInt(s / Engine.frameTime - 1e-4f));
+        Engine.RunFrames(frames);
+        Say("wait " + w[1] + "s (" + frames + " frames)");
+    }
+
+    /// <summary>show PATH Component member.path: prints a value.</summary>
+    void Show(string[] w)
+    {
+        Need(w, 3, "show PATH Component [member.path]");
+        object value = Target(w[1], w[2]);
+        if (w.Length > 3)
+            foreach (string m in w[3].Split('.'))
+            {
+                if (value == null) throw new CommandError("null before " + m);
+                value = GetMember(value, m);
+            }
+        m_Out.WriteLine("show " + string.Join(" ", w.Skip(1)) + " = " + GameHost.Format(value));
+    }
+}
