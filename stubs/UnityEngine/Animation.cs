@@ -1,6 +1,9 @@
 // Stand-in for Unity's animation: Animator keeps its parameters and current state (set by Play,
-// with normalised time running on the engine's clock); Animation keeps which clip plays. No
-// controller assets are here, so no transitions run.
+// with normalised time running on the engine's clock); Animation plays its clip for the clip's
+// length (or until stopped when looping) and keeps a state per clip. No controller assets are
+// here, so no transitions run.
+using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,99 +15,127 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string m_Name, m_Tag;
+        internal int m_NameHash;
+        internal string m_Tag;
         internal float m_NormalizedTime;
-        public bool IsName(string name) { return m_Name == name; }
+        /// <summary>The state's name, or its "Layer.State" path.</summary>
+        public bool IsName(string name)
+        {
+            int dot = name.LastIndexOf('.');
+            return Animator.StringToHash(dot >= 0 ? name.Substring(dot + 1) : name) == m_NameHash;
+        }
         public bool IsTag(string tag) { return m_Tag == tag; }
-        public int nameHash { get { return Animator.StringToHash(m_Name ?? ""); } }
+        public int nameHash { get { return m_NameHash; } }
+        /// <summary>Whole numbers are loops done: a state lasts one second here.</summary>
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return 1f; } }
     }
 
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public bool applyRootMotion;
+        /// <summary>Parameters by name hash; the current state by name hash, with its tag and start time.</summary>
         public readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
-        public string m_State = "";
+        public int m_StateHash;
         public string m_StateTag = "";
         public float m_StateStart;
 
         public static int StringToHash(string name) { unchecked { int h = 17; foreach (char c in name) h = h * 31 + c; return h; } }
 
-        public void SetBool(string name, bool v) { m_Parameters[StringToHash(name)] = v; }
-        public void SetBool(int id, bool v) { m_Parameters[id] = v; }
-        public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(StringToHash(name), out v) && (bool)v; }
-        public bool GetBool(int id) { object v; return m_Parameters.TryGetValue(id, out v) && (bool)v; }
-        public void SetFloat(string name, float v) { m_Parameters[StringToHash(name)] = v; }
-        public void SetFloat(int id, float v) { m_Parameters[id] = v; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { object v; return m_Parameters.TryGetValue(id, out v) ? (float)v : 0f; }
-        public void SetInteger(string name, int v) { m_Parameters[StringToHash(name)] = v; }
-        public void SetInteger(int id, int v) { m_Parameters[id] = v; }
-        public int GetInteger(string name) { object v; return m_Parameters.TryGetValue(StringToHash(name), out v) ? (int)v : 0; }
-        public void SetTrigger(string name) { m_Parameters[StringToHash(name)] = true; }
+        public void SetBool(string name, bool value) { m_Parameters[StringToHash(name)] = value; }
+        public void SetBool(int id, bool value) { m_Parameters[id] = value; }
+        public void SetFloat(int id, float value) { m_Parameters[id] = value; }
+        public float GetFloat(int id) { object v; return m_Parameters.TryGetValue(id, out v) && v is float f ? f : 0f; }
+        public void SetInteger(int id, int value) { m_Parameters[id] = value; }
+        public int GetInteger(int id) { object v; return m_Parameters.TryGetValue(id, out v) && v is int i ? i : 0; }
+        /// <summary>Stays set: no transition is here to consume it.</summary>
         public void SetTrigger(int id) { m_Parameters[id] = true; }
-        public void ResetTrigger(string name) { m_Parameters.Remove(StringToHash(name)); }
 
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime)
+        /// <summary>Enters the state (a "Layer.State" path or a state name) from its start, or goes
+        /// on if it is the current state already.</summary>
+        public void Play(string stateName)
         {
             int dot = stateName.LastIndexOf('.');
-            m_State = dot >= 0 ? stateName.Substring(dot + 1) : stateName;
-            m_StateStart = Time.time - normalizedTime;
+            Play(StringToHash(dot >= 0 ? stateName.Substring(dot + 1) : stateName));
         }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
+        /// <summary>By name hash; 0 restarts the current state.</summary>
+        public void Play(int stateNameHash)
         {
-            return new AnimatorStateInfo { m_Name = m_State, m_Tag = m_StateTag, m_NormalizedTime = (Time.time - m_StateStart) * speed };
+            if (stateNameHash != 0 && stateNameHash == m_StateHash) return;
+            if (stateNameHash != 0) m_StateHash = stateNameHash;
+            m_StateStart = Time.time;
+        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { m_NameHash = m_StateHash, m_Tag = m_StateTag, m_NormalizedTime = (Time.time - m_StateStart) * speed };
         }
         /// <summary>Bones are children named after HumanBodyBones, if the model has them.</summary>
-        public Transform GetBoneTransform(HumanBodyBones bone)
+        public Transform GetBoneTransform(HumanBodyBones humanBoneId)
         {
-            foreach (Transform t in GetComponentsInChildren<Transform>(true)) if (t.name == bone.ToString()) return t;
+            foreach (Transform t in GetComponentsInChildren<Transform>(true)) if (t.name == humanBoneId.ToString()) return t;
             return null;
         }
-        public void Update(float deltaTime) { }
-        public void Rebind() { }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-    public class AnimationClip : Object { public float length = 1f; }
-    public class AnimationState
+    /// <summary>A clip with a length and wrap mode only (the animation files are not here).</summary>
+    public class AnimationClip : Object
     {
-        public string name;
-        public float time, speed = 1f, normalizedTime;
-        public WrapMode wrapMode;
-        public bool enabled;
         public float length = 1f;
+        public WrapMode wrapMode;
     }
 
-    public class Animation : Behaviour
+    public class AnimationState
+    {
+        internal AnimationClip m_Clip;
+        public float speed = 1f;
+    }
+
+    public class Animation : Behaviour, IEnumerable
     {
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public string m_Playing;
-        public float m_StartedAt;
-        public readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-        public bool isPlaying { get { return m_Playing != null && (wrapMode == WrapMode.Loop || Time.time - m_StartedAt < 1f); } }
-        public bool IsPlaying(string name) { return isPlaying && m_Playing == name; }
-        public bool Play() { return Play(clip != null ? clip.name : ""); }
-        public bool Play(string animation) { m_Playing = animation; m_StartedAt = Time.time; return true; }
-        public void Stop() { m_Playing = null; }
-        public void Stop(string name) { if (m_Playing == name) m_Playing = null; }
-        public void CrossFade(string animation) { Play(animation); }
-        public AnimationState this[string name]
+        readonly Dictionary<AnimationClip, AnimationState> m_States = new Dictionary<AnimationClip, AnimationState>();
+        [NonSerialized] AnimationState m_Playing;
+        [NonSerialized] float m_StartedAt;
+
+        AnimationState State(AnimationClip c)
+        {
+            AnimationState s;
+            if (!m_States.TryGetValue(c, out s)) m_States[c] = s = new AnimationState { m_Clip = c };
+            return s;
+        }
+        WrapMode Wrap(AnimationState s) { return s.m_Clip.wrapMode != WrapMode.Default ? s.m_Clip.wrapMode : wrapMode; }
+
+        /// <summary>Until the clip's length has played at its state's speed; looping and
+        /// ping-pong clips play until stopped.</summary>
+        public bool isPlaying
         {
             get
             {
-                AnimationState s;
-                if (!m_States.TryGetValue(name, out s)) m_States[name] = s = new AnimationState { name = name };
-                return s;
+                if (m_Playing == null || !m_Playing.m_Clip) return false;
+                WrapMode w = Wrap(m_Playing);
+                if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) return true;
+                return (Time.time - m_StartedAt) * Mathf.Abs(m_Playing.speed) < m_Playing.m_Clip.length;
             }
         }
+        /// <summary>Plays the default clip from its start; false when there is none.</summary>
+        public bool Play()
+        {
+            if (clip == null) return false;
+            m_Playing = State(clip);
+            m_StartedAt = Time.time;
+            return true;
+        }
+        public void Stop() { m_Playing = null; }
+        /// <summary>The states of the clips, the default clip's first.</summary>
+        public IEnumerator GetEnumerator()
+        {
+            if (clip != null) State(clip);
+            return new List<AnimationState>(m_States.Values).GetEnumerator();
+        }
+        internal override void OnEngineEnable() { if (playAutomatically && m_Playing == null) Play(); }
     }
 }

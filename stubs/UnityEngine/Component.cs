@@ -52,6 +52,12 @@ namespace UnityEngine
         public Light light { get { return m_GameObject.light; } }
         public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
         public NetworkView networkView { get { return m_GameObject.networkView; } }
+        public GUIText guiText { get { return m_GameObject.GetComponent<GUIText>(); } }
+
+        /// <summary>The engine's own components: called when the component starts or stops being
+        /// active (object active and, for a Behaviour, enabled), as Unity's built-in components react.</summary>
+        internal virtual void OnEngineEnable() { }
+        internal virtual void OnEngineDisable() { }
     }
 
     public class Behaviour : Component

@@ -40,6 +40,7 @@ namespace UnityEngine
             s_TimedDestroy.Clear(); s_PendingLoads.Clear(); exceptions.Clear();
             s_FixedAccumulator = 0;
             Time.Reset();
+            Physics.Reset();
         }
 
         internal static IEnumerable<GameObject> SceneObjects() { return s_Scene.ToArray(); }
@@ -61,7 +62,9 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is Behaviour b && c.gameObject.activeInHierarchy) Activate(b);
+            if (!c.gameObject.activeInHierarchy) return;
+            if (c is Behaviour b) Activate(b);
+            else c.OnEngineEnable();
         }
 
         static void Activate(Behaviour b)
@@ -76,6 +79,7 @@ namespace UnityEngine
             {
                 b.m_OnEnableCalled = true;
                 Message(b, "OnEnable");
+                if (b.m_OnEnableCalled) b.OnEngineEnable();
             }
         }
         static void Deactivate(Behaviour b)
@@ -84,6 +88,7 @@ namespace UnityEngine
             {
                 b.m_OnEnableCalled = false;
                 Message(b, "OnDisable");
+                b.OnEngineDisable();
             }
         }
 
@@ -91,17 +96,24 @@ namespace UnityEngine
         {
             if (!go.activeInHierarchy) return;
             foreach (Component c in go.m_Components.ToArray())
-                if (c is Behaviour b && go.activeInHierarchy) Activate(b);
+            {
+                if (!go.activeInHierarchy) return;
+                if (c is Behaviour b) Activate(b);
+                else if (!c.m_Destroyed) c.OnEngineEnable();
+            }
             foreach (Transform child in go.transform.m_Children.ToArray()) ActivateTree(child.gameObject);
         }
         static void DeactivateTree(GameObject go)
         {
             foreach (Component c in go.m_Components.ToArray())
+            {
                 if (c is Behaviour b)
                 {
                     Deactivate(b);
                     if (b is MonoBehaviour mb) StopCoroutines(mb, co => true);
                 }
+                else c.OnEngineDisable();
+            }
             foreach (Transform child in go.transform.m_Children.ToArray())
                 if (child.gameObject.m_ActiveSelf) DeactivateTree(child.gameObject);
         }
@@ -146,6 +158,7 @@ namespace UnityEngine
                     if (b.m_Awoken) Message(b, "OnDestroy");
                     if (b is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb, null); }
                 }
+                else if (c.gameObject.activeInHierarchy) c.OnEngineDisable();
                 c.gameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
             }
@@ -240,6 +253,21 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The message to the enabled scripts of each active object that has an enabled
+        /// T: OnAnimatorMove after the animators run, OnWillRenderObject when an enabled camera
+        /// renders the frame.</summary>
+        static void SendToObjectsWith<T>(string name) where T : Component
+        {
+            foreach (GameObject go in s_Scene.ToArray())
+            {
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                T c = go.GetComponent<T>();
+                if (c == null || (c is Behaviour cb && !cb.m_Enabled) || (c is Renderer r && !r.enabled)) continue;
+                foreach (Component s in go.m_Components.ToArray())
+                    if (s is MonoBehaviour mb && mb.m_Enabled && !mb.m_Destroyed && go.activeInHierarchy) Message(mb, name);
+            }
+        }
+
         // ---------------------------------------------------------------- the frame
 
         public static void Step()
@@ -260,7 +288,9 @@ namespace UnityEngine
             Broadcast("Update", b => b.m_Started);
             RunCoroutines(Phase.Update);
             RunInvokes();
+            SendToObjectsWith<Animator>("OnAnimatorMove");
             Broadcast("LateUpdate", b => b.m_Started);
+            if (Array.Exists(Object.FindObjectsOfType<Camera>(), c => c.enabled)) SendToObjectsWith<Renderer>("OnWillRenderObject");
             RunCoroutines(Phase.EndOfFrame);
             for (int i = s_TimedDestroy.Count - 1; i >= 0; i--)
                 if (Time.time >= s_TimedDestroy[i].Key) { Destroy(s_TimedDestroy[i].Value, 0f); s_TimedDestroy.RemoveAt(i); }

@@ -61,9 +61,21 @@ namespace UnityEngine
             m_Components.Add(c);
         }
 
+        /// <summary>Built-in components an object can have only one of.</summary>
+        static readonly Type[] s_OnlyOne = { typeof(Transform), typeof(Rigidbody), typeof(Renderer), typeof(Camera), typeof(Animator),
+            typeof(Animation), typeof(ParticleSystem), typeof(AudioListener), typeof(Terrain) };
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        /// <summary>Null (and an error logged) when the object already has a built-in component
+        /// of that kind that there can be only one of.</summary>
         public Component AddComponent(Type type)
         {
+            Type single = Array.Find(s_OnlyOne, t => t.IsAssignableFrom(type));
+            if (single != null && GetComponent(single) != null)
+            {
+                Debug.LogError("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
+                return null;
+            }
             foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 Type need = ((RequireComponent)a).m_Type0;

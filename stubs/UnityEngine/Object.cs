@@ -53,7 +53,8 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
-        /// <summary>Active objects in the loaded scene only, as in Unity.</summary>
+        /// <summary>Objects of active GameObjects in the loaded scene only (disabled components
+        /// count), as in Unity.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
@@ -62,7 +63,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
                 foreach (Component c in go.m_Components)
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
+                    if (type.IsInstanceOfType(c) && !c.m_Destroyed) found.Add(c);
             }
             return found.ToArray();
         }

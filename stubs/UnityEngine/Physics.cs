@@ -1,7 +1,8 @@
 // Stand-in for Unity's physics: colliders are boxes (oriented with their transform for raycasts,
 // their world bounds for overlaps); Physics.Raycast/RaycastAll test them; trigger and collision
 // messages are sent when bounds meet and part; Rigidbody moves by its velocity (and gravity when
-// not kinematic) and takes MovePosition/MoveRotation. No collision response.
+// not kinematic) and takes MovePosition/MoveRotation; a SpringJoint pulls its body toward its
+// anchor. No collision response.
 using System;
 using System.Collections.Generic;
 
@@ -121,6 +122,8 @@ namespace UnityEngine
         public float drag;
         public bool useGravity = true;
         public bool isKinematic;
+        /// <summary>False: its colliders raise no collision or trigger messages.</summary>
+        public bool detectCollisions = true;
         internal Vector3? m_MoveTo;
         internal Quaternion? m_RotateTo;
 
@@ -141,6 +144,33 @@ namespace UnityEngine
             }
         }
         public bool IsSleeping() { return !isKinematic && velocity.sqrMagnitude < 1e-6f; }
+    }
+
+    /// <summary>A spring from the body's anchor to the connected body's anchor (or, with no
+    /// connected body, to the point in the world where the anchor was when the joint first ran).</summary>
+    [RequireComponent(typeof(Rigidbody))]
+    public class SpringJoint : Component
+    {
+        public Rigidbody connectedBody;
+        public Vector3 anchor = Vector3.zero;
+        public Vector3 connectedAnchor;
+        public float spring = 10f;
+        public float damper = 0.2f;
+        [NonSerialized] bool m_Anchored;
+
+        /// <summary>Backward Euler on the body's velocity, so stiff springs on light bodies stay
+        /// stable: v' = (m v + dt k (target - p) - dt c v_rel) / (m + dt c + dt^2 k).</summary>
+        internal void Apply(float dt)
+        {
+            Rigidbody body = GetComponent<Rigidbody>();
+            if (body == null || body.isKinematic) return;
+            Vector3 p = transform.TransformPoint(anchor);
+            if (!m_Anchored && connectedBody == null) { connectedAnchor = p; m_Anchored = true; }
+            Vector3 target = connectedBody != null ? connectedBody.transform.TransformPoint(connectedAnchor) : connectedAnchor;
+            Vector3 other = connectedBody != null ? connectedBody.velocity : Vector3.zero;
+            float m = body.mass;
+            body.velocity = (body.velocity * m + (target - p) * (dt * spring) + other * (dt * damper)) / (m + dt * damper + dt * dt * spring);
+        }
     }
 
     public static class Physics
@@ -192,8 +222,11 @@ namespace UnityEngine
         }
 
         /// <summary>One physics step: bodies move, then enter/exit messages for meeting bounds.</summary>
+        internal static void Reset() { s_Touching.Clear(); }
+
         internal static void Simulate(float dt)
         {
+            foreach (SpringJoint j in Object.FindObjectsOfType<SpringJoint>()) j.Apply(dt);
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (rb.m_MoveTo.HasValue) { rb.transform.position = rb.m_MoveTo.Value; rb.m_MoveTo = null; }
@@ -211,6 +244,7 @@ namespace UnityEngine
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || (ra != null && ra == rb)) continue;
+                    if ((ra != null && !ra.detectCollisions) || (rb != null && !rb.detectCollisions)) continue;
                     if (a.bounds.Intersects(b.bounds)) now.Add(a.m_InstanceID < b.m_InstanceID ? (a, b) : (b, a));
                 }
             foreach (var pair in now)

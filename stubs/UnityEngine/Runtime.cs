@@ -187,6 +187,7 @@ namespace UnityEngine
         public static int graphicsShaderLevel { get { return 30; } }
         public static int maxTextureSize { get { return 4096; } }
         public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
+        public static bool supports3DTextures { get { return false; } }
         public static int supportedRenderTargetCount { get { return 1; } }
         public static bool supportsAccelerometer { get { return true; } }
         public static bool supportsGyroscope { get { return true; } }
