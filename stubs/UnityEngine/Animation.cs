@@ -1,7 +1,7 @@
 // Stand-in for Unity's animation: Animator keeps its parameters and current state (set by Play,
-// with normalised time running on the engine's clock); Animation plays its clip for the clip's
-// length (or until stopped when looping) and keeps a state per clip. No controller assets are
-// here, so no transitions run.
+// with normalised time running on the engine's clock); Animation plays its default clip for the
+// clip's length (at its state's speed; on enable when playAutomatically) and keeps a state per
+// clip. No controller assets are here, so no transitions run.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,13 +77,10 @@ namespace UnityEngine
         }
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
-    /// <summary>A clip with a length and wrap mode only (the animation files are not here).</summary>
+    /// <summary>A clip with a length only (the animation files are not here).</summary>
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public WrapMode wrapMode;
     }
 
     public class AnimationState
@@ -96,7 +93,6 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         public bool playAutomatically = true;
-        public WrapMode wrapMode;
         readonly Dictionary<AnimationClip, AnimationState> m_States = new Dictionary<AnimationClip, AnimationState>();
         [NonSerialized] AnimationState m_Playing;
         [NonSerialized] float m_StartedAt;
@@ -107,19 +103,10 @@ namespace UnityEngine
             if (!m_States.TryGetValue(c, out s)) m_States[c] = s = new AnimationState { m_Clip = c };
             return s;
         }
-        WrapMode Wrap(AnimationState s) { return s.m_Clip.wrapMode != WrapMode.Default ? s.m_Clip.wrapMode : wrapMode; }
-
-        /// <summary>Until the clip's length has played at its state's speed; looping and
-        /// ping-pong clips play until stopped.</summary>
+        /// <summary>Until the clip's length has played at its state's speed.</summary>
         public bool isPlaying
         {
-            get
-            {
-                if (m_Playing == null || !m_Playing.m_Clip) return false;
-                WrapMode w = Wrap(m_Playing);
-                if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) return true;
-                return (Time.time - m_StartedAt) * Mathf.Abs(m_Playing.speed) < m_Playing.m_Clip.length;
-            }
+            get { return m_Playing != null && m_Playing.m_Clip && (Time.time - m_StartedAt) * Mathf.Abs(m_Playing.speed) < m_Playing.m_Clip.length; }
         }
         /// <summary>Plays the default clip from its start; false when there is none.</summary>
         public bool Play()

@@ -10,38 +10,23 @@ namespace UnityEngine
     {
         public float time, value, inTangent, outTangent;
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
     }
 
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] m_Keys;
+        Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys) { m_Keys = Sorted(keys ?? new Keyframe[0]); }
 
         public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } set { m_Keys = Sorted(value); } }
         public int length { get { return m_Keys.Length; } }
-        public Keyframe this[int i] { get { return m_Keys[i]; } }
 
         static Keyframe[] Sorted(Keyframe[] k)
         {
             var l = new List<Keyframe>(k);
             l.Sort((a, b) => a.time.CompareTo(b.time));
             return l.ToArray();
-        }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            var l = new List<Keyframe>(m_Keys);
-            if (l.Exists(k => k.time == key.time)) return -1;
-            l.Add(key);
-            m_Keys = Sorted(l.ToArray());
-            return Array.IndexOf(m_Keys, key);
         }
 
         public int MoveKey(int index, Keyframe key)

@@ -21,7 +21,7 @@ namespace UnityEngine
         static float s_FixedAccumulator;
 
         /// <summary>Unscaled length of one frame in seconds.</summary>
-        public static float frameTime = 1f / 30f;
+        internal const float frameTime = 1f / 30f;
         /// <summary>Builds the named level (scenes are not written: the host stands in for them).</summary>
         public static Action<string> sceneLoader;
         /// <summary>Exceptions thrown by the game's callbacks (Unity logs them and goes on).</summary>
@@ -270,7 +270,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- the frame
 
-        public static void Step()
+        static void Step()
         {
             Time.Advance(frameTime);
             Input.BeginFrame();
@@ -370,7 +370,6 @@ namespace UnityEngine
         {
             object w = co.m_Wait;
             if (w is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
-            if (w is WaitForFixedUpdate) return phase == Phase.Fixed;
             if (phase != Phase.Update) return false;
             if (w is WaitForSeconds) return Time.time >= co.m_WaitUntil;
             if (w is Coroutine other) return other.m_Done;
@@ -397,10 +396,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
             s_Invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Exists(i => i.target == (object)target && (method == null || i.method == method));
         }
         static void RunInvokes()
         {
@@ -458,7 +453,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction, IYieldWait
     {
@@ -466,8 +460,6 @@ namespace UnityEngine
         internal bool m_Additive, m_Done;
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         bool IYieldWait.keepWaiting { get { return !m_Done; } }
     }
 }

@@ -15,11 +15,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public class Gyroscope
@@ -32,7 +29,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_PendingDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_PendingUp = new HashSet<KeyCode>();
         static readonly List<Touch> s_Touches = new List<Touch>();
@@ -47,7 +43,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetMouseButton(int button) { return s_Held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_Down.Contains(KeyCode.Mouse0 + button); }
 
@@ -58,11 +53,15 @@ namespace UnityEngine
         public static void Touch(Vector2 position) { s_TouchPosition = position; s_PendingTouch = true; Press(KeyCode.Mouse0); }
         public static void ReleaseTouch() { s_PendingRelease = true; Release(KeyCode.Mouse0); }
 
+        /// <summary>Pending presses go down; pending releases go up, except of what went down this
+        /// same frame, which is released on the next (so a press and release between two frames
+        /// is seen held for one frame).</summary>
         internal static void BeginFrame()
         {
             foreach (KeyCode k in s_PendingDown) { if (s_Held.Add(k)) s_Down.Add(k); }
-            foreach (KeyCode k in s_PendingUp) { if (s_Held.Remove(k)) s_Up.Add(k); }
-            s_PendingDown.Clear(); s_PendingUp.Clear();
+            s_PendingDown.Clear();
+            foreach (KeyCode k in new List<KeyCode>(s_PendingUp))
+                if (!s_Down.Contains(k)) { s_Held.Remove(k); s_PendingUp.Remove(k); }
             for (int i = s_Touches.Count - 1; i >= 0; i--)
             {
                 Touch t = s_Touches[i];
@@ -70,13 +69,14 @@ namespace UnityEngine
                 t.phase = TouchPhase.Stationary;
                 s_Touches[i] = t;
             }
-            if (s_PendingTouch) s_Touches.Add(new Touch { fingerId = s_Touches.Count, position = s_TouchPosition, phase = TouchPhase.Began, tapCount = 1 });
-            else if (s_PendingRelease && s_Touches.Count > 0)
+            if (s_PendingTouch) s_Touches.Add(new Touch { position = s_TouchPosition, phase = TouchPhase.Began });
+            else if (s_PendingRelease)
             {
-                Touch t = s_Touches[s_Touches.Count - 1]; t.phase = TouchPhase.Ended; s_Touches[s_Touches.Count - 1] = t;
+                if (s_Touches.Count > 0) { Touch t = s_Touches[s_Touches.Count - 1]; t.phase = TouchPhase.Ended; s_Touches[s_Touches.Count - 1] = t; }
+                s_PendingRelease = false;
             }
-            s_PendingTouch = s_PendingRelease = false;
+            s_PendingTouch = false;
         }
-        internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
+        internal static void EndFrame() { s_Down.Clear(); }
     }
 }

@@ -22,20 +22,17 @@ namespace UnityEngine
         public override int GetHashCode() { return m_Id; }
     }
 
-    public struct NetworkMessageInfo
-    {
-        public double timestamp { get; set; }
-        public NetworkPlayer sender { get; set; }
-        public NetworkView networkView { get; set; }
-    }
+    /// <summary>What comes with a serialised state; nothing is connected, so it carries nothing.</summary>
+    public struct NetworkMessageInfo { }
 
     public static class Network
     {
         public static bool isServer { get { return false; } }
         public static bool isClient { get { return false; } }
         public static float sendRate { get; set; } = 15f;
-        public static int levelPrefix { get; private set; }
-        public static void SetLevelPrefix(int prefix) { levelPrefix = prefix; }
+        static int s_LevelPrefix;
+        /// <summary>Kept; it would prefix the network ids of the next level's objects.</summary>
+        public static void SetLevelPrefix(int prefix) { s_LevelPrefix = prefix; }
     }
 
     public class NetworkView : Behaviour
@@ -44,7 +41,6 @@ namespace UnityEngine
         public NetworkViewID viewID = new NetworkViewID { m_Id = ++s_NextId };
         public int group;
         public bool isMine { get { return viewID.isMine; } }
-        public Component observed;
         /// <summary>RPCs asked for; nothing is connected to receive them.</summary>
         public readonly List<string> sentRPCs = new List<string>();
         public void RPC(string name, RPCMode mode, params object[] args) { sentRPCs.Add(name); }
@@ -59,15 +55,12 @@ namespace UnityEngine
         public BitStream() { m_Values = new List<object>(); }
         public BitStream(BitStream written) { m_Values = written.m_Values; isReading = true; }
         public bool isReading { get; private set; }
-        public bool isWriting { get { return !isReading; } }
         void Serialize<T>(ref T value)
         {
             if (isReading) value = (T)m_Values[m_Read++];
             else m_Values.Add(value);
         }
         public void Serialize(ref float value) { Serialize<float>(ref value); }
-        public void Serialize(ref int value) { Serialize<int>(ref value); }
-        public void Serialize(ref bool value) { Serialize<bool>(ref value); }
         public void Serialize(ref Vector3 value) { Serialize<Vector3>(ref value); }
         public void Serialize(ref Quaternion value) { Serialize<Quaternion>(ref value); }
     }

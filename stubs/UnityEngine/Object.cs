@@ -1,10 +1,11 @@
-// Stand-in for UnityEngine.Object: names, instance ids, Unity's null semantics for destroyed
-// objects, Destroy, DontDestroyOnLoad, Instantiate (copying an object tree and its components'
-// serialised fields, re-pointing references inside the copy) and the FindObjectOfType lookups.
+// Stand-in for UnityEngine.Object: names, Unity's null semantics for destroyed objects, Destroy,
+// DontDestroyOnLoad, Instantiate (copying an object tree and the fields of its components that
+// Unity serialises, re-pointing references inside the copy) and the FindObjectOfType lookups.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -16,8 +17,6 @@ namespace UnityEngine
         string m_Name = "";
 
         public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_InstanceID; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
         public static bool operator ==(Object a, Object b)
@@ -39,7 +38,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -69,8 +67,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
-        public static Object Instantiate(Object original) { return Clone(original, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, position, rotation); }
 
         static Object Clone(Object original, Vector3? position, Quaternion? rotation)
@@ -100,14 +96,14 @@ namespace UnityEngine
             go.transform.localScale = src.transform.localScale;
             foreach (Component c in src.m_Components)
             {
-                if (c is Transform) continue;
+                if (c is Transform || c.m_Destroyed) continue;
                 Component n = (Component)Activator.CreateInstance(c.GetType(), true);
                 if (c is Behaviour b) ((Behaviour)n).m_Enabled = b.m_Enabled;
                 go.AttachComponent(n);
                 map[c] = n;
             }
             foreach (Transform child in src.transform.m_Children.ToArray())
-                CopyTree(child.gameObject, map).transform.SetParentInternal(go.transform);
+                if (!child.m_Destroyed) CopyTree(child.gameObject, map).transform.SetParentInternal(go.transform);
             return go;
         }
 
@@ -121,9 +117,9 @@ namespace UnityEngine
 
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-        /// <summary>The fields Unity would serialise: public, not [NonSerialized]; the stand-ins' own
-        /// state counts too.</summary>
-        internal static FieldInfo[] SerializedFields(Type type)
+        /// <summary>The fields Unity would serialise: public, not [NonSerialized], of a type Unity
+        /// serialises; the stand-ins' own state counts too. Other fields keep the copy's own value.</summary>
+        static FieldInfo[] SerializedFields(Type type)
         {
             FieldInfo[] fields;
             if (s_Fields.TryGetValue(type, out fields)) return fields;
@@ -133,9 +129,8 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    bool ours = t.Assembly == typeof(Object).Assembly;
-                    if (f.IsPublic || ours) list.Add(f);
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !Serializable(f.FieldType)) continue;
+                    if (f.IsPublic || t.Assembly == typeof(Object).Assembly) list.Add(f);
                 }
             }
             fields = list.ToArray();
@@ -143,41 +138,67 @@ namespace UnityEngine
             return fields;
         }
 
+        /// <summary>Primitives, enums, strings, object references, the engine's own types,
+        /// [Serializable] types, and one-dimensional arrays and lists of those.</summary>
+        static bool Serializable(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t == typeof(object)) return false;
+            Type e = Element(t);
+            if (e != null) return t.IsArray && t.GetArrayRank() != 1 ? false : Element(e) == null && Serializable(e);
+            if (t.IsGenericType) return false;
+            return t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(SerializableAttribute), false);
+        }
+        static Type Element(Type t)
+        {
+            if (t.IsArray) return t.GetElementType();
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return t.GetGenericArguments()[0];
+            return null;
+        }
+
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in SerializedFields(src.GetType()))
-                f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+                f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, 0));
         }
 
-        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        /// <summary>A copy as Unity's serialiser makes it: references into the copied tree are
+        /// re-pointed, others kept; arrays, lists and [Serializable] objects are copied, and where
+        /// they (or a string) are null the copy gets an empty one, down to Unity's depth limit.</summary>
+        static object CopyValue(object v, Type type, Dictionary<Object, Object> map, int depth)
         {
-            if (v == null) return null;
-            if (v is Object o) { Object c; return map.TryGetValue(o, out c) ? c : o; }
-            Type t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || depth > 8) return v;
-            if (v is Array a)
+            if (typeof(Object).IsAssignableFrom(type))
             {
-                Array n = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) n.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
+                Object o = v as Object, c;
+                return o != null && map.TryGetValue(o, out c) ? c : v;
+            }
+            if (type.IsPrimitive || type.IsEnum) return v;
+            if (type == typeof(string)) return v ?? "";
+            if (depth > 7) return v;
+            Type e = Element(type);
+            if (type.IsArray)
+            {
+                var a = (Array)v;
+                Array n = Array.CreateInstance(e, a != null ? a.Length : 0);
+                for (int i = 0; i < n.Length; i++) n.SetValue(CopyValue(a.GetValue(i), e, map, depth + 1), i);
                 return n;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (e != null)
             {
-                var n = (IList)Activator.CreateInstance(t);
-                foreach (object e in (IList)v) n.Add(CopyValue(e, map, depth + 1));
+                var n = (IList)Activator.CreateInstance(type);
+                if (v != null) foreach (object x in (IList)v) n.Add(CopyValue(x, e, map, depth + 1));
                 return n;
             }
-            if (t.IsValueType) return v;
-            if (t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null)
-            {
-                object n = Activator.CreateInstance(t);
-                foreach (FieldInfo f in SerializedFields(t)) f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
-                return n;
-            }
-            return v;
+            if (type.IsValueType && type.Assembly == typeof(Object).Assembly) return v;
+            ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            object copy;
+            if (type.IsValueType) copy = v ?? Activator.CreateInstance(type);
+            else if (ctor != null) copy = ctor.Invoke(null);
+            else if (v == null) return null;
+            else copy = RuntimeHelpers.GetUninitializedObject(type);
+            object from = v ?? copy;
+            foreach (FieldInfo f in SerializedFields(type)) f.SetValue(copy, CopyValue(f.GetValue(from), f.FieldType, map, depth + 1));
+            return copy;
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         static readonly List<string> s_Layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask m) { return m.m_Mask; }
         public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
         /// <summary>Layers are named on first use (the project's tag manager is not here).</summary>
@@ -24,7 +23,6 @@ namespace UnityEngine
             s_Layers.Add(name);
             return s_Layers.Count - 1;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Layers.Count ? s_Layers[layer] : ""; }
     }
 
     public struct RaycastHit
@@ -33,29 +31,17 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
-    public struct ContactPoint
-    {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-    }
-
+    /// <summary>What OnCollisionEnter gets: the other collider.</summary>
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
     }
 
     public class Collider : Component
     {
-        public bool m_Enabled = true;
+        bool m_Enabled = true;
         public bool isTrigger;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
@@ -74,7 +60,7 @@ namespace UnityEngine
             }
         }
 
-        public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        internal bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = new RaycastHit();
             Vector3 scale = transform.lossyScale;
@@ -110,9 +96,6 @@ namespace UnityEngine
         internal override Bounds LocalBox { get { return new Bounds(center, Vector3.one * radius * 2f); } }
     }
 
-    public class MeshCollider : Collider { }
-
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public class Rigidbody : Component
     {
@@ -127,23 +110,13 @@ namespace UnityEngine
         internal Vector3? m_MoveTo;
         internal Quaternion? m_RotateTo;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void MovePosition(Vector3 p) { m_MoveTo = p; }
         public void MoveRotation(Quaternion r) { m_RotateTo = r; }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode)
+        /// <summary>A force over one physics step: the velocity changes by force / mass * fixedDeltaTime.</summary>
+        public void AddForce(Vector3 force)
         {
-            if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
+            if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime;
         }
-        public bool IsSleeping() { return !isKinematic && velocity.sqrMagnitude < 1e-6f; }
     }
 
     /// <summary>A spring from the body's anchor to the connected body's anchor (or, with no
@@ -176,7 +149,6 @@ namespace UnityEngine
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-        public const int DefaultRaycastLayers = -5;
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
         static IEnumerable<Collider> Colliders()
@@ -185,10 +157,6 @@ namespace UnityEngine
                 if (c.enabled) yield return c;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit h; return Raycast(new Ray(origin, direction), out h, float.PositiveInfinity, DefaultRaycastLayers);
-        }
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
         {
             RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask);
@@ -263,15 +231,14 @@ namespace UnityEngine
                 Notify(a, m, b);
                 Notify(b, m, a);
             }
-            else if (enter)
+            else if (enter && (Dynamic(a) || Dynamic(b)))
             {
-                Vector3 rel = (a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero)
-                            - (b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero);
-                Vector3 p = (a.bounds.center + b.bounds.center) * 0.5f;
-                Notify(a, "OnCollisionEnter", new Collision { collider = b, relativeVelocity = rel, contacts = new[] { new ContactPoint { point = p } } });
-                Notify(b, "OnCollisionEnter", new Collision { collider = a, relativeVelocity = -rel, contacts = new[] { new ContactPoint { point = p } } });
+                Notify(a, "OnCollisionEnter", new Collision { collider = b });
+                Notify(b, "OnCollisionEnter", new Collision { collider = a });
             }
         }
+        /// <summary>Solid colliders report collisions only when one of them moves by physics.</summary>
+        static bool Dynamic(Collider c) { Rigidbody rb = c.attachedRigidbody; return rb != null && !rb.isKinematic; }
 
         /// <summary>The collider's object gets the message, and the rigidbody's object when that is another.</summary>
         static void Notify(Collider self, string message, object arg)

@@ -67,43 +67,36 @@ namespace UnityEngine
             object v;
             return property == "_Color" ? m_Color : m_Properties.TryGetValue(property, out v) ? (Color)v : Color.clear;
         }
-        public void SetFloat(string property, float f) { m_Properties[property] = f; }
-        public float GetFloat(string property) { object v; return m_Properties.TryGetValue(property, out v) ? (float)v : 0f; }
-        public void SetTexture(string property, Texture t) { if (property == "_MainTex") m_MainTexture = t; else m_Properties[property] = t; }
         public void SetTextureScale(string property, Vector2 scale) { m_Properties[property + "_Scale"] = scale; }
     }
 
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         public int width { get; protected set; }
         public int height { get; protected set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>An image in memory: size and pixels kept, nothing drawn.</summary>
     public class Texture2D : Texture
     {
         Color[] m_Pixels;
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+        public Texture2D(int width, int height) { Resize(width, height); }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); }
 
         void Resize(int w, int h) { width = Math.Max(0, w); height = Math.Max(0, h); m_Pixels = new Color[width * height]; }
+        /// <summary>Coordinates outside the image repeat it (Unity's default wrap mode).</summary>
         Color Texel(int x, int y)
         {
-            if (wrapMode == TextureWrapMode.Repeat)
-            {
-                x %= width; if (x < 0) x += width;
-                y %= height; if (y < 0) y += height;
-            }
-            return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+            x %= width; if (x < 0) x += width;
+            y %= height; if (y < 0) y += height;
+            return m_Pixels[y * width + x];
         }
         void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
 
         /// <summary>The colour at normalised coordinates (u, v), interpolated between the four
-        /// nearest texels; outside 0..1 it repeats or clamps by wrapMode.</summary>
+        /// nearest texels.</summary>
         public Color GetPixelBilinear(float u, float v)
         {
             if (width == 0 || height == 0) return Color.clear;

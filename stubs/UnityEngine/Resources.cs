@@ -9,16 +9,13 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public TextAsset() { }
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; internal set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+        internal TextAsset(string text) { this.text = text; }
+        public string text { get; private set; }
         public override string ToString() { return text; }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

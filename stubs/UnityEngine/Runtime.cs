@@ -52,16 +52,13 @@ namespace UnityEngine
             Application.RaiseLog(text, stack, type);
         }
         public static void Log(object message) { Write(message, LogType.Log, ""); }
-        public static void Log(object message, Object context) { Write(message, LogType.Log, ""); }
         public static void LogWarning(object message) { Write(message, LogType.Warning, ""); }
-        public static void LogWarning(object message, Object context) { Write(message, LogType.Warning, ""); }
         public static void LogError(object message) { Write(message, LogType.Error, ""); }
         public static void LogError(object message, Object context) { Write(message, LogType.Error, ""); }
         public static void LogException(Exception e) { Write(e.GetType().Name + ": " + e.Message, LogType.Exception, e.StackTrace ?? ""); }
-        public static void LogException(Exception e, Object context) { LogException(e); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
+        /// <summary>Nothing is drawn.</summary>
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        /// <summary>Pauses the editor; there is none here.</summary>
         public static void Break() { }
     }
 
@@ -85,16 +82,11 @@ namespace UnityEngine
             get { Directory.CreateDirectory(s_PersistentDataPath); return s_PersistentDataPath; }
             set { s_PersistentDataPath = value; PlayerPrefs.Reload(); }
         }
-        public static string dataPath { get; set; } = "data";
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
         public static bool isWebPlayer { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version { get; set; } = "1.0";
-        public static bool isPlaying { get { return true; } }
-        public static int loadedLevel { get; private set; }
+        internal static int loadedLevel { get; private set; }
         public static string loadedLevelName { get; private set; } = "";
         public static bool isLoadingLevel { get; private set; }
         /// <summary>Every URL the game asked to open (nothing is opened).</summary>
@@ -111,7 +103,6 @@ namespace UnityEngine
         }
 
         public static void LoadLevel(string name) { Request(name, false); }
-        public static void LoadLevel(int index) { Request(LevelName(index), false); }
         public static AsyncOperation LoadLevelAsync(string name) { return Request(name, false); }
         public static AsyncOperation LoadLevelAsync(int index) { return Request(LevelName(index), false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Request(name, true); }
@@ -151,11 +142,7 @@ namespace UnityEngine
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static int GetInt(string key, int defaultValue = 0) { int i; return int.TryParse(GetString(key, null), out i) ? i : defaultValue; }
-        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
-        public static void Save() { File.WriteAllText(FilePath, Newtonsoft.Json.JsonConvert.SerializeObject(Values)); }
+        static void Save() { File.WriteAllText(FilePath, Newtonsoft.Json.JsonConvert.SerializeObject(Values)); }
     }
 
     public static class Screen
@@ -164,7 +151,6 @@ namespace UnityEngine
         public static int height { get; set; } = 720;
         public static bool lockCursor { get; set; }
         public static bool showCursor { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public enum DeviceType { Unknown, Handheld, Console, Desktop }

@@ -10,11 +10,11 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IYieldWait, IDisposable
+    public class WWW : IYieldWait
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         /// <summary>How long (real time) one poll of isDone may wait for the answer.</summary>
-        public static TimeSpan pollWait = TimeSpan.FromSeconds(10);
+        internal static TimeSpan pollWait = TimeSpan.FromSeconds(10);
         readonly Task m_Task;
         byte[] m_Bytes = new byte[0];
         string m_Error;
@@ -22,10 +22,8 @@ namespace UnityEngine
         Texture2D m_Texture;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (postData != null) req.Content = new ByteArrayContent(postData);
             if (headers != null)
@@ -54,12 +52,10 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return m_Task.Wait(pollWait); } }
         bool IYieldWait.keepWaiting { get { return !isDone; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return isDone ? m_Error : null; } }
-        public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
+        byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Dictionary<string, string> responseHeaders { get { return isDone ? m_Headers : new Dictionary<string, string>(); } }
         /// <summary>The image bytes as a texture (a blank one where they are not this stand-in's).</summary>
@@ -71,24 +67,18 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-        public void Dispose() { }
     }
 
+    /// <summary>Form fields url-encoded into the body (binary data as base64), as the game
+    /// hands them on whole.</summary>
     public class WWWForm
     {
         readonly List<byte> m_Data = new List<byte>();
-        public Dictionary<string, string> headers { get; } = new Dictionary<string, string>();
         public byte[] data { get { return m_Data.ToArray(); } }
-        public void AddField(string field, string value)
+        public void AddBinaryData(string fieldName, byte[] contents)
         {
             if (m_Data.Count > 0) m_Data.Add((byte)'&');
-            m_Data.AddRange(Encoding.UTF8.GetBytes(Uri.EscapeDataString(field) + "=" + Uri.EscapeDataString(value)));
-            headers["Content-Type"] = "application/x-www-form-urlencoded";
-        }
-        public void AddField(string field, int value) { AddField(field, value.ToString()); }
-        public void AddBinaryData(string field, byte[] contents)
-        {
-            AddField(field, Convert.ToBase64String(contents));
+            m_Data.AddRange(Encoding.UTF8.GetBytes(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(Convert.ToBase64String(contents))));
         }
     }
 }
