@@ -1,7 +1,7 @@
 // Stand-in for the Unity player loop (not a Unity API): the scene's objects, the message calls
-// (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, ...),
-// coroutines, Invoke timers, end-of-frame destruction and level loads. The host runs frames
-// through RunFrames/RunSeconds.
+// (Awake, OnEnable, Start, FixedUpdate, Update, OnAnimatorMove, LateUpdate, OnWillRenderObject,
+// OnDisable, OnDestroy, OnLevelWasLoaded), coroutines, Invoke timers, end-of-frame destruction and
+// level loads. The host runs frames through RunFrames/RunSeconds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +41,7 @@ namespace UnityEngine
             s_FixedAccumulator = 0;
             Time.Reset();
             Physics.Reset();
+            Input.Reset();
         }
 
         internal static IEnumerable<GameObject> SceneObjects() { return s_Scene.ToArray(); }
@@ -364,17 +365,21 @@ namespace UnityEngine
             }
             co.m_Done = true;
             s_Coroutines.Remove(co);
+            // Coroutines that yielded this one go on at once, as in Unity.
+            foreach (Coroutine waiting in s_Coroutines.ToArray())
+                if (waiting.m_Wait == co && !waiting.m_Done && waiting.m_Owner && waiting.m_Owner.gameObject.activeInHierarchy) Advance(waiting);
         }
 
+        /// <summary>Every wait but the end of the frame lasts at least until the next frame.</summary>
         static bool Ready(Coroutine co, Phase phase)
         {
             object w = co.m_Wait;
             if (w is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
-            if (phase != Phase.Update) return false;
+            if (phase != Phase.Update || Time.frameCount <= co.m_YieldFrame) return false;
             if (w is WaitForSeconds) return Time.time >= co.m_WaitUntil;
             if (w is Coroutine other) return other.m_Done;
             if (w is IYieldWait y) return !y.keepWaiting;
-            return Time.frameCount > co.m_YieldFrame;
+            return true;
         }
 
         static void RunCoroutines(Phase phase)
@@ -420,7 +425,7 @@ namespace UnityEngine
                 if (!op.m_Additive)
                     foreach (GameObject go in s_Scene.ToArray())
                         if (!go.m_Destroyed && go.transform.parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
-                Application.SetLoadedLevel(op.m_Level);
+                Application.LevelLoaded(op.m_Level, op.m_Additive, s_PendingLoads.Count > 0);
                 if (sceneLoader != null)
                 {
                     try { sceneLoader(op.m_Level); }

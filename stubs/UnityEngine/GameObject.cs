@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.GameObject: components, activation (Awake/OnEnable/OnDisable as Unity
-// runs them), tags, layers, Find, SendMessage/BroadcastMessage and the Unity 4 shortcuts.
+// Stand-in for UnityEngine.GameObject: components (one of each built-in kind that Unity allows
+// once), activation (Awake/OnEnable/OnDisable as Unity runs them), tags, layers, Find,
+// SendMessage and the Unity 4 shortcuts.
 using System;
 using System.Collections.Generic;
 

@@ -78,5 +78,10 @@ namespace UnityEngine
             s_PendingTouch = false;
         }
         internal static void EndFrame() { s_Down.Clear(); }
+        internal static void Reset()
+        {
+            s_Held.Clear(); s_Down.Clear(); s_PendingDown.Clear(); s_PendingUp.Clear(); s_Touches.Clear();
+            s_PendingTouch = s_PendingRelease = false;
+        }
     }
 }

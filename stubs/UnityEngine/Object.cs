@@ -107,10 +107,20 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>An asset (material, texture, ...): through its copy constructor where it has
+        /// one, else a new one with its serialised fields copied.</summary>
         static Object CloneAsset(Object original)
         {
-            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, copy, new Dictionary<Object, Object>());
+            Type t = original.GetType();
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            ConstructorInfo copier = t.GetConstructor(any, null, new[] { t }, null);
+            Object copy;
+            if (copier != null) copy = (Object)copier.Invoke(new object[] { original });
+            else
+            {
+                copy = (Object)(t.GetConstructor(any, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t));
+                CopyFields(original, copy, new Dictionary<Object, Object>());
+            }
             copy.name = original.name + "(Clone)";
             return copy;
         }

@@ -1,8 +1,8 @@
 // Stand-in for Unity's physics: colliders are boxes (oriented with their transform for raycasts,
-// their world bounds for overlaps); Physics.Raycast/RaycastAll test them; trigger and collision
-// messages are sent when bounds meet and part; Rigidbody moves by its velocity (and gravity when
-// not kinematic) and takes MovePosition/MoveRotation; a SpringJoint pulls its body toward its
-// anchor. No collision response.
+// their world bounds for overlaps); Physics.Raycast/RaycastAll test them; OnTriggerEnter/Exit are
+// sent when bounds meet and part, OnCollisionEnter when solid bounds meet and one body moves by
+// physics; Rigidbody moves by its velocity (and gravity when not kinematic) and takes
+// MovePosition/MoveRotation; a SpringJoint pulls its body toward its anchor. No collision response.
 using System;
 using System.Collections.Generic;
 

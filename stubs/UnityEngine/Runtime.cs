@@ -1,6 +1,6 @@
 // Stand-in for Unity's runtime statics: Time (the engine's simulated clock), Debug (to the
 // console), Application (levels, persistentDataPath, platform, log callback), PlayerPrefs (kept in
-// a file under persistentDataPath), Screen, SystemInfo and Input (fed by the host's commands).
+// a file under persistentDataPath), Screen and SystemInfo (set by the host).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -114,11 +114,15 @@ namespace UnityEngine
             Engine.RequestLoad(op);
             return op;
         }
-        internal static void SetLoadedLevel(string name)
+        /// <summary>An additive load leaves loadedLevel as it was, as in Unity.</summary>
+        internal static void LevelLoaded(string name, bool additive, bool morePending)
         {
-            loadedLevelName = name;
-            loadedLevel = levels.IndexOf(name);
-            isLoadingLevel = false;
+            if (!additive)
+            {
+                loadedLevelName = name;
+                loadedLevel = levels.IndexOf(name);
+            }
+            isLoadingLevel = morePending;
         }
     }
 
