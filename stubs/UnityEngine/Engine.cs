@@ -1,7 +1,7 @@
 // Stand-in for the Unity player loop (not a Unity API): the scene's objects, the message calls
-// (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, ...),
-// coroutines, Invoke timers, end-of-frame destruction and level loads. The host runs frames
-// through RunFrames/RunSeconds.
+// (Awake, OnEnable, Start, FixedUpdate, Update, OnAnimatorMove, LateUpdate, OnWillRenderObject,
+// OnDisable, OnDestroy, OnLevelWasLoaded), coroutines, Invoke timers, end-of-frame destruction and
+// level loads. The host runs frames through RunFrames/RunSeconds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace UnityEngine
         static float s_FixedAccumulator;
 
         /// <summary>Unscaled length of one frame in seconds.</summary>
-        public static float frameTime = 1f / 30f;
+        internal const float frameTime = 1f / 30f;
         /// <summary>Builds the named level (scenes are not written: the host stands in for them).</summary>
         public static Action<string> sceneLoader;
         /// <summary>Exceptions thrown by the game's callbacks (Unity logs them and goes on).</summary>
@@ -40,6 +40,8 @@ namespace UnityEngine
             s_TimedDestroy.Clear(); s_PendingLoads.Clear(); exceptions.Clear();
             s_FixedAccumulator = 0;
             Time.Reset();
+            Physics.Reset();
+            Input.Reset();
         }
 
         internal static IEnumerable<GameObject> SceneObjects() { return s_Scene.ToArray(); }
@@ -61,7 +63,9 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is Behaviour b && c.gameObject.activeInHierarchy) Activate(b);
+            if (!c.gameObject.activeInHierarchy) return;
+            if (c is Behaviour b) Activate(b);
+            else c.OnEngineEnable();
         }
 
         static void Activate(Behaviour b)
@@ -76,6 +80,7 @@ namespace UnityEngine
             {
                 b.m_OnEnableCalled = true;
                 Message(b, "OnEnable");
+                if (b.m_OnEnableCalled) b.OnEngineEnable();
             }
         }
         static void Deactivate(Behaviour b)
@@ -84,6 +89,7 @@ namespace UnityEngine
             {
                 b.m_OnEnableCalled = false;
                 Message(b, "OnDisable");
+                b.OnEngineDisable();
             }
         }
 
@@ -91,17 +97,24 @@ namespace UnityEngine
         {
             if (!go.activeInHierarchy) return;
             foreach (Component c in go.m_Components.ToArray())
-                if (c is Behaviour b && go.activeInHierarchy) Activate(b);
+            {
+                if (!go.activeInHierarchy) return;
+                if (c is Behaviour b) Activate(b);
+                else if (!c.m_Destroyed) c.OnEngineEnable();
+            }
             foreach (Transform child in go.transform.m_Children.ToArray()) ActivateTree(child.gameObject);
         }
         static void DeactivateTree(GameObject go)
         {
             foreach (Component c in go.m_Components.ToArray())
+            {
                 if (c is Behaviour b)
                 {
                     Deactivate(b);
                     if (b is MonoBehaviour mb) StopCoroutines(mb, co => true);
                 }
+                else c.OnEngineDisable();
+            }
             foreach (Transform child in go.transform.m_Children.ToArray())
                 if (child.gameObject.m_ActiveSelf) DeactivateTree(child.gameObject);
         }
@@ -146,6 +159,7 @@ namespace UnityEngine
                     if (b.m_Awoken) Message(b, "OnDestroy");
                     if (b is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb, null); }
                 }
+                else if (c.gameObject.activeInHierarchy) c.OnEngineDisable();
                 c.gameObject.m_Components.Remove(c);
                 c.m_Destroyed = true;
             }
@@ -240,9 +254,24 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The message to the enabled scripts of each active object that has an enabled
+        /// T: OnAnimatorMove after the animators run, OnWillRenderObject when an enabled camera
+        /// renders the frame.</summary>
+        static void SendToObjectsWith<T>(string name) where T : Component
+        {
+            foreach (GameObject go in s_Scene.ToArray())
+            {
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                T c = go.GetComponent<T>();
+                if (c == null || (c is Behaviour cb && !cb.m_Enabled) || (c is Renderer r && !r.enabled)) continue;
+                foreach (Component s in go.m_Components.ToArray())
+                    if (s is MonoBehaviour mb && mb.m_Enabled && !mb.m_Destroyed && go.activeInHierarchy) Message(mb, name);
+            }
+        }
+
         // ---------------------------------------------------------------- the frame
 
-        public static void Step()
+        static void Step()
         {
             Time.Advance(frameTime);
             Input.BeginFrame();
@@ -260,7 +289,9 @@ namespace UnityEngine
             Broadcast("Update", b => b.m_Started);
             RunCoroutines(Phase.Update);
             RunInvokes();
+            SendToObjectsWith<Animator>("OnAnimatorMove");
             Broadcast("LateUpdate", b => b.m_Started);
+            if (Array.Exists(Object.FindObjectsOfType<Camera>(), c => c.enabled)) SendToObjectsWith<Renderer>("OnWillRenderObject");
             RunCoroutines(Phase.EndOfFrame);
             for (int i = s_TimedDestroy.Count - 1; i >= 0; i--)
                 if (Time.time >= s_TimedDestroy[i].Key) { Destroy(s_TimedDestroy[i].Value, 0f); s_TimedDestroy.RemoveAt(i); }
@@ -334,18 +365,21 @@ namespace UnityEngine
             }
             co.m_Done = true;
             s_Coroutines.Remove(co);
+            // Coroutines that yielded this one go on at once, as in Unity.
+            foreach (Coroutine waiting in s_Coroutines.ToArray())
+                if (waiting.m_Wait == co && !waiting.m_Done && waiting.m_Owner && waiting.m_Owner.gameObject.activeInHierarchy) Advance(waiting);
         }
 
+        /// <summary>Every wait but the end of the frame lasts at least until the next frame.</summary>
         static bool Ready(Coroutine co, Phase phase)
         {
             object w = co.m_Wait;
             if (w is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
-            if (w is WaitForFixedUpdate) return phase == Phase.Fixed;
-            if (phase != Phase.Update) return false;
+            if (phase != Phase.Update || Time.frameCount <= co.m_YieldFrame) return false;
             if (w is WaitForSeconds) return Time.time >= co.m_WaitUntil;
             if (w is Coroutine other) return other.m_Done;
             if (w is IYieldWait y) return !y.keepWaiting;
-            return Time.frameCount > co.m_YieldFrame;
+            return true;
         }
 
         static void RunCoroutines(Phase phase)
@@ -367,10 +401,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
             s_Invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Exists(i => i.target == (object)target && (method == null || i.method == method));
         }
         static void RunInvokes()
         {
@@ -395,7 +425,7 @@ namespace UnityEngine
                 if (!op.m_Additive)
                     foreach (GameObject go in s_Scene.ToArray())
                         if (!go.m_Destroyed && go.transform.parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
-                Application.SetLoadedLevel(op.m_Level);
+                Application.LevelLoaded(op.m_Level, op.m_Additive, s_PendingLoads.Count > 0);
                 if (sceneLoader != null)
                 {
                     try { sceneLoader(op.m_Level); }
@@ -428,7 +458,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction, IYieldWait
     {
@@ -436,8 +465,6 @@ namespace UnityEngine
         internal bool m_Additive, m_Done;
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         bool IYieldWait.keepWaiting { get { return !m_Done; } }
     }
 }
