@@ -1,6 +1,6 @@
 // The host's typed commands, one a line: they build scenes and prefabs (new, set, add) as Unity's
-// scene files would, and play the game as the player and the inspector would (send, call, key,
-// touch, release, wait, show, quit). Each command prints what it did; an error names the command.
+// scene files would, include another command file of data/scenes, and play the game as the player
+// and the inspector would (send, call, key, touch, release, wait, show, quit). Each command prints what it did; an error names the command.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -68,6 +68,7 @@ public class Commands
                 case "wait": Wait(w); break;
                 case "show": Show(w); break;
                 case "quit": quit = true; Say("quit"); break;
+                case "include": Need(w, 2, "include FILE"); RunFile(Path.Combine(m_Host.settings.dataPath, "scenes", w[1]), m_PrefabRoot); break;
                 default: throw new CommandError("unknown command");
             }
         }
@@ -156,7 +157,10 @@ public class Commands
             if (next == null)
             {
                 next = new GameObject(name).transform;
-                next.SetParent(parent, false);
+                next.parent = parent;
+                next.localPosition = Vector3.zero;
+                next.localRotation = Quaternion.identity;
+                next.localScale = Vector3.one;
             }
             parent = next;
         }

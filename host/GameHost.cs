@@ -73,7 +73,7 @@ public class GameHost
             m_Out.WriteLine((type == LogType.Log ? "log: " : type.ToString().ToLowerInvariant() + ": ") + message);
         };
         Engine.sceneLoader = LoadScene;
-        Application.LoadLevel(1);
+        Application.LoadLevelAsync(1);
         Engine.RunFrames(1);
     }
 

@@ -21,7 +21,7 @@ namespace UnityEngine
         static float s_FixedAccumulator;
 
         /// <summary>Unscaled length of one frame in seconds.</summary>
-        internal const float frameTime = 1f / 30f;
+        public const float frameTime = 1f / 30f;
         /// <summary>Builds the named level (scenes are not written: the host stands in for them).</summary>
         public static Action<string> sceneLoader;
         /// <summary>Exceptions thrown by the game's callbacks (Unity logs them and goes on).</summary>
@@ -37,7 +37,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in s_Scene.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             s_Scene.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear();
-            s_TimedDestroy.Clear(); s_PendingLoads.Clear(); exceptions.Clear();
+            s_TimedDestroy.Clear(); s_PendingLoads.Clear(); exceptions.Clear(); s_Loading.Clear();
             s_FixedAccumulator = 0;
             Time.Reset();
             Physics.Reset();
@@ -46,10 +46,30 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> SceneObjects() { return s_Scene.ToArray(); }
 
+        // ---------------------------------------------------------------- scene and prefab files
+
+        static readonly Stack<List<GameObject>> s_Loading = new Stack<List<GameObject>>();
+
+        /// <summary>Objects made from now on wait outside the scene, as a scene file's objects do
+        /// while it is read: their fields can be set before Awake.</summary>
+        public static void BeginLoading() { s_Loading.Push(new List<GameObject>()); }
+        /// <summary>The objects made since BeginLoading.</summary>
+        public static IEnumerable<GameObject> LoadingObjects() { return s_Loading.Count > 0 ? s_Loading.Peek().ToArray() : new GameObject[0]; }
+        /// <summary>Puts the objects made since BeginLoading into the scene (Awake, OnEnable), or
+        /// keeps them out of it as assets (prefabs).</summary>
+        public static void EndLoading(bool intoScene)
+        {
+            List<GameObject> made = s_Loading.Pop();
+            if (!intoScene) return;
+            foreach (GameObject go in made)
+                if (!go.m_InScene && !go.m_Destroyed && (go.transform.parent == null || go.transform.parent.gameObject.m_InScene)) AddToScene(go);
+        }
+
         // ---------------------------------------------------------------- objects and activation
 
         internal static void AddToScene(GameObject go)
         {
+            if (s_Loading.Count > 0) { s_Loading.Peek().Add(go); return; }
             Mark(go);
             ActivateTree(go);
         }
@@ -353,7 +373,7 @@ namespace UnityEngine
                 IEnumerator top = co.m_Routines.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { LogException(e); more = false; co.m_Routines.Clear(); }
+                catch (Exception e) { LogException(e); co.m_Routines.Clear(); break; }
                 if (co.m_Done) return;
                 if (!more) { co.m_Routines.Pop(); continue; }
                 object y = top.Current;
