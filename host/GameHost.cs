@@ -71,6 +71,13 @@ public class GameHost
         {
             if (type == LogType.Log && !settings.verbose) return;
             m_Out.WriteLine((type == LogType.Log ? "log: " : type.ToString().ToLowerInvariant() + ": ") + message);
+            if (type == LogType.Exception && Engine.exceptions.Count > 0)
+            {
+                // Where in the game's code it was thrown.
+                string where = (Engine.exceptions[Engine.exceptions.Count - 1].StackTrace ?? "").Split('\n')
+                    .FirstOrDefault(l => l.Contains(" in ") && !l.Contains("/stubs/"));
+                if (where != null) m_Out.WriteLine("  " + where.Trim());
+            }
         };
         Engine.sceneLoader = LoadScene;
         Application.LoadLevelAsync(1);
@@ -141,10 +148,20 @@ public class GameHost
 
     /// <summary>A value of the given type: null, @PATH (an object, or its component of that type),
     /// data:FILE (a table or prefab from data/), numbers, true/false, enum names, "x,y,z" vectors,
-    /// "r,g,b,a" colours, or text.</summary>
+    /// "r,g,b,a" colours, "@PATH Component Method [arg]" handlers, or text.</summary>
     public object Parse(string s, Type type, Commands context)
     {
         if (s == "null") return null;
+        if (type == typeof(EventDelegate))
+        {
+            // "@PATH Component Method [arg]": a handler as the inspector sets one.
+            string[] w = s.Split(' ');
+            if (w.Length < 3 || !w[0].StartsWith("@")) throw new CommandError("a handler is @PATH Component Method [arg]");
+            var target = (MonoBehaviour)Parse(w[0], FindType(w[1], typeof(MonoBehaviour)) ?? typeof(MonoBehaviour), context);
+            var handler = new EventDelegate(target, w[2]);
+            if (w.Length > 3) handler.parameters[0] = new EventDelegate.Parameter(ParseLiteral(w[3]));
+            return handler;
+        }
         if (s.StartsWith("@"))
         {
             GameObject go = context.Find(s.Substring(1), false);

@@ -75,6 +75,7 @@ namespace UnityEngine
                 if (GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            InitSerializedFields(c);
             AttachComponent(c);
             Engine.ComponentAdded(c);
             return c;

@@ -166,6 +166,13 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>A new component or asset as Unity's serialiser leaves it: null strings, arrays,
+        /// lists and [Serializable] objects in its serialised fields become empty ones.</summary>
+        internal static void InitSerializedFields(Object o)
+        {
+            CopyFields(o, o, new Dictionary<Object, Object>());
+        }
+
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in SerializedFields(src.GetType()))

@@ -19,6 +19,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            InitSerializedFields(so);
             Engine.Call(so, "Awake", new object[0]);
             Engine.Call(so, "OnEnable", new object[0]);
             return so;

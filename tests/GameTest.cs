@@ -1,0 +1,46 @@
+// Tests run the game as the host does: the same scene files and data, a fresh save folder, and
+// frames on the engine's clock. The engine is one per process, so tests run one at a time.
+using System;
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly StringWriter output = new StringWriter();
+    protected readonly HostSettings settings;
+    protected GameHost host;
+
+    protected GameTest()
+    {
+        settings = new HostSettings
+        {
+            dataPath = HostSettings.FindDataPath(),
+            savePath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")),
+            serverUrl = "http://127.0.0.1:9",
+        };
+    }
+
+    /// <summary>Starts the game (a new player unless the save folder holds a profile).</summary>
+    protected void Boot()
+    {
+        host = new GameHost(settings, output);
+        host.Boot();
+        Engine.RunSeconds(1f);
+    }
+
+    /// <summary>Runs host commands, as a command file would.</summary>
+    protected void Run(params string[] commands)
+    {
+        foreach (string c in commands) host.commands.Execute(c);
+    }
+
+    protected static OBRIFEN.PlayerProfile Profile { get { return Singleton<MonsterProfileManager>.Instance.activeProfile; } }
+
+    public virtual void Dispose()
+    {
+        Engine.Reset();
+        if (Directory.Exists(settings.savePath)) Directory.Delete(settings.savePath, true);
+    }
+}
