@@ -22,6 +22,8 @@ public class Commands
     readonly TextWriter m_Out;
     /// <summary>While a scene or prefab file runs, paths are looked up among its own objects first.</summary>
     GameObject m_PrefabRoot;
+    /// <summary>The folder of the file being run: `include` paths are relative to it.</summary>
+    string m_Folder;
     public bool quit;
 
     public Commands(GameHost host, TextWriter output)
@@ -33,7 +35,9 @@ public class Commands
     public void RunFile(string file, GameObject prefabRoot = null)
     {
         GameObject outer = m_PrefabRoot;
+        string outerFolder = m_Folder;
         m_PrefabRoot = prefabRoot;
+        m_Folder = Path.GetDirectoryName(Path.GetFullPath(file));
         try
         {
             int n = 0;
@@ -44,7 +48,7 @@ public class Commands
                 catch (CommandError e) { throw new CommandError(Path.GetFileName(file) + ":" + n + ": " + e.Message); }
             }
         }
-        finally { m_PrefabRoot = outer; }
+        finally { m_PrefabRoot = outer; m_Folder = outerFolder; }
     }
 
     /// <summary>Runs one command line; a bad command throws CommandError naming it.</summary>
@@ -68,7 +72,7 @@ public class Commands
                 case "wait": Wait(w); break;
                 case "show": Show(w); break;
                 case "quit": quit = true; Say("quit"); break;
-                case "include": Need(w, 2, "include FILE"); RunFile(Path.Combine(m_Host.settings.dataPath, "scenes", w[1]), m_PrefabRoot); break;
+                case "include": Need(w, 2, "include FILE"); RunFile(Path.Combine(m_Folder ?? Path.Combine(m_Host.settings.dataPath, "scenes"), w[1]), m_PrefabRoot); break;
                 default: throw new CommandError("unknown command");
             }
         }

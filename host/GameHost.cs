@@ -147,7 +147,7 @@ public class GameHost
     }
 
     /// <summary>A value of the given type: null, @PATH (an object, or its component of that type),
-    /// data:FILE (a table or prefab from data/), numbers, true/false, enum names, "x,y,z" vectors,
+    /// data:FILE (a table or prefab from data/), asset:NAME (a blank placeholder asset), numbers, true/false, enum names, "x,y,z" vectors,
     /// "r,g,b,a" colours, "@PATH Component Method [arg]" handlers, or text.</summary>
     public object Parse(string s, Type type, Commands context)
     {
@@ -171,6 +171,13 @@ public class GameHost
             return c;
         }
         if (s.StartsWith("data:")) return LoadData(s.Substring(5), type);
+        if (s.StartsWith("asset:") && typeof(Object).IsAssignableFrom(type))
+        {
+            // A placeholder for missing art: an empty asset of the field's type with that name.
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = s.Substring(6);
+            return asset;
+        }
         if (type == typeof(string)) return s;
         if (type.IsEnum) return Enum.Parse(type, s, true);
         if (type == typeof(bool)) return bool.Parse(s);
