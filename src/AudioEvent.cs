@@ -139,14 +139,12 @@ public class AudioEvent : MonoBehaviour
 	
 	private void _Pause( bool pause )
 	{
-		// Paused is set on both pause and resume and only cleared by Play, so once set, resume
-		// fires again on later frames while the flag stays set.
-		EventState |= EState.Paused;
-		
 		if( pause ) {
+			EventState |= EState.Paused;
 			AudioSrc.Pause();
 		}
 		else {
+			EventState &= ~EState.Paused;
 			AudioSrc.Play();
 		}
 	}
@@ -213,8 +211,8 @@ public class AudioEvent : MonoBehaviour
 		}
 		
 		// A finished clip releases its counts before a looping event replays, so the limits see
-		// the slot as free.
-		if( AudioSrc.isPlaying == false ) {
+		// the slot as free. A paused source is not playing either, but has not finished.
+		if( AudioSrc.isPlaying == false && (EventState & EState.Paused) != EState.Paused ) {
 			Stop( true );
 			
 			if( Loop ) {

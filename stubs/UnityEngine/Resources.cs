@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject: Resources.Load reads the
 // project's data/Resources folder where a file of that path exists (text as a TextAsset, images as
-// blank textures, sounds as blank clips, prefabs built by the host), else answers null.
+// blank textures, sounds as blank clips, prefabs built by the host, or a component on a prefab's
+// root when a component type is asked for), else answers null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,6 +47,12 @@ namespace UnityEngine
             if (file == null) return null;
             string ext = Path.GetExtension(file).ToLowerInvariant();
             if (ext == ".prefab" && type.IsAssignableFrom(typeof(GameObject))) o = prefabLoader != null ? prefabLoader(file) : null;
+            else if (ext == ".prefab" && typeof(Component).IsAssignableFrom(type))
+            {
+                // A component type asks for that component on the prefab's root object.
+                var root = Load(path, typeof(GameObject)) as GameObject;
+                return root != null ? root.GetComponent(type) : null;
+            }
             else if ((ext == ".png" || ext == ".jpg") && type.IsAssignableFrom(typeof(Texture2D))) o = new Texture2D(8, 8);
             else if ((ext == ".wav" || ext == ".ogg") && type.IsAssignableFrom(typeof(AudioClip))) o = new AudioClip();
             else if (type.IsAssignableFrom(typeof(TextAsset)) && ext != ".prefab") o = new TextAsset(File.ReadAllText(file));
