@@ -2,6 +2,7 @@
 // frames on the engine's clock. The engine is one per process, so tests run one at a time.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -25,6 +26,8 @@ public abstract class GameTest : IDisposable
     /// <summary>Starts the game (a new player unless the save folder holds a profile).</summary>
     protected void Boot()
     {
+        // The pool registry is static (in Unity it lasts as long as the app); a boot here is a new app.
+        ((System.Collections.IDictionary)typeof(PoolManager).GetField("Pools", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         host = new GameHost(settings, output);
         host.Boot();
         Engine.RunSeconds(1f);
