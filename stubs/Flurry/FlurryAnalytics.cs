@@ -1,5 +1,6 @@
 // Stand-in for the Flurry analytics SDK (FlurryAnalytics): logged events, with their parameters and
-// whether they are timed, are kept in a list; a timed event stays open until it is ended. The user
+// whether they are timed, are kept in a list (and logged, as the SDK's debug log does); a timed
+// event stays open until it is ended. The user
 // age, gender and location are kept as given.
 using System;
 using System.Collections.Generic;
@@ -46,6 +47,7 @@ public class FlurryAnalytics
         e.timed = timed;
         e.time = Time.realtimeSinceStartup;
         m_Events.Add(e);
+        Debug.Log("[Flurry] " + eventName + (timed ? " (timed)" : "") + (e.parameters.Count > 0 ? " " + string.Join(", ", e.parameters) : ""));
     }
 
     /// <summary>Ends the latest open timed event of that name; does nothing when there is none.</summary>
@@ -58,6 +60,7 @@ public class FlurryAnalytics
             {
                 e.ended = true;
                 e.endTime = Time.realtimeSinceStartup;
+                Debug.Log("[Flurry] " + eventName + " ended");
                 return;
             }
         }
