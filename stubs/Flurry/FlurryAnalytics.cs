@@ -1,7 +1,6 @@
 // Stand-in for the Flurry analytics SDK (FlurryAnalytics): logged events, with their parameters and
 // whether they are timed, are kept in a list (and logged, as the SDK's debug log does); a timed
-// event stays open until it is ended. The user
-// age, gender and location are kept as given.
+// event stays open until it is ended. The user age, gender and location are kept as given.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
