@@ -235,6 +235,8 @@ public class GameManager : Singleton<GameManager>
 
     public void OnReadyForRecording(Boolean enabled)
     {
+        Singleton<MonsterQualitySettingsManager>.Instance.m_EveryPlaySupported = enabled && !Singleton<MonsterQualitySettingsManager>.Instance.IsLowestQuality();
+        Singleton<MenuMainScript>.Instance.OnReadyForRecording();
     }
 
 

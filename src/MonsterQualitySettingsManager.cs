@@ -82,14 +82,16 @@ public class MonsterQualitySettingsManager : Singleton<MonsterQualitySettingsMan
 		// DEFAULT
 		int fps = 30;
 		int vsync = 2;
-		int quality = 0;
+		int quality = currentquality;
 		
-		Debug.Log("Android detected");
-		m_EveryPlaySupported = false;
-		
-		quality = 0;
-		fps = 30;
-		vsync = 2;
+		if (Application.platform == RuntimePlatform.Android) {
+			Debug.Log("Android detected");
+			m_EveryPlaySupported = false;
+			
+			quality = 0;
+			fps = 30;
+			vsync = 2;
+		}
 		
 		Application.targetFrameRate = fps;
 		QualitySettings.vSyncCount = vsync;

@@ -1,0 +1,89 @@
+// Debug tools (job 41): the money cheat and the cash screen, the time-scale keys, the FPS counter
+// and the quality switch it drives, and the debug reload of a level through LoadLevelScene.
+using UnityEngine;
+using Xunit;
+
+public class DebugToolsTests : GameTest
+{
+    public override void Dispose()
+    {
+        Application.platform = RuntimePlatform.Android;
+        QualitySettings.SetQualityLevel(0, true);
+        base.Dispose();
+    }
+
+    [Fact]
+    public void DebugPanelCheatsScalesTimeCountsFramesAndReloadsTheLevel()
+    {
+        Boot();
+        Assert.Equal("30.00 FPS", host.commands.Find("Game/UI/Debug/FPS", false).GetComponent<GUIText>().text);
+
+        Run("send Game/UI/Debug/GiveMoney OnClick", "send Game/UI/Debug/Cash OnClick");
+        Assert.Equal(20000, Profile.economy.Cash);
+        Assert.Equal(150, Profile.economy.PremiumCash);
+        Assert.Equal(MenuMainScript.MenuState.MenuCash, Singleton<MenuMainScript>.Instance.menuState);
+
+        Run("key F4");
+        Assert.Equal(0.2f, AdvancedTime.globalScaleDebug);
+        Run("wait 0.1");
+        Assert.Equal(Time.fixedDeltaTime * 0.2f, AdvancedTime.dtGame1, 5);
+        Run("key F6");
+        Assert.Equal(2f, AdvancedTime.globalScaleDebug);
+
+        // A debug reload of the track goes through the placeholder level, which loads it again.
+        Application.LoadLevel("DebugTrack");
+        Run("wait 0.1", "call Game/Managers RaceManager ReloadSelectedTrackLayers");
+        Assert.Equal("LoadLevelScene", Application.loadedLevelName);
+        Assert.True(host.commands.Find("Game/UI/Menu/Loading/Screen", false).activeSelf);
+        Run("wait 0.5");
+        Assert.Equal("DebugTrack", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void TimeScaleKeysStepWithinTheirLimits()
+    {
+        Boot();
+        Run("key F3", "key F7");
+        Assert.Equal(0f, AdvancedTime.globalScaleDebug);
+        Run("key F7");
+        Assert.Equal(0f, AdvancedTime.globalScaleDebug);
+        Run("set Game/UI/Debug AdvancedTimeDebugControl globalDebugTimeScale 4.9", "key F8");
+        Assert.Equal(5.1f, AdvancedTime.globalScaleDebug, 4);
+        Run("key F8");
+        Assert.Equal(5f, AdvancedTime.globalScaleDebug);
+
+        // The older tool sets the engine's time scale while a key is held, and keeps it.
+        Run("new Test/Slow SlowDownGame", "key F3");
+        Assert.Equal(0.1f, Time.timeScale);
+        Input.Press(KeyCode.F5);
+        Run("wait 0.2");
+        Input.Release(KeyCode.F5);
+        Run("wait 0.1");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void LowFramesLowerTheQualityAfterTheirTime()
+    {
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        QualitySettings.SetQualityLevel(3, true);
+        Boot();
+        MonsterQualitySettingsManager quality = Singleton<MonsterQualitySettingsManager>.Instance;
+        FPSCounterScript counter = Singleton<FPSCounterScript>.Instance;
+        Assert.Equal(3, QualitySettings.GetQualityLevel());
+
+        quality.currenttimetonextswitch = 0;
+        Run("wait 5");
+        Assert.Equal(3, QualitySettings.GetQualityLevel());
+
+        counter.enabled = false;
+        counter.fps = 20;
+        Run("wait 3");
+        Assert.Equal(3, QualitySettings.GetQualityLevel());
+        Run("wait 1.2");
+        Assert.Equal(2, QualitySettings.GetQualityLevel());
+        Assert.Equal(0f, quality.currentLowFPSTime);
+        Run("wait 5");
+        Assert.Equal(2, QualitySettings.GetQualityLevel());
+    }
+}
