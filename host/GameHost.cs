@@ -148,7 +148,7 @@ public class GameHost
 
     /// <summary>A value of the given type: null, @PATH (an object, or its component of that type),
     /// data:FILE (a table or prefab from data/), asset:NAME (a blank placeholder asset), numbers, true/false, enum names, "x,y,z" vectors,
-    /// "r,g,b,a" colours, "@PATH Component Method [arg]" handlers, or text.</summary>
+    /// "r,g,b,a" colours, "@PATH Component Method [arg|@PATH]" handlers, or text.</summary>
     public object Parse(string s, Type type, Commands context)
     {
         if (s == "null") return null;
@@ -159,7 +159,14 @@ public class GameHost
             if (w.Length < 3 || !w[0].StartsWith("@")) throw new CommandError("a handler is @PATH Component Method [arg]");
             var target = (MonoBehaviour)Parse(w[0], FindType(w[1], typeof(MonoBehaviour)) ?? typeof(MonoBehaviour), context);
             var handler = new EventDelegate(target, w[2]);
-            if (w.Length > 3) handler.parameters[0] = new EventDelegate.Parameter(ParseLiteral(w[3]));
+            if (w.Length > 3 && w[3].StartsWith("@"))
+            {
+                // An object argument (an inspector reference): the object or its component, as the method takes.
+                MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .First(x => x.Name == w[2] && x.GetParameters().Length == 1);
+                handler.parameters[0] = new EventDelegate.Parameter(Parse(w[3], m.GetParameters()[0].ParameterType, context));
+            }
+            else if (w.Length > 3) handler.parameters[0] = new EventDelegate.Parameter(ParseLiteral(w[3]));
             return handler;
         }
         if (s.StartsWith("@"))

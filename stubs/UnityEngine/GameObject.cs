@@ -61,6 +61,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         /// <summary>Null (and an error logged) when the object already has a built-in component
         /// of that kind that there can be only one of.</summary>
+        static readonly List<Type> s_Adding = new List<Type>();
         public Component AddComponent(Type type)
         {
             Type single = Array.Find(s_OnlyOne, t => t.IsAssignableFrom(type));
@@ -69,11 +70,17 @@ namespace UnityEngine
                 Debug.LogError("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
                 return null;
             }
-            foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+            // Requirements that require this type back (A needs B, B needs A) are met once.
+            s_Adding.Add(type);
+            try
             {
-                Type need = ((RequireComponent)a).m_Type0;
-                if (GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
+                foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+                {
+                    Type need = ((RequireComponent)a).m_Type0;
+                    if (GetComponent(need) == null && !need.IsAbstract && !s_Adding.Contains(need)) AddComponent(need);
+                }
             }
+            finally { s_Adding.Remove(type); }
             var c = (Component)Activator.CreateInstance(type, true);
             InitSerializedFields(c);
             AttachComponent(c);
