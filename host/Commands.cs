@@ -291,15 +291,23 @@ public class Commands
         Say("send " + w[1] + " " + w[2] + (arg != null ? " " + w[3] : ""));
     }
 
-    /// <summary>call PATH Component Method [args]: an inspector binding, arguments by parameter type.</summary>
+    /// <summary>call PATH Component [member.path.]Method [args]: an inspector binding, arguments by
+    /// parameter type; a member path calls the method on the object it leads to.</summary>
     void Call(string[] w)
     {
-        Need(w, 4, "call PATH Component Method [args]");
+        Need(w, 4, "call PATH Component [member.path.]Method [args]");
         object target = Target(w[1], w[2]);
+        string[] members = w[3].Split('.');
+        for (int i = 0; i < members.Length - 1; i++)
+        {
+            target = GetMember(target, members[i]);
+            if (target == null) throw new CommandError(members[i] + " is null");
+        }
+        string name = members[members.Length - 1];
         string[] args = w.Skip(4).ToArray();
         MethodInfo m = target.GetType().GetMethods(Members)
-            .FirstOrDefault(x => x.Name == w[3] && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
-        if (m == null) throw new CommandError(target.GetType().Name + " has no method " + w[3] + " taking " + args.Length + " arguments");
+            .FirstOrDefault(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
+        if (m == null) throw new CommandError(target.GetType().Name + " has no method " + name + " taking " + args.Length + " arguments");
         ParameterInfo[] ps = m.GetParameters();
         var values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)

@@ -135,8 +135,9 @@ namespace OBRIFEN {
 
 		#region Beta_Back_Compatibility
 		/// <summary>
-		/// Takes over an old binary profile; call it on a reset profile. Gold owed for old
-		/// deliveries that could not be kept is paid after the balances are copied.
+		/// Takes over an old binary profile; call it on a reset profile. Gold owed for old bikes,
+		/// parts, decals and deliveries that could not be kept (30 a bike, 10 a part or decal) is
+		/// paid after the balances are copied, and returned.
 		/// </summary>
 		public int ApplyOldProfile(OBRIFEN_Beta.PlayerProfile old) {
 			gameOptions.ApplyOldProfile(this, old.gameOptions);
@@ -144,13 +145,13 @@ namespace OBRIFEN {
 			statistics.ApplyOldProfile(this, old.statistics);
 			playerProgression.ApplyOldProfile(this, old.playerProgression);
 			driverProfile.ApplyOldProfile(this, old.driverProfile);
-			int errors = vehicleDatabase.ApplyOldProfile(this, old.vehicleDatabase);
-			int goldOwed = delivery.ApplyOldProfile(this, old.delivery);
+			int goldOwed = vehicleDatabase.ApplyOldProfile(this, old.vehicleDatabase);
+			goldOwed += delivery.ApplyOldProfile(this, old.delivery);
 			economy.AwardPremiumCash(goldOwed);
 			gameProgression = old.gameProgression;
 			dailyProgression = old.dailyProgression;
 			tutorialProgression = old.tutorialProgression;
-			return errors;
+			return goldOwed;
 		}
 		#endregion
 	}

@@ -220,17 +220,21 @@ namespace OBRIFEN
         upgParts.Add(upt);
       }
 
-      // This checks this object's own decal lists, not the ones from vp.
-      foreach (string d in unlockedDecals)
+      // The old decals are kept where the decal dictionary still has them.
+      foreach (string d in vp.unlockedDecals)
       {
         bool donePos = Singleton<GameManager>.Instance.decalData.decalDictionary.ContainsKey(d);
         if (donePos == false)
           err += 10;
+        else
+          unlockedDecals.Add(d);
       }
 
-      bool useDecalDone = Singleton<GameManager>.Instance.decalData.decalDictionary.ContainsKey(usedDecal);
+      bool useDecalDone = Singleton<GameManager>.Instance.decalData.decalDictionary.ContainsKey(vp.usedDecal);
       if (useDecalDone == false)
         err += 10;
+      else
+        usedDecal = vp.usedDecal;
 
       colorName = vp.colorName;
 
