@@ -179,4 +179,23 @@ public class MenuTests : GameTest
         Assert.Equal(State.MonsterSelected, Menu.menuState);
         Assert.True(Shown("Game/UI/Menu/StatusBar"));
     }
+
+    [Fact]
+    public void TheLoadingScreenShowsAtOnceWithAHintAndFadesOut()
+    {
+        BootMenu();
+        Menu.ActivateLoadingScreen();
+        UIWidget screen = GameObject.Find("Game/UI/Menu/Loading/Screen").GetComponent<UIWidget>();
+        Assert.Equal(1f, screen.alpha);
+        // The boot's loading screen was the first: from the second on a hint shows.
+        Assert.StartsWith("Hints/loc_hint_", GameObject.Find("Game/UI/Menu/Loading/Screen/Hint/Text").GetComponent<I2.Loc.Localize>().Term);
+
+        Menu.DeactivateLoadingScreen();
+        Run("wait 0.25");
+        Assert.True(screen.gameObject.activeSelf);
+        Assert.InRange(screen.alpha, 0.1f, 0.9f);
+        Menu.DeactivateLoadingScreen();
+        Run("wait 0.3");
+        Assert.False(screen.gameObject.activeSelf);
+    }
 }
