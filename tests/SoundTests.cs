@@ -28,6 +28,46 @@ public class SoundTests : GameTest
     static AudioSource Source(AudioEvent ae) { return ae.GetComponent<AudioSource>(); }
 
     [Fact]
+    public void MenuClickPlaysFromThePoolAndTheMusicSwitchIsSavedWithTheOptions()
+    {
+        Boot();
+        AudioEvent music = Get<AudioEvent>("Game/Audio/Music/Menu");
+        Assert.True(music.IsPlaying());
+
+        Run("send Game/UI/Menu/Start/Options OnClick");
+        AudioEvent click = AudioManager.Instance.aAutoDeleteAudioEvent.Single();
+        Assert.NotNull(click.GetComponent<PoolObject>());
+        Assert.StartsWith("ui_click_", Source(click).clip.name);
+        Assert.InRange(Source(click).volume, 0.8f, 1f);
+        Assert.InRange(Source(click).pitch, 0.95f, 1.05f);
+
+        Run("send Game/UI/Menu/Options/Left/Music OnClick", "wait 0.1");
+        Assert.Equal(0f, Source(music).volume);
+        Assert.True(music.IsPlaying());
+
+        Run("send Game/UI/Menu/BackButton OnClick", "wait 1.5");
+        Assert.Empty(AudioManager.Instance.aAutoDeleteAudioEvent);
+        Assert.False(click.gameObject.activeSelf);
+        Assert.True(OBRIFEN.PlayerProfilerManager.Load("default").gameOptions.muteMusic);
+    }
+
+    [Fact]
+    public void SavedSoundSwitchIsAppliedWhenTheProfileLoads()
+    {
+        Boot();
+        Run("send Game/UI/Menu/Start/Options OnClick", "send Game/UI/Menu/Options/Left/Sounds OnClick", "send Game/UI/Menu/BackButton OnClick");
+        Assert.True(NGUITools.globalMute);
+
+        Boot();
+        Assert.True(Get<AudioEventCategory>("Game/Audio/Master/SFX").IsMuted());
+        Assert.True(Get<AudioEventCategory>("Game/Audio/Master/Voice").IsMuted());
+        Assert.False(Get<AudioEventCategory>("Game/Audio/Master/Music").IsMuted());
+        Run("send Game/UI/Menu/Start/Options OnClick");
+        Assert.False(Get<ToggleSounds>("Game/UI/Menu/Options/Left/Sounds").state);
+        Assert.True(Get<ToggleMusic>("Game/UI/Menu/Options/Left/Music").state);
+    }
+
+    [Fact]
     public void ClipChoiceFollowsThePlaybackMode()
     {
         Boot();
