@@ -225,4 +225,45 @@ public class SoundTests : GameTest
         MonsterAudioManager.StopMusic();
         Assert.False(tracks.MusicSting.IsPlaying());
     }
+
+    [Fact]
+    public void RaceMusicBendsOnAMissedJumpAndDipsInTheAir()
+    {
+        Boot();
+        RaceAudio race = Singleton<RaceManager>.Instance.commonRaceAudio;
+        race.musicFail.Activate();
+        Run("wait 0.4");
+        Assert.Equal(0.6f, race.MusicRaceStart.Pitch, 1);
+        Run("wait 1");
+        Assert.Equal(1f, race.MusicRaceStart.Pitch);
+
+        race.musicInAir.ActivateFadeIn();
+        Run("wait 0.5");
+        Assert.Equal(0.6f, race.MusicRaceStart.Volume, 2);
+        race.musicInAir.ActivateFadeOut();
+        Run("wait 0.5");
+        Assert.Equal(1f, race.MusicRaceStart.Volume);
+
+        // A curve without a target stays idle.
+        var idle = new AudioPitchCurve { pitch = race.musicFail.pitch };
+        idle.Activate();
+        idle.Update(0.4f);
+    }
+
+    [Fact]
+    public void ALooperReplaysAfterARandomPauseOnceTheShotHasEnded()
+    {
+        Boot();
+        Run("new Test/Birds AudioEvent AudioSource AudioLowPassFilter AudioEventOneShotLooper");
+        AudioEvent birds = Get<AudioEvent>("Test/Birds");
+        birds.Initialize(Data("b", 1), 0, null);
+        Run("set Test/Birds AudioEventOneShotLooper minimumInterval 0.5", "set Test/Birds AudioEventOneShotLooper maximumInterval 0.5");
+        AdvancedTime.scaleGame1 = 1f;
+        Run("wait 0.1");
+        Assert.True(birds.IsPlaying());
+        Run("wait 1.1");
+        Assert.False(birds.IsPlaying());
+        Run("wait 1");
+        Assert.True(birds.IsPlaying());
+    }
 }
