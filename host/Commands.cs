@@ -188,6 +188,20 @@ public class Commands
     /// <summary>set PATH Component member.path VALUE; add appends VALUE to a list or array.</summary>
     void Set(string[] w, bool add)
     {
+        Type st = add || w.Length < 2 ? null : StaticClass(w[1]);
+        if (st != null)
+        {
+            // set CLASS member VALUE: a static setting of a stand-in (Facebook.SocialGraph LoginUserId).
+            Need(w, 4, "set CLASS member VALUE");
+            string text = string.Join(" ", w.Skip(3));
+            FieldInfo sf = st.GetField(w[2], BindingFlags.Static | BindingFlags.Public);
+            PropertyInfo sp = sf == null ? st.GetProperty(w[2], BindingFlags.Static | BindingFlags.Public) : null;
+            if (sf == null && (sp == null || !sp.CanWrite)) throw new CommandError(st.Name + " has no settable static member " + w[2]);
+            if (sf != null) sf.SetValue(null, m_Host.Parse(text, sf.FieldType, this));
+            else sp.SetValue(null, m_Host.Parse(text, sp.PropertyType, this));
+            Say("set " + w[1] + " " + w[2] + " " + text);
+            return;
+        }
         Need(w, 5, (add ? "add" : "set") + " PATH Component member VALUE");
         object target = Target(w[1], w[2]);
         string value = string.Join(" ", w.Skip(4));
@@ -291,15 +305,58 @@ public class Commands
         Say("send " + w[1] + " " + w[2] + (arg != null ? " " + w[3] : ""));
     }
 
-    /// <summary>call PATH Component Method [args]: an inspector binding, arguments by parameter type.</summary>
+    /// <summary>call PATH Component [member.path.]Method [args]: an inspector binding (or a method of
+    /// an object the component holds), arguments by parameter type; call CLASS Method [args]: a
+    /// static method of a stand-in's class (Facebook.SocialGraph).</summary>
     void Call(string[] w)
     {
-        Need(w, 4, "call PATH Component Method [args]");
+        Type st = StaticClass(w.Length > 1 ? w[1] : "");
+        if (st != null)
+        {
+            Need(w, 3, "call CLASS Method [args]");
+            Invoke(null, st, w[2], w.Skip(3).ToArray(), w);
+            return;
+        }
+        Need(w, 4, "call PATH Component [member.path.]Method [args]");
         object target = Target(w[1], w[2]);
-        string[] args = w.Skip(4).ToArray();
-        MethodInfo m = target.GetType().GetMethods(Members)
-            .FirstOrDefault(x => x.Name == w[3] && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
-        if (m == null) throw new CommandError(target.GetType().Name + " has no method " + w[3] + " taking " + args.Length + " arguments");
+        string[] names = w[3].Split('.');
+        for (int i = 0; i < names.Length - 1; i++)
+        {
+            target = GetMember(target, names[i]);
+            if (target == null) throw new CommandError(names[i] + " is null");
+        }
+        Invoke(target, target.GetType(), names[names.Length - 1], w.Skip(4).ToArray(), w);
+    }
+
+    /// <summary>A static field's or property's value (a list or dictionary indexed as in member paths).</summary>
+    static object StaticMember(Type type, string name)
+    {
+        int open = name.IndexOf('[');
+        string bare = open > 0 ? name.Substring(0, open) : name;
+        FieldInfo f = type.GetField(bare, BindingFlags.Static | BindingFlags.Public);
+        PropertyInfo p = f == null ? type.GetProperty(bare, BindingFlags.Static | BindingFlags.Public) : null;
+        if (f == null && p == null) throw new CommandError(type.Name + " has no static member " + bare);
+        object value = f != null ? f.GetValue(null) : p.GetValue(null);
+        if (open < 0) return value;
+        return GetMember(new StaticValue { v = value }, "v" + name.Substring(open));
+    }
+
+    class StaticValue { public object v; }
+
+    /// <summary>A static class named by its full name (such as Facebook.SocialGraph) where no root
+    /// object has that name; else null.</summary>
+    Type StaticClass(string name)
+    {
+        if (name.IndexOf('/') >= 0 || m_PrefabRoot != null || m_Host.FindRoot(name) != null) return null;
+        Type t = GameHost.FindType(name, typeof(object));
+        return t != null && t.IsAbstract && t.IsSealed ? t : null;
+    }
+
+    void Invoke(object target, Type type, string name, string[] args, string[] w)
+    {
+        MethodInfo m = type.GetMethods(target == null ? BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic : Members)
+            .FirstOrDefault(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
+        if (m == null) throw new CommandError(type.Name + " has no method " + name + " taking " + args.Length + " arguments");
         ParameterInfo[] ps = m.GetParameters();
         var values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
@@ -345,14 +402,15 @@ public class Commands
     /// <summary>show PATH Component member.path: prints a value.</summary>
     void Show(string[] w)
     {
-        Need(w, 3, "show PATH Component [member.path]");
-        object value = Target(w[1], w[2]);
-        if (w.Length > 3)
-            foreach (string m in w[3].Split('.'))
-            {
-                if (value == null) throw new CommandError("null before " + m);
-                value = GetMember(value, m);
-            }
+        Need(w, 3, "show PATH Component [member.path] | show CLASS member.path");
+        Type st = StaticClass(w[1]);
+        string[] path = st != null ? w[2].Split('.') : w.Length > 3 ? w[3].Split('.') : new string[0];
+        object value = st != null ? StaticMember(st, path[0]) : Target(w[1], w[2]);
+        foreach (string m in st != null ? path.Skip(1) : path)
+        {
+            if (value == null) throw new CommandError("null before " + m);
+            value = GetMember(value, m);
+        }
         m_Out.WriteLine("show " + string.Join(" ", w.Skip(1)) + " = " + GameHost.Format(value));
     }
 }

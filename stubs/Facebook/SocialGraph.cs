@@ -76,8 +76,9 @@ namespace Facebook
         static readonly List<Photo> s_Photos = new List<Photo>();
         static long s_NextId = 1000;
 
-        /// <summary>Adds a user, or renames the one with that id; returns it for further settings.</summary>
-        public static User AddUser(string id, string name, bool usesApp = true)
+        /// <summary>Adds a user, or renames the one with that id (and gives it the picture address
+        /// when one is named); returns it for further settings.</summary>
+        public static User AddUser(string id, string name, bool usesApp = true, string pictureUrl = null)
         {
             User user = GetUser(id);
             if (user == null)
@@ -88,6 +89,10 @@ namespace Facebook
             }
             user.Name = name;
             user.UsesApp = usesApp;
+            if (pictureUrl != null)
+            {
+                user.PictureUrl = pictureUrl;
+            }
             return user;
         }
 

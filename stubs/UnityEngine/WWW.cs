@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.WWW and WWWForm: real HTTP through HttpClient. A GET without a body,
-// a POST with one; the response headers are kept with upper-case names and the status line under
-// "STATUS", as Unity's WWW does. A coroutine that yields the WWW waits for the answer.
+// Stand-in for UnityEngine.WWW and WWWForm: real HTTP through HttpClient (a file:// address reads
+// the local file). A GET without a body, a POST with one; the response headers are kept with
+// upper-case names and the status line under "STATUS", as Unity's WWW does. A coroutine that
+// yields the WWW waits for the answer.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +25,13 @@ namespace UnityEngine
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
+            Uri file;
+            if (Uri.TryCreate(url, UriKind.Absolute, out file) && file.IsFile)
+            {
+                // A file:// address reads the local file, as Unity's WWW does.
+                m_Task = Task.Run(() => Read(file.LocalPath));
+                return;
+            }
             var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (postData != null) req.Content = new ByteArrayContent(postData);
             if (headers != null)
@@ -49,6 +57,18 @@ namespace UnityEngine
             catch (Exception e)
             {
                 m_Error = e.InnerException != null ? e.InnerException.Message : e.Message;
+            }
+        }
+
+        void Read(string path)
+        {
+            try
+            {
+                m_Bytes = System.IO.File.ReadAllBytes(path);
+            }
+            catch (Exception e)
+            {
+                m_Error = e.Message;
             }
         }
 
