@@ -58,6 +58,9 @@ namespace UnityEngine
         static readonly Type[] s_OnlyOne = { typeof(Transform), typeof(Rigidbody), typeof(Renderer), typeof(Camera), typeof(Animator),
             typeof(Animation), typeof(ParticleSystem), typeof(AudioListener), typeof(Terrain) };
 
+        /// <summary>The components being added to this object while their required ones are added.</summary>
+        [NonSerialized] readonly List<Type> m_Adding = new List<Type>();
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         /// <summary>Null (and an error logged) when the object already has a built-in component
         /// of that kind that there can be only one of.</summary>
@@ -69,10 +72,20 @@ namespace UnityEngine
                 Debug.LogError("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
                 return null;
             }
-            foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+            // Required components come first; one that requires the component being added back
+            // (MonsterAnimator and MonsterMain) does not add it a second time.
+            m_Adding.Add(type);
+            try
             {
-                Type need = ((RequireComponent)a).m_Type0;
-                if (GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
+                foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+                {
+                    Type need = ((RequireComponent)a).m_Type0;
+                    if (GetComponent(need) == null && !need.IsAbstract && !m_Adding.Exists(t => need.IsAssignableFrom(t))) AddComponent(need);
+                }
+            }
+            finally
+            {
+                m_Adding.Remove(type);
             }
             var c = (Component)Activator.CreateInstance(type, true);
             InitSerializedFields(c);
