@@ -305,9 +305,9 @@ public class Commands
         Say("send " + w[1] + " " + w[2] + (arg != null ? " " + w[3] : ""));
     }
 
-    /// <summary>call PATH Component [member.path.]Method [args]: an inspector binding (or a method of
-    /// an object the component holds), arguments by parameter type; call CLASS Method [args]: a
-    /// static method of a stand-in's class (Facebook.SocialGraph).</summary>
+    /// <summary>call PATH Component [member.path.]Method [args]: an inspector binding, arguments by
+    /// parameter type; a member path calls the method on the object it leads to. call CLASS Method
+    /// [args]: a static method of a stand-in's class (Facebook.SocialGraph).</summary>
     void Call(string[] w)
     {
         Type st = StaticClass(w.Length > 1 ? w[1] : "");
@@ -319,13 +319,13 @@ public class Commands
         }
         Need(w, 4, "call PATH Component [member.path.]Method [args]");
         object target = Target(w[1], w[2]);
-        string[] names = w[3].Split('.');
-        for (int i = 0; i < names.Length - 1; i++)
+        string[] members = w[3].Split('.');
+        for (int i = 0; i < members.Length - 1; i++)
         {
-            target = GetMember(target, names[i]);
-            if (target == null) throw new CommandError(names[i] + " is null");
+            target = GetMember(target, members[i]);
+            if (target == null) throw new CommandError(members[i] + " is null");
         }
-        Invoke(target, target.GetType(), names[names.Length - 1], w.Skip(4).ToArray(), w);
+        Invoke(target, target.GetType(), members[members.Length - 1], w.Skip(4).ToArray(), w);
     }
 
     /// <summary>A static field's or property's value (a list or dictionary indexed as in member paths).</summary>

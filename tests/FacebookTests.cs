@@ -358,6 +358,8 @@ public class FacebookTests : GameTest
         Run("send " + ResultBox + "/Close OnClick");
         SignOut();
 
+        // Bob, on the start screen of his phone.
+        Singleton<MenuMainScript>.Instance.SwitchState(MenuMainScript.MenuState.Start);
         SignIn(Bob);
         OpenInbox();
         Assert.Equal("Challenge result - Tier 01", Label(Row0 + "/Result/Title"));
