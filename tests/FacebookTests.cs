@@ -13,6 +13,9 @@ public class FacebookTests : GameTest
 {
     const string Ann = "1001", Bob = "1002", Cid = "1003";
     const string Inbox = "Game/UI/LetterBox", Row0 = "Game/UI/LetterBox/View/Wrap/Row0", Mail = "Game/UI/Menu/StatusBar/Mail";
+    const string Picker = "Game/UI/AskFuel", Tiles = "Game/UI/AskFuel/View/Wrap/";
+    const string Leaderboard = "Game/UI/FriendLeaderboard", Entries = "Game/UI/FriendLeaderboard/View/Wrap/";
+    const string Challenge = "Game/UI/ChallengeFriends", ResultBox = "Game/UI/ChallengeResultBox";
     const string Ghost = "{\"monstername\":\"PrePlayerMonster01\",\"bikename\":\"PreMotobike01\",\"maxrunspeed\":20,\"acceleration\":5,"
         + "\"start\":0.9,\"events\":[{\"t\":3.5,\"id\":0,\"acc\":0.8,\"spd\":21}],\"finish\":63.25}";
     readonly GameServer server = new GameServer();
@@ -124,8 +127,6 @@ public class FacebookTests : GameTest
     }
 
     // ---------------------------------------------------------------- friends and pictures
-
-    const string Picker = "Game/UI/AskFuel", Tiles = "Game/UI/AskFuel/View/Wrap/";
 
     [Fact]
     public void FriendsComeWithTheSignInAndTheirPicturesLoadWhileShown()
@@ -301,9 +302,6 @@ public class FacebookTests : GameTest
     }
 
     // ---------------------------------------------------------------- challenges, leaderboard, sharing
-
-    const string Leaderboard = "Game/UI/FriendLeaderboard", Entries = "Game/UI/FriendLeaderboard/View/Wrap/";
-    const string Challenge = "Game/UI/ChallengeFriends", ResultBox = "Game/UI/ChallengeResultBox";
 
     [Fact]
     public void FriendChallengeIsSentRacedAgainstTheGhostAndItsResultShared()
