@@ -148,25 +148,24 @@ public class GameHost
 
     /// <summary>A value of the given type: null, @PATH (an object, or its component of that type),
     /// data:FILE (a table or prefab from data/), asset:NAME (a blank placeholder asset), numbers, true/false, enum names, "x,y,z" vectors,
-    /// "r,g,b,a" colours, "@PATH Component Method [arg|@PATH]" handlers, or text.</summary>
+    /// "r,g,b,a" colours, "@PATH Component Method [arg]" handlers, or text.</summary>
     public object Parse(string s, Type type, Commands context)
     {
         if (s == "null") return null;
         if (type == typeof(EventDelegate))
         {
-            // "@PATH Component Method [arg]": a handler as the inspector sets one.
+            // "@PATH Component Method [arg...]": a handler as the inspector sets one; an @PATH
+            // argument is that object or its component of the parameter's type.
             string[] w = s.Split(' ');
-            if (w.Length < 3 || !w[0].StartsWith("@")) throw new CommandError("a handler is @PATH Component Method [arg]");
+            if (w.Length < 3 || !w[0].StartsWith("@")) throw new CommandError("a handler is @PATH Component Method [arg...]");
             var target = (MonoBehaviour)Parse(w[0], FindType(w[1], typeof(MonoBehaviour)) ?? typeof(MonoBehaviour), context);
             var handler = new EventDelegate(target, w[2]);
-            if (w.Length > 3 && w[3].StartsWith("@"))
-            {
-                // An object argument (an inspector reference): the object or its component, as the method takes.
-                MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .First(x => x.Name == w[2] && x.GetParameters().Length == 1);
-                handler.parameters[0] = new EventDelegate.Parameter(Parse(w[3], m.GetParameters()[0].ParameterType, context));
-            }
-            else if (w.Length > 3) handler.parameters[0] = new EventDelegate.Parameter(ParseLiteral(w[3]));
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == w[2] && m.GetParameters().Length == handler.parameters.Length);
+            for (int i = 3; i < w.Length; i++)
+                handler.parameters[i - 3] = w[i].StartsWith("@") && method != null
+                    ? new EventDelegate.Parameter((Object)Parse(w[i], method.GetParameters()[i - 3].ParameterType, context), null)
+                    : new EventDelegate.Parameter(ParseLiteral(w[i]));
             return handler;
         }
         if (s.StartsWith("@"))
@@ -198,6 +197,9 @@ public class GameHost
         }
         if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
         if (type == typeof(object)) return ParseLiteral(s);
+        // A type that reads itself from text (a JSON object of the game's JSON library).
+        MethodInfo parse = type.GetMethod("Parse", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);
+        if (parse != null && parse.ReturnType == type) return parse.Invoke(null, new object[] { s });
         return JsonConvert.DeserializeObject(s, type);
     }
 

@@ -58,10 +58,12 @@ namespace UnityEngine
         static readonly Type[] s_OnlyOne = { typeof(Transform), typeof(Rigidbody), typeof(Renderer), typeof(Camera), typeof(Animator),
             typeof(Animation), typeof(ParticleSystem), typeof(AudioListener), typeof(Terrain) };
 
+        /// <summary>The components being added to this object while their required ones are added.</summary>
+        [NonSerialized] readonly List<Type> m_Adding = new List<Type>();
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         /// <summary>Null (and an error logged) when the object already has a built-in component
         /// of that kind that there can be only one of.</summary>
-        static readonly List<Type> s_Adding = new List<Type>();
         public Component AddComponent(Type type)
         {
             Type single = Array.Find(s_OnlyOne, t => t.IsAssignableFrom(type));
@@ -70,17 +72,21 @@ namespace UnityEngine
                 Debug.LogError("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
                 return null;
             }
-            // Requirements that require this type back (A needs B, B needs A) are met once.
-            s_Adding.Add(type);
+            // Required components come first; one that requires the component being added back
+            // (MonsterAnimator and MonsterMain) does not add it a second time.
+            m_Adding.Add(type);
             try
             {
                 foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
                 {
                     Type need = ((RequireComponent)a).m_Type0;
-                    if (GetComponent(need) == null && !need.IsAbstract && !s_Adding.Contains(need)) AddComponent(need);
+                    if (GetComponent(need) == null && !need.IsAbstract && !m_Adding.Exists(t => need.IsAssignableFrom(t))) AddComponent(need);
                 }
             }
-            finally { s_Adding.Remove(type); }
+            finally
+            {
+                m_Adding.Remove(type);
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             InitSerializedFields(c);
             AttachComponent(c);
