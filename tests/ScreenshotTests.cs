@@ -29,7 +29,7 @@ public class ScreenshotTests : GameTest
         Assert.Null(Obj("Game/RaceCamera/Screenshot/Front").GetComponent<Camera>().targetTexture);
 
         // The results show the shots as thumbnails; a thumbnail opens full screen and saves.
-        Singleton<RaceManager>.Instance.raceState = RaceManager.RaceState.OutroDone;
+        Singleton<RaceManager>.Instance.raceState = RaceManager.RaceState.RacePlayerCrash;
         Run("wait 0.1");
         Assert.True(Obj("Game/UI/Menu/Screenshots/Thumbs").activeSelf);
         Assert.Same(Shots.screenshotList[1], Obj("Game/UI/Menu/Screenshots/Thumbs/2").GetComponent<UITexture>().mainTexture);
@@ -70,7 +70,7 @@ public class ScreenshotTests : GameTest
         Run("send Game/UI/Menu/PhotoAlbum/Close OnClick");
 
         for (int i = 0; i < 6; i++) Take("Front");
-        Singleton<RaceManager>.Instance.raceState = RaceManager.RaceState.FinishLine;
+        Singleton<RaceManager>.Instance.raceState = RaceManager.RaceState.RacePlayerCrash;
         Run("wait 0.1");
         Assert.Equal(4, Shots.screenshotList.Count);
         ScreenshotManager.ResetSession();
