@@ -276,7 +276,7 @@ namespace OBRIFEN
 		// List of all active deliveries for active profile
 		public DeliveryData deliveryData;
 		
-		// List of all deliveries which have been completed.  For stats at end of race
+		// List of the deliveries completed on their own and not yet announced
 		public List<DeliveryBase> completedDeliveries = new List<DeliveryBase>();
 		
 		
@@ -372,8 +372,21 @@ namespace OBRIFEN
 			
 		}
 		
+		/// <summary>
+		/// Deliveries that arrived on their own are announced together once the player is out of
+		/// the race, at most once every popupTriggerSeconds.
+		/// </summary>
 		public void UpdateDeliveryPopup()
 		{
+			if (completedDeliveries.Count == 0 || Singleton<MenuMainScript>.Instance.menuState == MenuMainScript.MenuState.InGame)
+				return;
+			
+			if (System.DateTime.Now.Ticks - lastDeliveryPopup < MonsterUtility.SecondsToTicks(popupTriggerSeconds))
+				return;
+			
+			lastDeliveryPopup = System.DateTime.Now.Ticks;
+			Singleton<MenuMainScript>.Instance.ActivateDeliveryScreenDeliveryComplete(completedDeliveries[0], completedDeliveries.Count > 1);
+			completedDeliveries.Clear();
 		}
 		
 		

@@ -164,7 +164,8 @@ namespace OBRIFEN {
 
         public void UnlockVehicle(string v)
         {
-            if (IsVehicleUnlocked(v))
+            // A vehicle on order counts as unlocked but still has to arrive.
+            if (IsVehicleUnlocked(v) && GetVehicleStatus(v) != VehicleProfile.eStatus.eDelivery)
             {
                 return;
             }
