@@ -13,6 +13,7 @@ public class GarageTests : GameTest
     static VehicleDatabase Bikes { get { return Profile.vehicleDatabase; } }
     static EconomySystem Money { get { return Profile.economy; } }
     static PlayerProfile Saved { get { return PlayerProfilerManager.Load("default"); } }
+    static VehicleProfile Bike(string name) { return Bikes.GetVehicleProfile(name); }
 
     GameObject Find(string path) { return host.commands.Find(Menu + path, false); }
     T Get<T>(string path) where T : Component { return Find(path).GetComponent<T>(); }
@@ -30,6 +31,13 @@ public class GarageTests : GameTest
     static void Accept() { Press(Main.purchaseConfirmationMessage.acceptButton); }
     static bool Confirming { get { return Main.purchaseConfirmationMessage.gameObject.activeSelf; } }
     static bool OutOfMoney { get { return Main.outOfMoneyMessage.gameObject.activeSelf; } }
+
+    /// <summary>Opens the dealer and waits while it shows its first pick (a delayed click on its button).</summary>
+    void OpenDealer()
+    {
+        Tap("GarageButtons/Dealer");
+        Run("wait 1");
+    }
 
     /// <summary>A player with money on the garage screen, the given tutorials done.</summary>
     void BootGarage(int cash, int gems, params string[] tutorialsDone)
@@ -61,7 +69,7 @@ public class GarageTests : GameTest
     public void DealerSellsABikeForCashAndTheBikeIsEquippedAndSaved()
     {
         BootGarage(3000, 0);
-        Tap("GarageButtons/Dealer");
+        OpenDealer();
         Assert.Equal(MenuMainScript.MenuState.BikeDealerStart, Main.menuState);
         Assert.Equal("Mudcrusher", Text("BikeDealer/Bikes/Wrap/Bike1/Name"));
         Assert.NotNull(ShowRoomBike.instance);
@@ -88,7 +96,7 @@ public class GarageTests : GameTest
     public void DealerSellsAGemOnlyBikeWhichIsOrderedAndTheFirstSpeedUpIsFree()
     {
         BootGarage(0, 50);
-        Tap("GarageButtons/Dealer");
+        OpenDealer();
         // The last bike of the tier the player can afford is shown first.
         Assert.Equal("4000", Text("BikeDealer/Buy/Dual/CashPrice"));
 
@@ -117,7 +125,8 @@ public class GarageTests : GameTest
     public void NotEnoughMoneyOpensItsDialogAndACanceledPurchaseTakesNothing()
     {
         BootGarage(1500, 5);
-        Tap("GarageButtons/Dealer", "BikeDealer/Bikes/Wrap/Bike2", "BikeDealer/Buy/Dual/BuyCash");
+        OpenDealer();
+        Tap("BikeDealer/Bikes/Wrap/Bike2", "BikeDealer/Buy/Dual/BuyCash");
         Assert.True(OutOfMoney);
         Assert.False(Confirming);
         Assert.Equal("2500", Main.outOfMoneyMessage.priceLabel.text);
@@ -142,7 +151,7 @@ public class GarageTests : GameTest
     public void TiersCanBeBrowsedOnceTheFirstBikeIsBought()
     {
         BootGarage(20000, 0);
-        Tap("GarageButtons/Dealer");
+        OpenDealer();
         Assert.Equal(1, Get<MenuBikeDealerStart>("").selectedTier);
         Assert.False(Shown("BikeDealer/Tiers"));
 
@@ -151,10 +160,11 @@ public class GarageTests : GameTest
         Engine.RunFrames(1);
         Assert.True(TutorialManager.IsTutorialCompleted("BuyBikeTutorial"));
         Run("send Game/UI/Menu/BackButton OnClick", "wait 0.1");
-        Tap("GarageButtons/Dealer");
+        OpenDealer();
         Assert.True(Shown("BikeDealer/Tiers"));
 
         Tap("BikeDealer/Tiers/Tier2");
+        Run("wait 1");
         Assert.Equal(2, Get<MenuBikeDealerStart>("").selectedTier);
         Assert.True(Shown("BikeDealer/Tiers/Tier2/Selected"));
         Assert.False(Shown("BikeDealer/Tiers/Tier1/Selected"));
@@ -163,6 +173,7 @@ public class GarageTests : GameTest
         Assert.Equal("16000", Text("BikeDealer/Buy/Dual/CashPrice"));
 
         Tap("BikeDealer/Tiers/Tier3");
+        Run("wait 1");
         Assert.Equal("Titan", Text("BikeDealer/Bikes/Wrap/Bike1/Name"));
         Assert.Equal("50000", Text("BikeDealer/Buy/Dual/CashPrice"));
     }
@@ -325,7 +336,8 @@ public class GarageTests : GameTest
     {
         BootGarage(3000, 0);
         Profile.playerProgression.UseFreeDelivery();
-        Tap("GarageButtons/Dealer", "BikeDealer/Bikes/Wrap/Bike2", "BikeDealer/Buy/Dual/BuyCash");
+        OpenDealer();
+        Tap("BikeDealer/Bikes/Wrap/Bike2", "BikeDealer/Buy/Dual/BuyCash");
         Accept();
         Assert.False(Shown("DeliveryScreen"));
         Assert.Equal("00:01:59", Text("BikeDealer/Delivery/Timer"));
@@ -362,7 +374,8 @@ public class GarageTests : GameTest
         Profile.playerProgression.UseFreeDelivery();
         Bikes.OrderVehicle("Bike13", 3600);
         Get<MenuBikeDealerStart>("").QueueSelectBike("Bike13");
-        Tap("GarageButtons/Dealer", "BikeDealer/Delivery");
+        OpenDealer();
+        Tap("BikeDealer/Delivery");
         Assert.True(Shown("DeliveryScreen"));
         Assert.Equal("12", Text("DeliveryScreen/Price"));
         Tap("DeliveryScreen/Buy");
@@ -510,6 +523,4 @@ public class GarageTests : GameTest
         Assert.False(Shown("MechanicScreen/Offer1"));
         Assert.Equal("Your bike is tuned up for 3 more races.", Text("MechanicScreen/TunedUp"));
     }
-
-    static VehicleProfile Bike(string name) { return Bikes.GetVehicleProfile(name); }
 }
