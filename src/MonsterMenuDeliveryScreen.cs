@@ -95,7 +95,7 @@ public class MonsterMenuDeliveryScreen : MonoBehaviour {
 		long remainingTime = db.GetRemainingTime();
 		// Example: 90 seconds gives 1.5 minutes; with a ratio of 2 that is ceil(3) = 3 gems. The
 		// price is never below 1 unless it is the free first time.
-		double minutes = MonsterUtility.TicksToSeconds(remainingTime) / 60;
+		double minutes = MonsterUtility.TicksToSeconds(remainingTime) / 60.0;
 		currentPrice = (int)Mathf.Max(1, Mathf.CeilToInt((float)(minutes * Singleton<DeliveryManager>.Instance.minutesToGemsRatio)) );
 		
 		if (firsttime){

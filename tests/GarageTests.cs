@@ -369,15 +369,16 @@ public class GarageTests : GameTest
     [Fact]
     public void HurryingADeliveryCostsGemsByTheMinutesLeft()
     {
-        BootGarage(0, 10);
+        BootGarage(0, 2);
         Own("Bike01");
         Profile.playerProgression.UseFreeDelivery();
-        Bikes.OrderVehicle("Bike13", 3600);
+        // 10.5 minutes left at 0.2 gems a minute: 2.1, so 3 gems.
+        Bikes.OrderVehicle("Bike13", 630);
         Get<MenuBikeDealerStart>("").QueueSelectBike("Bike13");
         OpenDealer();
         Tap("BikeDealer/Delivery");
         Assert.True(Shown("DeliveryScreen"));
-        Assert.Equal("12", Text("DeliveryScreen/Price"));
+        Assert.Equal("3", Text("DeliveryScreen/Price"));
         Tap("DeliveryScreen/Buy");
         Assert.True(OutOfMoney);
         Assert.Equal(VehicleProfile.eStatus.eDelivery, Bike("Bike13").status);
@@ -385,9 +386,9 @@ public class GarageTests : GameTest
 
         Money.AwardPremiumCash(5);
         Tap("DeliveryScreen/Buy");
-        Assert.Equal("12", Main.purchaseConfirmationMessage.priceLabel.text);
+        Assert.Equal("3", Main.purchaseConfirmationMessage.priceLabel.text);
         Accept();
-        Assert.Equal(3, Money.PremiumCash);
+        Assert.Equal(4, Money.PremiumCash);
         Assert.Equal("Bike13", Bikes.selectedVehicleName);
         Assert.True(Shown("BikeDealer/Owned"));
         Engine.RunFrames(2);
@@ -522,5 +523,25 @@ public class GarageTests : GameTest
         Tap("GarageButtons/Mechanic");
         Assert.False(Shown("MechanicScreen/Offer1"));
         Assert.Equal("Your bike is tuned up for 3 more races.", Text("MechanicScreen/TunedUp"));
+    }
+
+    [Fact]
+    public void AWonTuneUpMakesTheFirstOfferFreeOnce()
+    {
+        BootGarage(0, 0);
+        Own("Bike01");
+        Profile.playerProgression.UseFreeTuneUp();
+        Profile.playerInventory.AddItem(PlayerInventory.Item.Type.FreeMechanic, 1);
+        Tap("GarageButtons/Mechanic");
+        Assert.True(Shown("MechanicScreen/Generic"));
+        Assert.True(Shown("MechanicScreen/Offer1/Free"));
+        Assert.True(Shown("MechanicScreen/Offer2/Pay"));
+        Tap("MechanicScreen/Offer1");
+        Assert.Equal(1, Bike("Bike01").tuneUpCount);
+        Assert.Equal(0, Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.FreeMechanic));
+
+        Bikes.UseActiveVehicleInRace();
+        Tap("GarageButtons/Mechanic");
+        Assert.True(Shown("MechanicScreen/Offer1/Pay"));
     }
 }
