@@ -39,14 +39,18 @@ public class GarageTests : GameTest
         Run("wait 1");
     }
 
-    /// <summary>A player with money on the garage screen, the given tutorials done.</summary>
-    void BootGarage(int cash, int gems, params string[] tutorialsDone)
+    static readonly string[] Tutorials = { "FirstTutorialRace", "SecondTutorialRace", "BuyBikeTutorial", "TrainingIntroTutorial", "LeagueIntroTutorial", "BuyBoostTutorial", "LadderIntroTutorial", "CustomizeTutorial" };
+
+    /// <summary>A player past the tutorials, with money, who taps the start screen's garage button.</summary>
+    void BootGarage(int cash, int gems)
     {
         Boot();
         Money.AwardCash(cash);
         Money.AwardPremiumCash(gems);
-        foreach (string t in tutorialsDone) TutorialManager.SetTutorialCompleted(t);
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
+        foreach (string t in Tutorials) TutorialManager.SetTutorialCompleted(t);
+        Profile.tutorialProgression.tutorialModeActive = false;
+        Tap("Start/Play");
+        Assert.Equal(MenuMainScript.MenuState.MonsterSelected, Main.menuState);
     }
 
     /// <summary>Owned bikes (as a reward gives them), the first one equipped.</summary>
@@ -66,11 +70,17 @@ public class GarageTests : GameTest
     // ------------------------------------------------------------------ 5 bike dealer
 
     [Fact]
-    public void DealerSellsABikeForCashAndTheBikeIsEquippedAndSaved()
+    public void ANewPlayerIsSentToTheDealerAndBuysTheFirstBikeForCash()
     {
-        BootGarage(3000, 0);
-        OpenDealer();
+        // The two training races are won, and their prizes paid.
+        Boot();
+        Profile.gameProgression.wonTracks.AddRange(new[] { "TrainingRaceIntro01", "TrainingRaceIntro02" });
+        Profile.gameProgression.playedTracks.AddRange(new[] { "TrainingRaceIntro01", "TrainingRaceIntro02" });
+        Money.AwardCash(1200);
+        Tap("Start/Play");
+        Run("wait 1");
         Assert.Equal(MenuMainScript.MenuState.BikeDealerStart, Main.menuState);
+        Assert.False(Shown("BikeDealer/Tiers"));
         Assert.Equal("Mudcrusher", Text("BikeDealer/Bikes/Wrap/Bike1/Name"));
         Assert.NotNull(ShowRoomBike.instance);
 
@@ -83,13 +93,14 @@ public class GarageTests : GameTest
         Assert.Equal("1000", Main.purchaseConfirmationMessage.priceLabel.text);
         Accept();
 
-        Assert.Equal(2000, Money.Cash);
+        Assert.Equal(200, Money.Cash);
         Assert.Equal("Bike01", Bikes.selectedVehicleName);
         Assert.Equal(VehicleProfile.eStatus.eEquipped, Bike("Bike01").status);
         Assert.True(Shown("BikeDealer/Owned"));
         Assert.False(Shown("BikeDealer/Buy"));
+        Assert.True(TutorialManager.IsTutorialCompleted("BuyBikeTutorial"));
         Assert.Equal("Bike01", Saved.vehicleDatabase.selectedVehicleName);
-        Assert.Equal(2000, Saved.economy.Cash);
+        Assert.Equal(200, Saved.economy.Cash);
     }
 
     [Fact]
@@ -97,7 +108,6 @@ public class GarageTests : GameTest
     {
         BootGarage(0, 50);
         OpenDealer();
-        // The last bike of the tier the player can afford is shown first.
         Assert.Equal("4000", Text("BikeDealer/Buy/Dual/CashPrice"));
 
         Tap("BikeDealer/Bikes/Wrap/Bike3", "BikeDealer/Buy/Single/Buy");
@@ -148,19 +158,11 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void TiersCanBeBrowsedOnceTheFirstBikeIsBought()
+    public void TheTiersCanBeBrowsedAndEachShowsItsBikes()
     {
         BootGarage(20000, 0);
         OpenDealer();
         Assert.Equal(1, Get<MenuBikeDealerStart>("").selectedTier);
-        Assert.False(Shown("BikeDealer/Tiers"));
-
-        Tap("BikeDealer/Bikes/Wrap/Bike1", "BikeDealer/Buy/Dual/BuyCash");
-        Accept();
-        Engine.RunFrames(1);
-        Assert.True(TutorialManager.IsTutorialCompleted("BuyBikeTutorial"));
-        Run("send Game/UI/Menu/BackButton OnClick", "wait 0.1");
-        OpenDealer();
         Assert.True(Shown("BikeDealer/Tiers"));
 
         Tap("BikeDealer/Tiers/Tier2");
@@ -170,6 +172,7 @@ public class GarageTests : GameTest
         Assert.False(Shown("BikeDealer/Tiers/Tier1/Selected"));
         string[] names = Enumerable.Range(1, 6).Select(i => Text("BikeDealer/Bikes/Wrap/Bike" + i + "/Name")).ToArray();
         Assert.Equal(new[] { "Road Ripper", "Iron Hoof", "Sand Viper", "Blast Wave", "Rumble Beast", "Night Fury" }, names);
+        // The last bike of the tier the player can afford is shown first.
         Assert.Equal("16000", Text("BikeDealer/Buy/Dual/CashPrice"));
 
         Tap("BikeDealer/Tiers/Tier3");
@@ -231,7 +234,7 @@ public class GarageTests : GameTest
     /// <summary>A player who bought Bike01 and has used the free upgrades, on the upgrade screen.</summary>
     void BootUpgrading(int cash, int engineLevel)
     {
-        BootGarage(cash, 0, "BuyBikeTutorial", "BuyBoostTutorial");
+        BootGarage(cash, 0);
         Own("Bike01");
         while (Profile.playerInventory.UseItem(PlayerInventory.Item.Type.FreeUpgrade)) { }
         for (int level = 1; level <= engineLevel; level++)
