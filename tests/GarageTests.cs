@@ -58,6 +58,7 @@ public class GarageTests : GameTest
     {
         foreach (string b in bikes) Bikes.UnlockVehicle(b);
         Bikes.EquipVehicle(bikes[0]);
+        Engine.RunFrames(1);
     }
 
     /// <summary>The game's clock moves on: the deliveries were ordered that much earlier.</summary>
@@ -188,7 +189,7 @@ public class GarageTests : GameTest
     {
         BootGarage(0, 0);
         Own("Bike01", "Bike02", "Bike04", "Bike05", "Bike07");
-        Run("call Game/UI/Menu/StatusBar MenuBarScript OnHeaderPressed");
+        Tap("StatusBar/MyBikes");
         Assert.Equal(MenuMainScript.MenuState.MyBike, Main.menuState);
         Assert.Equal("Mudcrusher", Text("MyBikes/Bike1/Name"));
         Assert.Equal("BgMotivator", Get<UISprite>("MyBikes/Bike1/Background").spriteName);
@@ -219,7 +220,7 @@ public class GarageTests : GameTest
         Own("Bike07", "Bike01", "Bike02", "Bike04", "Bike05");
         Bikes.EquipVehicle("Bike05");
         Bikes.OrderVehicle("Bike08", 900);
-        Run("call Game/UI/Menu/StatusBar MenuBarScript OnHeaderPressed");
+        Tap("StatusBar/MyBikes");
         Assert.Equal(1, Get<MenuMyBikes>("").m_CurrentOffset);
         Assert.Equal("Gravel King", Text("MyBikes/Bike1/Name"));
         Assert.Equal("Iron Hoof", Text("MyBikes/Bike2/Name"));
