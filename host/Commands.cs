@@ -306,7 +306,8 @@ public class Commands
             values[i] = i < args.Length ? m_Host.Parse(args[i], ps[i].ParameterType, this) : ps[i].DefaultValue;
         object result = m.Invoke(target, values);
         if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
-        Engine.RunFrames(1);
+        // A scene or prefab file being read (perhaps in the middle of a frame) runs no frames.
+        if (m_PrefabRoot == null && !m_Host.loadingScene) Engine.RunFrames(1);
         Say("call " + string.Join(" ", w.Skip(1)) + (m.ReturnType != typeof(void) && !(result is IEnumerator) ? " -> " + GameHost.Format(result) : ""));
     }
 

@@ -154,12 +154,18 @@ public class GameHost
         if (s == "null") return null;
         if (type == typeof(EventDelegate))
         {
-            // "@PATH Component Method [arg]": a handler as the inspector sets one.
+            // "@PATH Component Method [arg...]": a handler as the inspector sets one; an @PATH
+            // argument is that object or its component of the parameter's type.
             string[] w = s.Split(' ');
-            if (w.Length < 3 || !w[0].StartsWith("@")) throw new CommandError("a handler is @PATH Component Method [arg]");
+            if (w.Length < 3 || !w[0].StartsWith("@")) throw new CommandError("a handler is @PATH Component Method [arg...]");
             var target = (MonoBehaviour)Parse(w[0], FindType(w[1], typeof(MonoBehaviour)) ?? typeof(MonoBehaviour), context);
             var handler = new EventDelegate(target, w[2]);
-            if (w.Length > 3) handler.parameters[0] = new EventDelegate.Parameter(ParseLiteral(w[3]));
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == w[2] && m.GetParameters().Length == handler.parameters.Length);
+            for (int i = 3; i < w.Length; i++)
+                handler.parameters[i - 3] = w[i].StartsWith("@") && method != null
+                    ? new EventDelegate.Parameter((Object)Parse(w[i], method.GetParameters()[i - 3].ParameterType, context), null)
+                    : new EventDelegate.Parameter(ParseLiteral(w[i]));
             return handler;
         }
         if (s.StartsWith("@"))

@@ -146,6 +146,7 @@ public class MonsterMain : MonoBehaviour {
 	public void Cleanup(){
 		monsterAnimator.Cleanup();
 		monsterVehicle.Cleanup();
+		spawned = false;
 	}
 	
 	GameObject FindObjectWithTag( GameObject go, ref string tag ){

@@ -28,6 +28,7 @@ public class UIButton : MonoBehaviour
 public class UIEventTrigger : MonoBehaviour
 {
     public List<EventDelegate> onPress = new List<EventDelegate>();
+    public List<EventDelegate> onRelease = new List<EventDelegate>();
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     bool isColliderEnabled
@@ -42,7 +43,8 @@ public class UIEventTrigger : MonoBehaviour
 
     void OnPress(bool pressed)
     {
-        if (pressed && isColliderEnabled) EventDelegate.Execute(onPress);
+        if (!isColliderEnabled) return;
+        EventDelegate.Execute(pressed ? onPress : onRelease);
     }
 
     void OnClick()

@@ -61,6 +61,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         /// <summary>Null (and an error logged) when the object already has a built-in component
         /// of that kind that there can be only one of.</summary>
+        static readonly List<KeyValuePair<GameObject, Type>> s_Adding = new List<KeyValuePair<GameObject, Type>>();
         public Component AddComponent(Type type)
         {
             Type single = Array.Find(s_OnlyOne, t => t.IsAssignableFrom(type));
@@ -69,11 +70,18 @@ namespace UnityEngine
                 Debug.LogError("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
                 return null;
             }
-            foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+            // A component being added counts as there for the ones it requires (two components
+            // may require each other).
+            s_Adding.Add(new KeyValuePair<GameObject, Type>(this, type));
+            try
             {
-                Type need = ((RequireComponent)a).m_Type0;
-                if (GetComponent(need) == null && !need.IsAbstract) AddComponent(need);
+                foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+                {
+                    Type need = ((RequireComponent)a).m_Type0;
+                    if (GetComponent(need) == null && !need.IsAbstract && !s_Adding.Exists(p => p.Key == this && need.IsAssignableFrom(p.Value))) AddComponent(need);
+                }
             }
+            finally { s_Adding.RemoveAt(s_Adding.Count - 1); }
             var c = (Component)Activator.CreateInstance(type, true);
             InitSerializedFields(c);
             AttachComponent(c);

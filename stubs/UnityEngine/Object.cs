@@ -52,7 +52,7 @@ namespace UnityEngine
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
         /// <summary>Objects of active GameObjects in the loaded scene only (disabled components
-        /// count), as in Unity.</summary>
+        /// count), as in Unity; the array is of the type asked for, so it casts to T[].</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
@@ -63,7 +63,9 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components)
                     if (type.IsInstanceOfType(c) && !c.m_Destroyed) found.Add(c);
             }
-            return found.ToArray();
+            var typed = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
@@ -181,7 +183,8 @@ namespace UnityEngine
 
         /// <summary>A copy as Unity's serialiser makes it: references into the copied tree are
         /// re-pointed, others kept; arrays, lists and [Serializable] objects are copied, and where
-        /// they (or a string) are null the copy gets an empty one, down to Unity's depth limit.</summary>
+        /// they (or a string) are null the copy gets an empty one (made without a constructor when
+        /// the class has no parameterless one), down to Unity's depth limit.</summary>
         static object CopyValue(object v, Type type, Dictionary<Object, Object> map, int depth)
         {
             if (typeof(Object).IsAssignableFrom(type))
@@ -211,7 +214,6 @@ namespace UnityEngine
             object copy;
             if (type.IsValueType) copy = v ?? Activator.CreateInstance(type);
             else if (ctor != null) copy = ctor.Invoke(null);
-            else if (v == null) return null;
             else copy = RuntimeHelpers.GetUninitializedObject(type);
             object from = v ?? copy;
             foreach (FieldInfo f in SerializedFields(type)) f.SetValue(copy, CopyValue(f.GetValue(from), f.FieldType, map, depth + 1));

@@ -52,9 +52,12 @@ namespace UnityEngine
             get
             {
                 Bounds l = LocalBox;
-                var b = new Bounds(transform.TransformPoint(l.center), Vector3.zero);
+                // The transform's world pose once, for the centre and the eight corners.
+                Vector3 position = transform.position, scale = transform.lossyScale;
+                Quaternion rotation = transform.rotation;
+                var b = new Bounds(position + rotation * Vector3.Scale(scale, l.center), Vector3.zero);
                 for (int i = 0; i < 8; i++)
-                    b.Encapsulate(transform.TransformPoint(l.center + Vector3.Scale(l.extents,
+                    b.Encapsulate(position + rotation * Vector3.Scale(scale, l.center + Vector3.Scale(l.extents,
                         new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
                 return b;
             }
@@ -205,15 +208,19 @@ namespace UnityEngine
                 rb.transform.position += rb.velocity * dt;
             }
             var colliders = new List<Collider>(Colliders());
+            // Each collider's bounds and body, once per step (nothing moves while pairs are tested).
+            var bounds = new Bounds[colliders.Count];
+            var bodies = new Rigidbody[colliders.Count];
+            for (int i = 0; i < colliders.Count; i++) { bounds[i] = colliders[i].bounds; bodies[i] = colliders[i].attachedRigidbody; }
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if ((ra == null && rb == null) || (ra != null && ra == rb)) continue;
                     if ((ra != null && !ra.detectCollisions) || (rb != null && !rb.detectCollisions)) continue;
-                    if (a.bounds.Intersects(b.bounds)) now.Add(a.m_InstanceID < b.m_InstanceID ? (a, b) : (b, a));
+                    if (bounds[i].Intersects(bounds[j])) now.Add(a.m_InstanceID < b.m_InstanceID ? (a, b) : (b, a));
                 }
             foreach (var pair in now)
                 if (!s_Touching.Contains(pair)) Contact(pair.Item1, pair.Item2, true);
