@@ -48,6 +48,8 @@ public class ResultsTests : RaceTest
 
         Run("send " + Done + "/Buttons/Next OnClick", "wait 1");
         Assert.Equal(MenuMainScript.MenuState.RaceSelection, MenuMainScript.Instance.menuState);
+        // The racers, cleaned up, stop updating before they go.
+        Assert.DoesNotContain(Engine.exceptions, e => (e.StackTrace ?? "").Contains("Monster"));
         Assert.Equal(total, Profile.economy.Cash);
         Assert.Contains("TrainingRaceIntro02", Profile.gameProgression.wonTracks);
         Assert.Equal("Training Race", Get<UILabel>(Select + "/Details/Title").text);
