@@ -10,7 +10,19 @@ public class RaceSelectionTests : RaceTest
     public void ALeagueRaceIsChosenStartedForItsFuelAndItsTrackLoaded()
     {
         BootToRaceSelection("Bike01", 0, "TrainingRaceIntro01", "TrainingRaceIntro02");
+        // Past its special third race, the training is the grindable one, with its difficulty
+        // button (selected) and its leaderboard; the other types have neither.
+        Profile.gameProgression.playedTracks.Add("TrainingRaceIntro03*");
+        Run("send " + Select + "/Tiers/Tier01/Training OnClick");
+        Assert.Equal("Training", Text("Title"));
+        Assert.True(Shown("Details/TrainingDifficulty"));
+        Assert.True(Shown("Details/Leaderboard"));
+        Assert.Equal("BtnDifficultySelected", Get<UISprite>(Select + "/Details/TrainingDifficulty/Training").spriteName);
         Run("send " + Select + "/Tiers/Tier01/League OnClick");
+        Assert.False(Shown("Details/TrainingDifficulty"));
+        Assert.False(Shown("Details/Leaderboard"));
+        Assert.True(Shown("Tiers/Tier01/League/Arrow"));
+        Assert.False(Shown("Tiers/Tier01/Training/Arrow"));
         Assert.Equal("League Race 1", Text("Title"));
         Assert.Equal("0/3", Text("Progress"));
         Assert.Equal("$ 300", Text("Prize"));
