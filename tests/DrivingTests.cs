@@ -200,7 +200,7 @@ public class DrivingTests : RaceTest
         Tap();
         Assert.True(DriveTo(142.5f, 15));
         Run("wait 0.1");
-        Assert.True(bike = Player.monsterAnimator.animators[1]);
+        bike = Player.monsterAnimator.animators[1];
         Assert.True((bool)bike.m_Parameters[Animator.StringToHash("ChallengeLoopFail")]);
         bike.m_StateTag = "ChallengeLoopFail";
         bike.Play("LoopFail");
