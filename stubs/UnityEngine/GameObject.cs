@@ -59,9 +59,10 @@ namespace UnityEngine
             typeof(Animation), typeof(ParticleSystem), typeof(AudioListener), typeof(Terrain) };
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        /// <summary>The components being added, with their objects (while their required ones are).</summary>
+        static readonly List<KeyValuePair<GameObject, Type>> s_Adding = new List<KeyValuePair<GameObject, Type>>();
         /// <summary>Null (and an error logged) when the object already has a built-in component
         /// of that kind that there can be only one of.</summary>
-        static readonly List<KeyValuePair<GameObject, Type>> s_Adding = new List<KeyValuePair<GameObject, Type>>();
         public Component AddComponent(Type type)
         {
             Type single = Array.Find(s_OnlyOne, t => t.IsAssignableFrom(type));
