@@ -32,7 +32,7 @@ public class DebugToolsTests : GameTest
 
         // A debug reload of the track goes through the placeholder level, which loads it again.
         Application.LoadLevel("DebugTrack");
-        Run("wait 0.1", "call Game/Managers RaceManager ReloadSelectedTrackLayers");
+        Run("wait 0.1", "call Game/Managers/Race RaceManager ReloadSelectedTrackLayers");
         Assert.Equal("LoadLevelScene", Application.loadedLevelName);
         Assert.True(host.commands.Find("Game/UI/Menu/Loading/Screen", false).activeSelf);
         Run("wait 0.5");

@@ -356,7 +356,9 @@ public class FacebookTests : GameTest
         Run("send " + ResultBox + "/Close OnClick");
         SignOut();
 
-        // Bob, on the start screen of his phone.
+        // Back to the menus; Bob, on the start screen of his phone.
+        Singleton<GameManager>.Instance.RaceOver();
+        Engine.RunSeconds(1f);
         Singleton<MenuMainScript>.Instance.SwitchState(MenuMainScript.MenuState.Start);
         SignIn(Bob);
         OpenInbox();
