@@ -1,8 +1,8 @@
 // Does the Unity player's part for the game's scripts: the settings (save folder, data folder,
-// screen, server and Facebook user), the levels (scene files in data/scenes, built by the
-// commands as a scene would be), prefabs (data/Resources/*.prefab) and data tables
-// (data/tables/*.json loaded into the data components' asset fields), the start of the game's
-// persistent core, and the frames.
+// screen, server, Facebook user and Google Play sign-in), the levels (scene files in
+// data/scenes, built by the commands as a scene would be), prefabs (data/Resources/*.prefab) and
+// data tables (data/tables/*.json loaded into the data components' asset fields), the start of
+// the game's persistent core, and the frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +24,8 @@ public class HostSettings
     public string serverUrl = "http://127.0.0.1:5080";
     /// <summary>The Facebook user that Login signs in; none by default.</summary>
     public string facebookUser;
+    /// <summary>Whether the player is signed in to Google Play on the device; not by default.</summary>
+    public bool googlePlaySignedIn;
     public int screenWidth = 1280, screenHeight = 720;
     /// <summary>Print the game's Debug.Log lines (warnings and errors are always printed).</summary>
     public bool verbose;
@@ -67,6 +69,7 @@ public class GameHost
         Resources.prefabLoader = LoadPrefab;
         I2.Loc.LocalizationManager.DataFolder = settings.dataPath;
         Facebook.SocialGraph.LoginUserId = settings.facebookUser;
+        GooglePlayConnection.playerSignedIn = settings.googlePlaySignedIn;
         Debug.output = (message, type) =>
         {
             if (type == LogType.Log && !settings.verbose) return;

@@ -1,6 +1,6 @@
 // The start: `dotnet run --project host [-- FILE] [--save DIR] [--server URL] [--facebook-user ID]
-// [--data DIR] [--verbose]`. Boots the game, prints what it loaded, then runs the commands of FILE
-// (or of standard input), one a line.
+// [--google-play] [--data DIR] [--verbose]`. Boots the game, prints what it loaded, then runs the
+// commands of FILE (or of standard input), one a line.
 using System;
 using System.IO;
 using UnityEngine;
@@ -26,6 +26,7 @@ public static class Program
                 case "--save": settings.savePath = args[++i]; break;
                 case "--server": settings.serverUrl = args[++i]; break;
                 case "--facebook-user": settings.facebookUser = args[++i]; break;
+                case "--google-play": settings.googlePlaySignedIn = true; break;
                 case "--verbose": settings.verbose = true; break;
                 default: file = args[i]; break;
             }

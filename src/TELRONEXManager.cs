@@ -272,10 +272,10 @@ public class TELRONEXManager : Singleton<TELRONEXManager> {
     /// </summary>
     public IEnumerator RunRequest(RequestArguments reqArg) {
 
-        // Runs before the request is built, so any headers read from the cookie afterwards see a
-        // renewed token. Headers already copied into reqArg.headers by the caller keep their old
-        // value.
+        // Runs before the request is built; a token header the caller copied from the cookie is
+        // refreshed, so the request carries a renewed token.
         if(reqArg.checkAccessToken && !string.IsNullOrEmpty(m_TELRONEXCookie.m_AccessToken)) yield return StartCoroutine(ValidateAccessToken(true, false));
+        if(reqArg.headers.ContainsKey("telronex-access-token")) reqArg.headers["telronex-access-token"] = m_TELRONEXCookie.m_AccessToken;
         
         Debug.Log("RunRequest: " + reqArg.address);
         WWW www = null;
@@ -533,11 +533,12 @@ public class TELRONEXManager : Singleton<TELRONEXManager> {
                 Singleton<RaceLeaderboard>.Instance.GetLeaderboardList();
             } break;
             // The server no longer knows this installation. The state passes through None to
-            // ReRegister, firing state callbacks twice. ValidateAccessToken then registers again
-            // when it sees ReRegister.
+            // ReRegister, firing state callbacks twice. The installation id is dropped, so
+            // ValidateAccessToken registers again when it sees ReRegister.
             case TELRONEXServerError.Value.NotFound: {
                 m_TELRONEXRegistration = TELRONEXRegistration.None;
                 m_TELRONEXCookie.FullReset();
+                m_TELRONEXCookie.m_InstallationID = string.Empty;
                 SaveCookie();
                 m_TELRONEXRegistration = TELRONEXRegistration.ReRegister;
             } break;

@@ -79,7 +79,7 @@ namespace Server
             foreach (string name in new[] { "ProfileTotalCash", "ProfileTotalGold", "ProfileTotalWins", "ProfileTotalDistance" })
                 AddLeaderboard(gameId, name, false);
             foreach (string tier in new[] { "Tier01", "Tier02", "Tier03" })
-                foreach (string type in new[] { "Training", "League", "Ladder", "Challenge", "BigJump", "Friend" })
+                foreach (string type in new[] { "Training", "League", "Ladder", "Challenge", "BigJump", "Friend", "Daily" })
                     AddLeaderboard(gameId, tier + type, true);
         }
 
