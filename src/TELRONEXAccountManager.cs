@@ -179,7 +179,7 @@ public class TELRONEXAccountManager : Singleton<TELRONEXAccountManager>
             JSONObject root = JSONObject.Parse(rw.www.text);
             TELRONEXManager.Instance.m_TELRONEXCookie.m_Male = root.GetString("gender") == "female" ? false : true;
             string birthday = root.GetString("birthday");
-            DateTime date = DateTime.Parse(birthday);
+            DateTime date = DateTime.Parse(birthday).ToLocalTime();
             TELRONEXManager.Instance.m_TELRONEXCookie.m_BirthDateYear = date.Year;
             TELRONEXManager.Instance.m_TELRONEXCookie.m_BirthDateMonth = date.Month;
             TELRONEXManager.Instance.m_TELRONEXCookie.m_BirthDateDay = date.Day;

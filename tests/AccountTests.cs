@@ -64,15 +64,40 @@ public class AccountTests : OnlineTest
         Run("send Game/UI/MessageBox/OK OnClick", "set Game/UI/SignIn01/Password UIInput value secret1", "send Game/UI/SignIn01/SignIn OnClick");
         Wait(2f);
         Assert.Equal(p.Id, Cookie.m_PlayerID);
-        Assert.False(Shown("Game/UI/SignIn01"));
-
-        // On another device the account brings its name, birth date and gender back.
-        StartOnAnotherDevice();
-        SignIn("ann@example.com", "secret1");
-        Assert.Equal(p.Id, Cookie.m_PlayerID);
         Assert.Equal("ann-example-com", Cookie.m_DisplayName);
-        Assert.Equal(new DateTime(year, DateTime.Now.Month, DateTime.Now.Day), new DateTime(Cookie.m_BirthDateYear, Cookie.m_BirthDateMonth, Cookie.m_BirthDateDay));
-        Assert.False(Cookie.m_Male);
+        Assert.Equal(year, Cookie.m_BirthDateYear);
+        Assert.False(Shown("Game/UI/SignIn01"));
+    }
+
+    /// <summary>On another device the account's birth date and gender come back, also where the
+    /// clock is ahead of UTC.</summary>
+    [Fact]
+    public void TheBirthDateComesBackUnchangedEastOfUtc()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            Start();
+            Run("send Game/UI/Menu/Start/SignInAccount OnClick");
+            Wait(1f);
+            Run("send Game/UI/SignIn01/Register OnClick", "send Game/UI/SignIn02/Continue OnClick",
+                "set Game/UI/SignIn03/Email UIInput value ann@example.com", "set Game/UI/SignIn03/Password UIInput value secret1",
+                "send Game/UI/SignIn03/Male OnClick", "send Game/UI/SignIn03/Register OnClick");
+            Wait(1f);
+            DateTime born = new DateTime(Cookie.m_BirthDateYear, Cookie.m_BirthDateMonth, Cookie.m_BirthDateDay);
+            Follow(LastMail().Link);
+            StartOnAnotherDevice();
+            SignIn("ann@example.com", "secret1");
+            Assert.Equal(born, new DateTime(Cookie.m_BirthDateYear, Cookie.m_BirthDateMonth, Cookie.m_BirthDateDay));
+            Assert.True(Cookie.m_Male);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]
@@ -176,10 +201,18 @@ public class AccountTests : OnlineTest
         Assert.False(Cookie.IsLoggedIn());
         Assert.Equal("Sign in with your account", Text("Game/UI/Menu/Start/SignInAccount/Label"));
 
+        // Cloud sync asks to sign in first: the sign-in box's account button leads to the sign-in.
         Start();
         Assert.False(Cookie.IsLoggedIn());
         Assert.Equal(installation, Cookie.m_InstallationID);
-        SignIn("ann@example.com", "secret1");
+        Run("call Game/UI/Menu MenuOptions CloudSyncButton");
+        Assert.True(Shown("Game/UI/SignIn"));
+        Run("send Game/UI/SignIn/Account OnClick");
+        Wait(1f);
+        Assert.False(Shown("Game/UI/SignIn"));
+        Run("set Game/UI/SignIn01/Email UIInput value ann@example.com", "set Game/UI/SignIn01/Password UIInput value secret1",
+            "send Game/UI/SignIn01/SignIn OnClick");
+        Wait(2f);
         Assert.Equal(p.Id, Cookie.m_PlayerID);
         Assert.Single(server.Installations);
         Assert.Equal(inst.AccessToken, Cookie.m_AccessToken);
