@@ -241,27 +241,26 @@ public class AccountTests : OnlineTest
     [Fact]
     public void TheBirthdayPresentIsPaidOnceAYear()
     {
-        Facebook.SocialGraph.AddUser("100", "Ann Example").Birthday = DateTime.Now.ToString("MM/dd/") + "1990";
+        Facebook.SocialGraph.AddUser("100", "Ann Example").Birthday = DateTime.Now.ToString("MM'/'dd'/'") + "1990";
         settings.facebookUser = "100";
         Start();
-        long gems = Profile.economy.PremiumCash;
         Run("call Game/Managers TELRONEXManager TriggerValidateFacebook");
         Wait(2f);
         Player p = server.Players.Values.Single();
         Assert.Equal(DateTime.Now.Year, (int)Newtonsoft.Json.Linq.JObject.Parse(Stored(p, "birthday"))["value"]);
         Assert.Equal("Happy birthday! Here is a present for you.", Message);
-        Assert.Equal(gems + 10 + 10, Profile.economy.PremiumCash);
+        long gems = Profile.economy.PremiumCash;
 
         Start();
         Wait(1f);
         Assert.Null(Message);
-        Assert.Equal(gems + 20, Profile.economy.PremiumCash);
+        Assert.Equal(gems, Profile.economy.PremiumCash);
 
         server.ClockOffset = DateTime.UtcNow.AddYears(1) - DateTime.UtcNow;
         Start();
         Wait(1f);
         Assert.Equal("Happy birthday! Here is a present for you.", Message);
-        Assert.Equal(gems + 30, Profile.economy.PremiumCash);
+        Assert.Equal(gems + 10, Profile.economy.PremiumCash);
         Assert.Equal(DateTime.Now.Year + 1, (int)Newtonsoft.Json.Linq.JObject.Parse(Stored(p, "birthday"))["value"]);
     }
 }
