@@ -244,7 +244,7 @@ public class AccountTests : OnlineTest
         Facebook.SocialGraph.AddUser("100", "Ann Example").Birthday = DateTime.Now.ToString("MM'/'dd'/'") + "1990";
         settings.facebookUser = "100";
         Start();
-        Run("call Game/Managers TELRONEXManager TriggerValidateFacebook");
+        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
         Wait(2f);
         Player p = server.Players.Values.Single();
         Assert.Equal(DateTime.Now.Year, (int)Newtonsoft.Json.Linq.JObject.Parse(Stored(p, "birthday"))["value"]);

@@ -14,9 +14,9 @@ public class AchievementTests : OnlineTest
         settings.facebookUser = "100";
         settings.verbose = true;
         Start();
-        Run("call Game/Managers TELRONEXManager TriggerValidateFacebook");
+        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
         Wait(2f);
-        Run("call Game/UI/Menu/StatusBar MenuBarScript OnLevelProgressBarPressed");
+        Run("send Game/UI/Menu/StatusBar/XpBar OnClick");
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class LeaderboardTests : OnlineTest
 
     void SignInWithFacebook()
     {
-        Run("call Game/Managers TELRONEXManager TriggerValidateFacebook");
+        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
         Wait(2f);
     }
 
@@ -75,7 +75,7 @@ public class LeaderboardTests : OnlineTest
         Assert.Equal(Profile.economy.lifeTimeCashEarned, Best("ProfileTotalCash", ann));
         Assert.Equal(Profile.statistics.metersDriven, Best("ProfileTotalDistance", ann));
 
-        Run("call Game/UI/Menu/StatusBar MenuBarScript OnLevelProgressBarPressed");
+        Run("send Game/UI/Menu/StatusBar/XpBar OnClick");
         Assert.Equal(Profile.economy.lifeTimeCashEarned.ToString(), Text("Game/UI/Menu/MyProfile/Stats/Cash/Value"));
         Run("send Game/UI/Menu/MyProfile/Stats/Cash OnClick");
         Wait(1f);
@@ -116,7 +116,7 @@ public class LeaderboardTests : OnlineTest
         Wait(1.5f);
         Assert.Equal(0, Requests("/scores"));
 
-        Run("call Game/UI/Menu/StatusBar MenuBarScript OnLevelProgressBarPressed", "send Game/UI/Menu/MyProfile/Stats/Wins OnClick");
+        Run("send Game/UI/Menu/StatusBar/XpBar OnClick", "send Game/UI/Menu/MyProfile/Stats/Wins OnClick");
         Wait(1f);
         Assert.False(host.commands.Find(Board, false).activeSelf);
     }
@@ -126,7 +126,7 @@ public class LeaderboardTests : OnlineTest
     {
         Start();
         Singleton<MonsterProfileManager>.Instance.OnRaceFinished(new RaceManager.RaceSessionStats { raceName = "TrainingRaceIntro01", playerMoveDistance = 2999.4f });
-        Run("call Game/UI/Menu/StatusBar MenuBarScript OnLevelProgressBarPressed");
+        Run("send Game/UI/Menu/StatusBar/XpBar OnClick");
         Wait(0.5f);
         int unlocked = Singleton<GameManager>.Instance.stuntData.GetUnlockedStuntIndexList().Count;
         Assert.Equal("2 K", Text("Game/UI/Menu/MyProfile/Stats/Distance/Value"));
