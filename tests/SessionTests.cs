@@ -71,18 +71,20 @@ public class SessionTests : OnlineTest
         server.ClockOffset = TimeSpan.FromHours(2);
         Cookie.m_AccessTokenExpiryDate = DateTime.Now.AddMinutes(-1);
         Run("send Game/Managers OnApplicationPause false");
-        Wait(1f);
+        Wait(2f);
         Assert.Equal(1, Requests("/renew?checksum="));
         Assert.NotEqual(first, Cookie.m_AccessToken);
         Assert.Equal(OnlyInstallation().AccessToken, Cookie.m_AccessToken);
         Assert.Equal(0, Requests("cloudprofile 401"));
         Assert.Equal(1, Requests("GET /rest/api/storage/object/me/cloudprofile 200"));
 
-        // A token the server no longer takes, though not expired here, is renewed too.
+        // A token the server no longer takes, though not expired here, is renewed too (the
+        // upload after the profile was taken over has gone by then: two requests renewing at
+        // once can void each other's tokens).
         lock (server.SyncRoot) OnlyInstallation().AccessToken = "revoked";
         Run("send Game/Managers OnApplicationPause false");
         Wait(1f);
-        Assert.True(Requests("/renew?checksum=") > 1);
+        Assert.Equal(2, Requests("/renew?checksum="));
         Assert.Equal(OnlyInstallation().AccessToken, Cookie.m_AccessToken);
         Assert.Equal(2, Requests("GET /rest/api/storage/object/me/cloudprofile 200"));
 
