@@ -191,7 +191,7 @@ public class AccountTests : OnlineTest
         SignIn("ann@example.com", "secret1");
         string installation = Cookie.m_InstallationID;
 
-        Run("call Game/UI/Menu MenuOptions OnOBRIFENButtonPress");
+        Run("send Game/UI/Menu/Start/Options OnClick", "send Game/UI/Menu/Options/Right/Account OnClick");
         Assert.Equal("Log out of your account?", Query);
         Run("send Game/UI/QueryBox/Accept OnClick");
         Wait(1f);
@@ -199,13 +199,15 @@ public class AccountTests : OnlineTest
         Assert.Null(inst.PlayerId);
         Assert.Null(inst.AccessToken);
         Assert.False(Cookie.IsLoggedIn());
+        Assert.False(Shown("Game/UI/Menu/Options/Right/Account"));
+        Run("send Game/UI/Menu/BackButton OnClick");
         Assert.Equal("Sign in with your account", Text("Game/UI/Menu/Start/SignInAccount/Label"));
 
         // Cloud sync asks to sign in first: the sign-in box's account button leads to the sign-in.
         Start();
         Assert.False(Cookie.IsLoggedIn());
         Assert.Equal(installation, Cookie.m_InstallationID);
-        Run("call Game/UI/Menu MenuOptions CloudSyncButton");
+        Run("send Game/UI/Menu/Start/Options OnClick", "send Game/UI/Menu/Options/Left/CloudSync OnClick");
         Assert.True(Shown("Game/UI/SignIn"));
         Run("send Game/UI/SignIn/Account OnClick");
         Wait(1f);
