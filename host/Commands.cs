@@ -1,6 +1,7 @@
 // The host's typed commands, one a line: they build scenes and prefabs (new, set, add) as Unity's
 // scene files would, include another command file of data/scenes, and play the game as the player
-// and the inspector would (send, call, key, touch, release, wait, show, quit). Each command prints what it did; an error names the command.
+// and the inspector would (send, call, key, touch, release, wait, show, quit), and send the app to
+// the background and back as the device does (pause, resume). Each command prints what it did; an error names the command.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -71,6 +72,8 @@ public class Commands
                 case "release": Input.ReleaseTouch(); Engine.RunFrames(1); Say("release"); break;
                 case "wait": Wait(w); break;
                 case "show": Show(w); break;
+                case "pause": Background(true); break;
+                case "resume": Background(false); break;
                 case "quit": quit = true; Say("quit"); break;
                 case "include": Need(w, 2, "include FILE"); RunFile(Path.Combine(m_Folder ?? Path.Combine(m_Host.settings.dataPath, "scenes"), w[1]), m_PrefabRoot); break;
                 default: throw new CommandError("unknown command");
@@ -389,6 +392,25 @@ public class Commands
         Input.Touch(p);
         Engine.RunFrames(1);
         Say("touch " + p.x + " " + p.y);
+    }
+
+    /// <summary>pause / resume: the app goes to the background (OnApplicationFocus(false), then
+    /// OnApplicationPause(true) to every active script; no frame runs while it is away) and comes
+    /// back (OnApplicationPause(false), OnApplicationFocus(true), then a frame).</summary>
+    void Background(bool away)
+    {
+        if (away)
+        {
+            Engine.SendToAll("OnApplicationFocus", false);
+            Engine.SendToAll("OnApplicationPause", true);
+        }
+        else
+        {
+            Engine.SendToAll("OnApplicationPause", false);
+            Engine.SendToAll("OnApplicationFocus", true);
+            Engine.RunFrames(1);
+        }
+        Say(away ? "pause" : "resume");
     }
 
     void Wait(string[] w)

@@ -1,7 +1,8 @@
 // Stand-in for the Unity player loop (not a Unity API): the scene's objects, the message calls
 // (Awake, OnEnable, Start, FixedUpdate, Update, OnAnimatorMove, LateUpdate, OnWillRenderObject,
 // OnDisable, OnDestroy, OnLevelWasLoaded), coroutines, Invoke timers, end-of-frame destruction and
-// level loads. The host runs frames through RunFrames/RunSeconds.
+// level loads. The host runs frames through RunFrames/RunSeconds, and sends the app's own messages
+// (OnApplicationPause, OnApplicationFocus) through SendToAll.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -272,6 +273,13 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components.ToArray())
                     if (c is Behaviour b && !b.m_Destroyed && b.m_Enabled && go.activeInHierarchy && filter(b)) Message(b, name, args);
             }
+        }
+
+        /// <summary>Sends a message to every enabled script of every active object, as the player does
+        /// with OnApplicationPause and OnApplicationFocus when the app goes to the background and back.</summary>
+        public static void SendToAll(string message, object arg)
+        {
+            Broadcast(message, b => true, arg);
         }
 
         /// <summary>The message to the enabled scripts of each active object that has an enabled
