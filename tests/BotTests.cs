@@ -11,6 +11,8 @@ public class BotTests : RaceTest
     public void BotsDriveTheTrackJumpBoostInTheirAreaAndFinish()
     {
         BootToRaceSelection("Bike01", 0, "TrainingRaceIntro01", "TrainingRaceIntro02");
+        // Past the tutorial's league race (its end is the upgrade tutorial's window).
+        Profile.gameProgression.playedTracks.Add("LeagueRaceTier01_01*");
         StartRace("League");
         Countdown();
         var top = new Dictionary<MonsterMain, float>();

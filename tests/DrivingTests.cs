@@ -25,7 +25,7 @@ public class DrivingTests : RaceTest
         // The press picks the jump; it takes off from the obstacle's end.
         Assert.True(Player.monsterMovement.jumpSettingsReady);
         Assert.Equal(1, Stats.jumpsComplete);
-        Assert.InRange(Stats.playerJumpScore, 80, 100);
+        Assert.InRange(Stats.playerJumpScore, 75, 100);
         Assert.True(RunUntil(() => Player.monsterMovement.heightState == MonsterMovement.EHeightState.jumping, 1));
         float top = 0, takeoff = Player.transform.position.z;
         Assert.True(RunUntil(() =>

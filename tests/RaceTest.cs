@@ -48,12 +48,22 @@ public abstract class RaceTest : GameTest
     /// negative value: no tap), and runs until the race is on.</summary>
     protected void Countdown(float startTap = 1.7f)
     {
+        CloseTutorialWindow();
         Run("touch 320 180", "release");
+        CloseTutorialWindow();
         if (startTap >= 0) Run("wait " + startTap.ToString(System.Globalization.CultureInfo.InvariantCulture), "touch 320 180", "release");
         RunUntil(() => Race.raceState == RaceManager.RaceState.Race, 5);
     }
 
     protected void Tap() { Run("touch 320 180", "release"); }
+
+    /// <summary>In a tutorial race: OK on the window that holds the race (the start windows).</summary>
+    protected void CloseTutorialWindow()
+    {
+        if (!TutorialManager.Instance.tutorialWindow) return;
+        foreach (TutorialWidget w in Find("Game/UI/Tutorials").GetComponentsInChildren<TutorialWidget>())
+            Run("send Game/UI/Tutorials/" + w.name + "/OK OnClick");
+    }
 
     /// <summary>Runs frames until the condition holds (false after the time given).</summary>
     protected static bool RunUntil(Func<bool> done, float seconds)

@@ -20,27 +20,29 @@ public class ResultsTests : RaceTest
     [Fact]
     public void AWonRaceShowsItsResultsPaysTheProfileOnceAndMovesOnToTheNextTrack()
     {
-        BootToRaceSelection(null, 0, "TrainingRaceIntro01");
+        BootToRaceSelection("Bike04", 0, "TrainingRaceIntro01", "TrainingRaceIntro02");
+        // Past the tutorial's ladder race (its end is the customize tutorial's window).
+        Profile.gameProgression.playedTracks.Add("LadderRaceTier01_01*");
         Profile.playerProgression.AwardXP(60);
-        Run("send " + Select + "/Tiers/Tier01/Training OnClick");
-        Assert.Equal("Second Race", Get<UILabel>(Select + "/Details/Title").text);
-        StartRace("Training");
+        Run("send " + Select + "/Tiers/Tier01/Ladder OnClick");
+        Assert.Equal("Ladder Race 1", Get<UILabel>(Select + "/Details/Title").text);
+        StartRace("Ladder");
         RaceWell();
         Assert.True(RunUntil(() => MenuMainScript.Instance.menuState == MenuMainScript.MenuState.RaceDone, 30));
 
         // The finishing order with names and times; the player won the track's first prize.
         Assert.Equal(0, Stats.playerPos);
         Assert.Equal("Player", Label("Rows/Row1/Name"));
-        Assert.Equal("Rex", Label("Rows/Row2/Name"));
+        Assert.Equal("Spike", Label("Rows/Row2/Name"));
         Assert.Equal(Race.GetFormattedTime(Stats.resultList[1].finishtime), Label("Rows/Row2/Time"));
         Assert.True(Stats.resultList[0].finishtime < Stats.resultList[1].finishtime);
         Assert.False(Find(Done + "/Results/Rows/Row3"));
-        Assert.Equal("600", Label("Prize"));
+        Assert.Equal("300", Label("Prize"));
         Assert.Equal(Race.ScoreToGold(Stats.playerStartScore).ToString(), Label("PerfectStart"));
         Assert.Equal(Race.ScoreToGold(Stats.playerJumpScore).ToString(), Label("JumpPerfection"));
         int total = Stats.rewardCashTotal;
-        Assert.Equal(600 + Race.ScoreToGold(Stats.playerStartScore) + Race.ScoreToGold(Stats.playerJumpScore)
-            + Race.ScoreToGold(Stats.playerStuntScore), total);
+        Assert.Equal(300 + Race.ScoreToGold(Stats.playerStartScore) + Race.ScoreToGold(Stats.playerJumpScore)
+            + Race.ScoreToGold(Stats.playerStuntScore) + Race.currentRaceSetupData.playerCustomizationStyleBonus, total);
         Assert.Equal(total.ToString(), Label("TotalCash"));
         Assert.Equal(60, Stats.rewardXP);
         // A won track that is not grindable is not raced again.
@@ -51,11 +53,11 @@ public class ResultsTests : RaceTest
         // The racers, cleaned up, stop updating before they go.
         Assert.DoesNotContain(Engine.exceptions, e => (e.StackTrace ?? "").Contains("Monster"));
         Assert.Equal(total, Profile.economy.Cash);
-        Assert.Contains("TrainingRaceIntro02", Profile.gameProgression.wonTracks);
-        Assert.Equal("Training Race", Get<UILabel>(Select + "/Details/Title").text);
+        Assert.Contains("LadderRaceTier01_02", Profile.gameProgression.wonTracks);
+        Assert.Equal("Ladder Race 2", Get<UILabel>(Select + "/Details/Title").text);
         PlayerProfile saved = PlayerProfilerManager.Load("default");
         Assert.Equal(total, saved.economy.Cash);
-        Assert.Contains("TrainingRaceIntro02", saved.gameProgression.wonTracks);
+        Assert.Contains("LadderRaceTier01_02", saved.gameProgression.wonTracks);
 
         // 120 XP: the next level (100), with its gems, and the message of the level after it with
         // the stunt that level unlocks.
