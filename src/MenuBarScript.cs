@@ -109,8 +109,7 @@ public class MenuBarScript : MonoBehaviour
         }
         if (fuelBar) 
         {
-            // The fuel bar is always shown empty; only the debug label shows the fuel value.
-            fuelBar.value = 0.0f; 
+            fuelBar.value = (float)currentFuel / Singleton<MonsterFuelManager>.Instance.maxFuel; 
         } 
 
         // set the xp bar 

@@ -162,6 +162,12 @@ public class OBRIFENStore : IStoreAssets {
 		"currency_gems"															// item id
 	);
 
+	public static VirtualCurrency GOLDS_CURRENCY = new VirtualCurrency(
+		"Gold",																	// name
+		"gold coins",											// description
+		GOLDS_CURRENCY_ITEM_ID													// item id
+	);
+
    public int GetVersion()
    {
       return 0;
@@ -169,7 +175,7 @@ public class OBRIFENStore : IStoreAssets {
 	 
     /** Virtual Currencies **/
     public VirtualCurrency[] GetCurrencies() {
-         return new VirtualCurrency[]{GEMS_CURRENCY};
+         return new VirtualCurrency[]{GEMS_CURRENCY, GOLDS_CURRENCY};
     }
 
 

@@ -715,8 +715,8 @@ namespace OBRIFEN
                 return;
             }
 
-            // An offer is picked on every sixth race outside the tutorial, once the counter has
-            // run down from 5.
+            // An offer is picked once the counter has run down, then it starts again from the
+            // "SalePopupFrequency" setting.
             if (m_Data.m_OfferTimeout > 0)
             {
                 m_Data.m_OfferTimeout--;
@@ -724,7 +724,7 @@ namespace OBRIFEN
             else
             {
                 FindBestOffer();
-                m_Data.m_OfferTimeout = 5;
+                m_Data.m_OfferTimeout = (int)m_PopupFrequency;
             }
         }
 
