@@ -379,7 +379,10 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random s_Random = new System.Random();
+        static System.Random s_Random = new System.Random();
+        static int s_Seed;
+        /// <summary>Setting it restarts the sequence (tests set it for repeatable draws).</summary>
+        public static int seed { get { return s_Seed; } set { s_Seed = value; s_Random = new System.Random(value); } }
         /// <summary>Float range is inclusive of both ends; int range excludes max.</summary>
         public static float Range(float min, float max) { return min + s_Random.Next(0, (1 << 24) + 1) / (float)(1 << 24) * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }

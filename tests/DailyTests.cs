@@ -1,0 +1,126 @@
+using System.Linq;
+using OBRIFEN;
+using UnityEngine;
+using Xunit;
+
+public class DailyTests : ShopTest
+{
+    const int Day = 24 * 3600;
+    static MonsterDailyRaceManager Daily { get { return Singleton<MonsterDailyRaceManager>.Instance; } }
+    static OBRIFEN_Beta.DailyRaceProgress Progress { get { return Profile.dailyProgression; } }
+    static MonsterDailyChallengeReward RewardPopup { get { return Singleton<GameManager>.Instance.dailyChallengeReward; } }
+    static MonsterDailyRewardScroll Calendar { get { return Find("Game/UI/Menu/DailyRewards").GetComponent<MonsterDailyRewardScroll>(); } }
+
+    /// <summary>The result screen of a daily (or other) race: what RaceFinishResults hands the manager.</summary>
+    static void Finish(string track, int position, bool crashed = false)
+    {
+        var setup = new RaceManager.RaceSetupData();
+        setup.track = Singleton<GameManager>.Instance.trackData.trackDictionary[track];
+        var stats = new RaceManager.RaceSessionStats();
+        stats.playerPos = position;
+        stats.hasCrashed = crashed;
+        Daily.OnResultScreenActivate(setup, stats);
+        Engine.RunFrames(1);
+    }
+
+    static void OpenCalendar()
+    {
+        MenuRaceSelectionStateScript raceSelection = Menu.GetComponent<MenuRaceSelectionStateScript>();
+        Calendar.OpenScreen(raceSelection.goRaceButton.GetComponent<MenuButtonBaseScript>(), raceSelection);
+        Engine.RunFrames(1);
+    }
+
+    static string DayLabel(int item, string label)
+    {
+        return Find("Game/UI/Menu/DailyRewards/Scroll/Days/Day" + item + "/" + label).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void DailyWinsPayTheCalendarsRewardsDayAfterDay()
+    {
+        Boot();
+        OpenCalendar();
+        Assert.Equal("Day 1", DayLabel(1, "Title"));
+        Assert.Equal("500", DayLabel(1, "Coins"));
+        Assert.Equal("1", DayLabel(2, "Spins"));
+        Assert.Equal("5", DayLabel(3, "Gems"));
+        Assert.True(Calendar.m_PlayButton.activeSelf);
+        Calendar.m_OpenClose.Close();
+
+        Finish("DailyTier01_01", 0);
+        Assert.True(RewardPopup.gameObject.activeSelf);
+        Assert.Equal("500", RewardPopup.m_LabelValueCoin.text);
+        Assert.Equal("0", RewardPopup.m_LabelValueGems.text);
+        Assert.Equal(500, Profile.economy.Cash);
+        Assert.True(Progress.dayWon);
+        Assert.Equal(500, PlayerProfilerManager.Load("default").economy.Cash);
+        Click(Find("Game/UI/Menu/DailyChallengeReward/OK").transform);
+
+        OpenCalendar();
+        Assert.False(Calendar.m_PlayButton.activeSelf);
+        Calendar.m_OpenClose.Close();
+
+        SetTimestamp(Progress, "_dailyStartedTime", Day + 60);
+        Engine.RunFrames(1);
+        Assert.Equal(1, Progress.progress);
+        Assert.False(Progress.dayWon);
+        Assert.InRange(Daily.NextDailyInSeconds(), Day - 61, Day - 59);
+
+        Finish("DailyTier01_02", 0);
+        Assert.Equal("750", RewardPopup.m_LabelValueCoin.text);
+        Assert.Equal("1", RewardPopup.m_LabelValueSpins.text);
+        Assert.Equal(1250, Profile.economy.Cash);
+        Assert.Equal(1, Profile.economy.slotCoin);
+        OpenCalendar();
+        Assert.Equal("Day 2", DayLabel(1, "Title"));
+    }
+
+    [Fact]
+    public void OnlyAFirstPlaceWithoutACrashWinsTheDay()
+    {
+        Boot();
+        Finish("LeagueRaceTier01_02", 0);
+        Assert.True(Progress.waitingToStart);
+
+        Finish("DailyTier01_01", 1);
+        Assert.False(Progress.waitingToStart);
+        Assert.False(Progress.dayWon);
+        Finish("DailyTier01_01", 0, true);
+        Assert.False(Progress.dayWon);
+        Assert.Equal(0, Profile.economy.Cash);
+        Assert.False(RewardPopup.gameObject.activeSelf);
+
+        Finish("DailyTier01_01", 0);
+        Finish("DailyTier01_01", 2);
+        Assert.True(Progress.dayWon);
+        Assert.Equal(500, Profile.economy.Cash);
+    }
+
+    [Fact]
+    public void ADayNotWonWaitsButTwoDaysStartTheDailyAgain()
+    {
+        Boot();
+        Finish("DailyTier01_01", 1);
+        SetTimestamp(Progress, "_dailyStartedTime", Day + 60);
+        Engine.RunFrames(1);
+        Assert.Equal(0, Progress.progress);
+        Assert.False(Progress.waitingToStart);
+
+        Finish("DailyTier01_01", 0);
+        SetTimestamp(Progress, "_dailyStartedTime", 2 * Day + 60);
+        Engine.RunFrames(1);
+        Assert.Equal(0, Progress.progress);
+        Assert.True(Progress.waitingToStart);
+        Assert.False(Progress.dayWon);
+    }
+
+    [Fact]
+    public void RewardsArePaidOnTheirDaysOnly()
+    {
+        Boot();
+        Engine.RunFrames(1);
+        Assert.Equal(new[] { 0, 0, 5, 0, 0, 10 }, new[] { 1, 2, 3, 4, 5, 6 }.Select(Daily.m_RewardGems.GetReward));
+        Assert.Equal(new[] { 0, 1, 0, 2 }, new[] { 1, 2, 3, 4 }.Select(Daily.m_RewardSpins.GetReward));
+        Assert.Equal(1000, Daily.m_RewardCoins.GetReward(3));
+    }
+}
