@@ -20,9 +20,9 @@ public class FuelTests : ShopTest
         Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
         Engine.RunSeconds(1.5f);
         Assert.Equal(0.8f, Menu.statusBar.fuelBar.value, 3);
-        UIWidget[] units = Menu.statusBar.fuelBar.GetComponent<MonsterMenuFuelBar>().elementsGroup.GetComponentsInChildren<UIWidget>(true);
-        Assert.Equal(1f, units[7].alpha, 3);
-        Assert.Equal(0.25f, units[8].alpha, 3);
+        TweenAlpha[] units = Menu.statusBar.fuelBar.GetComponent<MonsterMenuFuelBar>().elementsGroup.GetComponentsInChildren<TweenAlpha>(true);
+        Assert.Equal(1f, units[7].GetComponent<UIWidget>().alpha, 3);
+        Assert.Equal(0.25f, units[8].GetComponent<UIWidget>().alpha, 3);
         Run("send Game/UI/Menu/StatusBar/FuelBar OnPress true");
         Assert.True(Popup.gameObject.activeSelf);
         Assert.Equal("Get fuel", Popup.titleLabel.text);
