@@ -25,9 +25,7 @@ public class DailyTests : ShopTest
 
     static void OpenCalendar()
     {
-        MenuRaceSelectionStateScript raceSelection = Menu.GetComponent<MenuRaceSelectionStateScript>();
-        Calendar.OpenScreen(raceSelection.goRaceButton.GetComponent<MenuButtonBaseScript>(), raceSelection);
-        Engine.RunFrames(1);
+        Click("Game/UI/Menu/RaceSelection/DailyRewards");
     }
 
     static string DayLabel(int item, string label)
