@@ -343,13 +343,14 @@ public class Commands
 
     class StaticValue { public object v; }
 
-    /// <summary>A static class named by its full name (such as Facebook.SocialGraph) where no root
-    /// object has that name; else null.</summary>
+    /// <summary>A static class named by its full name (such as Facebook.SocialGraph), or another
+    /// class that is no engine object (its static members, such as AndroidRateUsPopUp.Answer), where
+    /// no root object has that name; else null.</summary>
     Type StaticClass(string name)
     {
         if (name.IndexOf('/') >= 0 || m_PrefabRoot != null || m_Host.FindRoot(name) != null) return null;
         Type t = GameHost.FindType(name, typeof(object));
-        return t != null && t.IsAbstract && t.IsSealed ? t : null;
+        return t != null && (t.IsAbstract && t.IsSealed || !typeof(Object).IsAssignableFrom(t)) ? t : null;
     }
 
     void Invoke(object target, Type type, string name, string[] args, string[] w)

@@ -1,23 +1,38 @@
+using Facebook;
+using Server;
 using UnityEngine;
 using Xunit;
 
 public class VoucherTests : ShopTest
 {
+    readonly GameServer server = new GameServer();
+
     static MonsterVoucherBox Box { get { return Menu.GetComponent<MenuOptions>().m_VoucherBox; } }
     static MonsterSimpleMessageBox Message { get { return Singleton<GameManager>.Instance.simpleMessageBox; } }
 
-    /// <summary>A signed-in player (the account jobs sign in through the server) on the options
-    /// screen opens the voucher box and types a code.</summary>
+    public VoucherTests()
+    {
+        SocialGraph.Reset();
+        server.AddGame(GameServer.DefaultGameId, GameServer.DefaultApiKey);
+        server.Start();
+        settings.serverUrl = server.Url;
+    }
+
+    /// <summary>A player signed in with Facebook on the start screen (the first sign-in pays 10 gems).</summary>
     void BootSignedIn()
     {
         Boot();
-        Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie.m_PlayerID = "player1";
+        SocialGraph.AddUser("1001", "Ann Lee");
+        SocialGraph.LoginUserId = "1001";
+        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
+        Engine.RunSeconds(2f);
+        Assert.True(Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie.IsLoggedIn());
     }
 
+    /// <summary>On the options screen the voucher button opens the box; a code is typed and accepted.</summary>
     static void Redeem(string code)
     {
-        Menu.GetComponent<MenuOptions>().OnVoucherPress();
-        Engine.RunFrames(1);
+        Click("Game/UI/Menu/Options/Right/Voucher");
         Assert.True(Box.gameObject.activeSelf);
         Box.m_InputBox.value = code;
         Click(Box.m_ButtonAccept);
@@ -30,27 +45,26 @@ public class VoucherTests : ShopTest
         string code = IBBridgeCode.Encode(1, 1234);
         Redeem(code.Substring(0, 10) + (code[10] == '9' ? '0' : (char)(code[10] + 1)));
         Assert.Equal("This code is not valid or has already been used.", Message.labelText.text);
-        Assert.Equal(0, Profile.economy.PremiumCash);
+        Assert.Equal(10, Profile.economy.PremiumCash);
         Click(Message.transform.Find("OK"));
 
         Redeem(code);
         Assert.Equal("Code accepted! Your reward has been added.", Message.labelText.text);
-        Assert.Equal(50, Profile.economy.PremiumCash);
+        Assert.Equal(60, Profile.economy.PremiumCash);
         Assert.False(Box.gameObject.activeSelf);
         Assert.Contains(code, OBRIFEN.PlayerProfilerManager.Load("default").economy.m_UsedVoucherCodes);
         Click(Message.transform.Find("OK"));
 
         Redeem(code);
         Assert.Equal("This code is not valid or has already been used.", Message.labelText.text);
-        Assert.Equal(50, Profile.economy.PremiumCash);
+        Assert.Equal(60, Profile.economy.PremiumCash);
     }
 
     [Fact]
     public void TheBoxTakesOnlyTheCodesShapeAndClosesOnSignOut()
     {
         BootSignedIn();
-        Menu.GetComponent<MenuOptions>().OnVoucherPress();
-        Engine.RunFrames(1);
+        Click("Game/UI/Menu/Options/Right/Voucher");
         Assert.Equal("00000-00000", Box.m_InputBox.value);
         foreach (string bad in new[] { "1234-567890", "12345-6789", "12a45-67890", "12345_67890" })
         {
@@ -60,15 +74,17 @@ public class VoucherTests : ShopTest
         Box.m_InputBox.value = "12345-67890";
         Assert.True(Box.m_ButtonAccept.gameObject.activeSelf);
 
-        // Signing out closes the box.
-        Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie.m_PlayerID = string.Empty;
+        // Signing out (the options' account button, accepted) closes the box.
+        Run("call Game/UI/Menu MenuOptions OnOBRIFENButtonPress", "send Game/UI/QueryBox/Accept OnClick");
+        Engine.RunSeconds(1f);
+        Assert.False(Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie.IsLoggedIn());
         Assert.False(Box.gameObject.activeSelf);
     }
 
     [Fact]
     public void OnlyPromotionOnePaysAndServerCodesFailSilently()
     {
-        BootSignedIn();
+        Boot();
         Message.labelText.text = string.Empty;
         MonsterVoucherBox.ProcessCodeAndApply(IBBridgeCode.Encode(2, 1234), true);
         Assert.Equal(string.Empty, Message.labelText.text);
@@ -76,5 +92,12 @@ public class VoucherTests : ShopTest
         Assert.Equal("Code accepted! Your reward has been added.", Message.labelText.text);
         Assert.Equal(50, Profile.economy.PremiumCash);
         Assert.DoesNotContain(IBBridgeCode.Encode(2, 1234), Profile.economy.m_UsedVoucherCodes);
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        SocialGraph.Reset();
+        server.Stop();
     }
 }
