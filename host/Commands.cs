@@ -364,7 +364,9 @@ public class Commands
             values[i] = i < args.Length ? m_Host.Parse(args[i], ps[i].ParameterType, this) : ps[i].DefaultValue;
         object result = m.Invoke(target, values);
         if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
-        Engine.RunFrames(1);
+        // Inside a scene or prefab file the call is part of building it: no frame runs there (one
+        // would run the game while the file's objects wait outside the scene).
+        if (m_PrefabRoot == null && !m_Host.loadingScene) Engine.RunFrames(1);
         Say("call " + string.Join(" ", w.Skip(1)) + (m.ReturnType != typeof(void) && !(result is IEnumerator) ? " -> " + GameHost.Format(result) : ""));
     }
 

@@ -17,6 +17,8 @@ public class FuelTests : ShopTest
         Assert.Equal(8, Economy.currentFuel);
 
         Economy.AwardPremiumCash(10);
+        Run("call Game GameManager RaceOver");
+        Engine.RunSeconds(1f);
         Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
         Engine.RunSeconds(1.5f);
         Assert.Equal(0.8f, Menu.statusBar.fuelBar.value, 3);
