@@ -13,11 +13,14 @@ public class SalesTests : ShopTest
         Engine.RunFrames(1);
     }
 
-    /// <summary>A player past the tutorial; n races finished (RaceManager.FinalizeRace's call).</summary>
+    /// <summary>A player past the tutorial, with a bike; n races finished (RaceManager.FinalizeRace's
+    /// call).</summary>
     void BootAndRace(int races)
     {
         Boot();
         Profile.tutorialProgression.tutorialModeActive = false;
+        Profile.vehicleDatabase.UnlockVehicle("Bike01");
+        Profile.vehicleDatabase.EquipVehicle("Bike01");
         for (int i = 0; i < races; i++) Sales.OnRaceFinished(new RaceManager.RaceSessionStats());
         Engine.RunFrames(1);
     }
@@ -41,12 +44,17 @@ public class SalesTests : ShopTest
         Assert.Equal("Special offer: get this " + kind + " with a 20% discount!", Popup.m_Message.text);
         Assert.Equal("Buy now", Popup.m_YesButton.text);
 
-        // The price the dealer and the costume screen show.
-        if (offer.m_Type == SalesAndPromotionsOffer.eType.Bike)
-            Assert.Equal((int)(GameManagerBike(offer.m_Item).Price_Gem * 0.8), Sales.GetSalePrice(GameManagerBike(offer.m_Item)));
-        else
-            Assert.Equal((int)(Costume(offer.m_Item).Gem_cost * 0.8), Sales.GetSalePrice(Costume(offer.m_Item)));
+        // Accepted: the dealer (or the costume screen) opens on the item and shows the sale price.
+        Press(Popup.m_YesButtonEventTrigger);
+        Engine.RunFrames(2);
+        bool bike = offer.m_Type == SalesAndPromotionsOffer.eType.Bike;
+        string screen = bike ? "Game/UI/Menu/BikeDealer/Buy" : "Game/UI/Menu/Customize/Buy";
+        int full = bike ? (int)GameManagerBike(offer.m_Item).Price_Gem : (int)Costume(offer.m_Item).Gem_cost;
+        Assert.Equal(bike ? MenuMainScript.MenuState.BikeDealerStart : MenuMainScript.MenuState.MonsterCustomizing, Menu.menuState);
+        Assert.Equal(((int)(full * 0.8)).ToString(), Find(screen + "/Single/Price").GetComponent<UILabel>().text);
+        Assert.Equal("-20%", Find(screen + "/Sale/Label").GetComponent<UILabel>().text);
 
+        // Buying something else leaves the offer; buying the item ends it.
         Sales.OnPurchase("SomethingElse");
         Assert.Same(offer, Sales.m_ActiveOffer);
         Sales.OnPurchase(offer.m_Item);
