@@ -18,7 +18,8 @@ public class LikeUsTests : ShopTest
         settings.serverUrl = server.Url;
     }
 
-    /// <summary>Ann signs in with Facebook on the start screen (her first sign-in pays 10 gems).</summary>
+    /// <summary>Ann signs in with Facebook on the start screen (her first sign-in pays 10 gems) and
+    /// opens the options screen, where the like button is.</summary>
     void SignIn()
     {
         Boot();
@@ -27,6 +28,7 @@ public class LikeUsTests : ShopTest
         Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
         Engine.RunSeconds(2f);
         Assert.True(Singleton<TELRONEXManager>.Instance.IsValid(TELRONEXManager.ValidationAttributes.FacebookAccount));
+        Click("Game/UI/Menu/Start/Options");
         Engine.RunSeconds(0.5f);
     }
 
@@ -52,19 +54,21 @@ public class LikeUsTests : ShopTest
         Engine.RunSeconds(2f);
         TELRONEXManager.m_StateChangeCallbacks.Clear();
         Boot();
+        Click("Game/UI/Menu/Start/Options");
         Engine.RunSeconds(1f);
         Assert.False(LikeUs.m_LikeUsButton.activeSelf);
         Assert.Equal(20, Profile.economy.PremiumCash);
     }
 
     [Fact]
-    public void WithoutALinkedFacebookAccountTheButtonShowsAndNothingIsPaid()
+    public void WithoutALinkedFacebookAccountNothingIsCheckedOrPaid()
     {
         Boot();
         SocialGraph.AddUser(Ann, "Ann Lee");
         SocialGraph.AddLike(Ann, Page);
+        Click("Game/UI/Menu/Start/Options");
         Engine.RunSeconds(5.5f);
-        Assert.True(LikeUs.m_LikeUsButton.activeSelf);
+        Assert.False(LikeUs.m_LikeUsButton.activeSelf);
         Assert.Equal(0, Profile.economy.PremiumCash);
         lock (server.SyncRoot) Assert.DoesNotContain(server.RequestLog, l => l.Contains("FBLiked5"));
     }

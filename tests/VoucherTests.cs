@@ -18,7 +18,8 @@ public class VoucherTests : ShopTest
         settings.serverUrl = server.Url;
     }
 
-    /// <summary>A player signed in with Facebook on the start screen (the first sign-in pays 10 gems).</summary>
+    /// <summary>A player signed in with Facebook on the start screen (the first sign-in pays 10 gems)
+    /// opens the options screen.</summary>
     void BootSignedIn()
     {
         Boot();
@@ -27,6 +28,7 @@ public class VoucherTests : ShopTest
         Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
         Engine.RunSeconds(2f);
         Assert.True(Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie.IsLoggedIn());
+        Click("Game/UI/Menu/Start/Options");
     }
 
     /// <summary>On the options screen the voucher button opens the box; a code is typed and accepted.</summary>
