@@ -23,8 +23,10 @@ public class DailyTests : ShopTest
         Engine.RunFrames(1);
     }
 
-    static void OpenCalendar()
+    /// <summary>The race selection screen's daily rewards button.</summary>
+    void OpenCalendar()
     {
+        if (Menu.menuState != MenuMainScript.MenuState.RaceSelection) ShowRaceSelection();
         Click("Game/UI/Menu/RaceSelection/DailyRewards");
     }
 
@@ -120,5 +122,36 @@ public class DailyTests : ShopTest
         Assert.Equal(new[] { 0, 0, 5, 0, 0, 10 }, new[] { 1, 2, 3, 4, 5, 6 }.Select(Daily.m_RewardGems.GetReward));
         Assert.Equal(new[] { 0, 1, 0, 2 }, new[] { 1, 2, 3, 4 }.Select(Daily.m_RewardSpins.GetReward));
         Assert.Equal(1000, Daily.m_RewardCoins.GetReward(3));
+    }
+}
+
+/// <summary>The daily challenge raced from the race selection screen: the calendar's play button
+/// starts it, and the result screen pays the day's reward.</summary>
+public class DailyRaceTests : RaceTest
+{
+    [Fact]
+    public void TheCalendarsPlayButtonStartsTheDailyAndAWinPaysDayOne()
+    {
+        // This draw gives the daily its fastest bike (Bike05), which wins a clean race.
+        UnityEngine.Random.seed = 1;
+        BootToRaceSelection("Bike01", 0, "TrainingRaceIntro01", "TrainingRaceIntro02");
+        int fuel = Profile.economy.currentFuel;
+        Run("send " + Select + "/Tiers/Tier01/Daily OnClick", "send " + Select + "/DailyRewards OnClick");
+        Assert.Equal("500", Get<UILabel>("Game/UI/Menu/DailyRewards/Scroll/Days/Day1/Coins").text);
+        Run("send Game/UI/Menu/DailyRewards/Play OnClick");
+        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.Equal("Daily", Race.currentRaceSetupData.track.Type);
+        Assert.Equal(fuel - 1, Profile.economy.currentFuel);
+
+        Countdown();
+        DriveTo(58.8f);
+        Tap();
+        Assert.True(RunUntil(() => MenuMainScript.Instance.menuState == MenuMainScript.MenuState.RaceDone, 30));
+        Assert.Equal(0, Stats.playerPos);
+        Assert.True(Find("Game/UI/Menu/DailyChallengeReward"));
+        Assert.Equal("500", Get<UILabel>("Game/UI/Menu/DailyChallengeReward/Coins").text);
+        Assert.True(Profile.dailyProgression.dayWon);
+        Assert.False(Profile.dailyProgression.waitingToStart);
+        Assert.Equal(500, Profile.economy.Cash);
     }
 }

@@ -37,13 +37,10 @@ public abstract class ShopTest : GameTest
         return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
     }
 
-    /// <summary>The race selection screen (its own widgets are the race jobs'; until they are in
-    /// the scene its Activate stops part way, after the state and the shared widgets are set).</summary>
-    protected static void ShowRaceSelection()
+    /// <summary>The garage's race button opens the race selection screen.</summary>
+    protected void ShowRaceSelection()
     {
-        try { Menu.SwitchState(MenuMainScript.MenuState.RaceSelection); }
-        catch (ArgumentOutOfRangeException) { }
-        Engine.RunFrames(1);
+        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected", "send Game/UI/Menu/RaceButton OnClick");
     }
 
     /// <summary>A stored timestamp (DateTime.Now ticks) set to the given seconds ago.</summary>
