@@ -7,36 +7,48 @@ public class FuelTests : ShopTest
     static MonsterMenuNotEnoughFuelMessage Popup { get { return Menu.notEnoughFuelMessage; } }
     static OBRIFEN.EconomySystem Economy { get { return Profile.economy; } }
 
+    const string Select = "Game/UI/Menu/RaceSelection";
+
+    /// <summary>A player past the race tutorials on the race selection screen, the daily chosen.</summary>
+    void BootToDaily()
+    {
+        Boot();
+        Profile.gameProgression.wonTracks.AddRange(new[] { "TrainingRaceIntro01", "TrainingRaceIntro02" });
+        Profile.tutorialProgression.tutorialModeActive = false;
+        ShowRaceSelection();
+        Run("send " + Select + "/Tiers/Tier01/Daily OnClick");
+    }
+
     [Fact]
     public void ARaceCostsFuelAndGemsRefillTheTank()
     {
-        Boot();
-        Assert.Equal(10, Economy.currentFuel);
-        Run("call Game GameManager LoadLevel DailyTier01_01 true");
-        Run("call Game GameManager LoadLevel DailyTier01_02 true");
-        Assert.Equal(8, Economy.currentFuel);
+        BootToDaily();
+        Assert.Equal("1", Find(Select + "/Details/Fuel/Cost").GetComponent<UILabel>().text);
+        Run("send " + Select + "/Details/Race OnClick");
+        Assert.Equal(9, Economy.currentFuel);
+        Engine.RunSeconds(1f);
+        // The race over (the race is the race jobs'), back on the race selection screen.
+        Run("call Game GameManager RaceOver");
+        Engine.RunSeconds(1.5f);
+        Assert.Equal(MenuMainScript.MenuState.RaceSelection, Menu.menuState);
+        Assert.Equal(0.9f, Menu.statusBar.fuelBar.value, 3);
+        TweenAlpha[] units = Menu.statusBar.fuelBar.GetComponent<MonsterMenuFuelBar>().elementsGroup.GetComponentsInChildren<TweenAlpha>(true);
+        Assert.Equal(1f, units[8].GetComponent<UIWidget>().alpha, 3);
+        Assert.Equal(0.25f, units[9].GetComponent<UIWidget>().alpha, 3);
 
         Economy.AwardPremiumCash(10);
-        Run("call Game GameManager RaceOver");
-        Engine.RunSeconds(1f);
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
-        Engine.RunSeconds(1.5f);
-        Assert.Equal(0.8f, Menu.statusBar.fuelBar.value, 3);
-        TweenAlpha[] units = Menu.statusBar.fuelBar.GetComponent<MonsterMenuFuelBar>().elementsGroup.GetComponentsInChildren<TweenAlpha>(true);
-        Assert.Equal(1f, units[7].GetComponent<UIWidget>().alpha, 3);
-        Assert.Equal(0.25f, units[8].GetComponent<UIWidget>().alpha, 3);
         Run("send Game/UI/Menu/StatusBar/FuelBar OnPress true");
         Assert.True(Popup.gameObject.activeSelf);
         Assert.Equal("Get fuel", Popup.titleLabel.text);
-        Assert.Equal("4", Popup.priceLabel.text);
+        Assert.Equal("2", Popup.priceLabel.text);
         Click("Game/UI/Menu/FuelPopup/Refill/Buy");
         MonsterMenuPurchaseConfirmationMessage confirm = Menu.purchaseConfirmationMessage;
         Assert.True(confirm.premiumIcon.activeSelf);
-        Assert.Equal("4", confirm.priceLabel.text);
+        Assert.Equal("2", confirm.priceLabel.text);
         Click(confirm.acceptButton);
 
         Assert.Equal(10, Economy.currentFuel);
-        Assert.Equal(6, Economy.PremiumCash);
+        Assert.Equal(8, Economy.PremiumCash);
         Assert.False(Popup.gameObject.activeSelf);
     }
 
@@ -63,22 +75,24 @@ public class FuelTests : ShopTest
     }
 
     [Fact]
-    public void WithTooFewGemsTheRefillAsksForGems()
+    public void WithoutFuelTheRaceWaitsAndTooFewGemsAskForGems()
     {
-        Boot();
-        Economy.UseFuel(3);
+        BootToDaily();
+        Economy.UseFuel(10);
         Economy.AwardPremiumCash(5);
         Engine.RunFrames(1);
-        Run("call Game/UI/Menu MenuMainScript ActivateNotEnoughFuelMessage 1");
+        Run("send " + Select + "/Details/Race OnClick");
+        Assert.Equal(MenuMainScript.MenuState.RaceSelection, Menu.menuState);
+        Assert.True(Popup.gameObject.activeSelf);
         Assert.Equal("Low on fuel", Popup.titleLabel.text);
         Click("Game/UI/Menu/FuelPopup/Refill/Buy");
 
         MonsterMenuOutOfMoneyMessage outOfMoney = Menu.outOfMoneyMessage;
         Assert.True(outOfMoney.gameObject.activeSelf);
-        Assert.Equal("6", outOfMoney.priceLabel.text);
+        Assert.Equal("20", outOfMoney.priceLabel.text);
         Assert.True(outOfMoney.gem.gameObject.activeSelf);
         Assert.False(Menu.purchaseConfirmationMessage.gameObject.activeSelf);
-        Assert.Equal(7, Economy.currentFuel);
+        Assert.Equal(0, Economy.currentFuel);
         Assert.Equal(5, Economy.PremiumCash);
     }
 
