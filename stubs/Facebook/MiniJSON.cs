@@ -3,7 +3,6 @@
 // Json.Serialize writes such trees back (the stand-in writes its answers with it). Both hand on
 // to Newtonsoft.Json.
 using System.Collections.Generic;
-using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -14,31 +13,8 @@ namespace Facebook.MiniJSON
         /// <summary>The value written in json, or null when json is empty or not valid JSON.</summary>
         public static object Deserialize(string json)
         {
-            if (string.IsNullOrEmpty(json))
-            {
-                return null;
-            }
-            try
-            {
-                using (JsonTextReader reader = new JsonTextReader(new StringReader(json)))
-                {
-                    reader.DateParseHandling = DateParseHandling.None;
-                    reader.FloatParseHandling = FloatParseHandling.Double;
-                    JToken token = JToken.ReadFrom(reader);
-                    while (reader.Read())
-                    {
-                        if (reader.TokenType != JsonToken.Comment)
-                        {
-                            return null;
-                        }
-                    }
-                    return ToPlain(token);
-                }
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
+            JToken token = Boomlagoon.JSON.JsonText.Read(json);
+            return token == null ? null : ToPlain(token);
         }
 
         /// <summary>JSON text for a tree of dictionaries, lists, strings, numbers, booleans and nulls.</summary>
