@@ -72,6 +72,35 @@ public class PauseTests : RaceTest
     }
 
     [Fact]
+    public void ARetryOnceThePlayerIsOverTheLineCostsTheTracksFuel()
+    {
+        BootToRaceSelection("Bike04", 0, "TrainingRaceIntro01", "TrainingRaceIntro02");
+        Profile.gameProgression.playedTracks.Add("LadderRaceTier01_01*");
+        Profile.economy.UseFuel(9);
+        StartRace("Ladder");
+        Assert.Equal(0, Profile.economy.currentFuel);
+        Countdown();
+        DriveTo(58.8f);
+        Tap();
+        // Over the line the pause button is gone; the keyboard's pause key still pauses.
+        Assert.True(RunUntil(() => Stats.GetPlayerRaceResult() != null, 30));
+        Assert.False(Find("Game/UI/HUD/PauseButton"));
+        Run("key Pause");
+        Assert.True(Find(Pause));
+        // No fuel: the fuel message, and the race stays paused.
+        Run("send " + Pause + "/Buttons/Retry OnClick", "send " + Confirm + "/Yes OnClick");
+        Assert.True(Find("Game/UI/Menu/FuelPopup"));
+        Assert.True(GameManager.Instance.IsGamePaused());
+        Assert.Equal(RaceManager.RaceState.FinishLine, Race.raceState);
+        // With a unit of fuel the retry takes it.
+        Profile.economy.AddFuel(1, 10, false);
+        Run("send " + Pause + "/Buttons/Retry OnClick", "send " + Confirm + "/Yes OnClick");
+        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.Equal(0, Profile.economy.currentFuel);
+        Assert.Equal("LadderRaceTier01_02", Stats.raceName);
+    }
+
+    [Fact]
     public void TheAppLeavingPausesOnlyARunningRaceAndSchedulesRemindersThatItsReturnCancels()
     {
         BootToRaceSelection("Bike01", 0, "TrainingRaceIntro01", "TrainingRaceIntro02");
