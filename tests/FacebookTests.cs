@@ -18,22 +18,10 @@ public class FacebookTests : GameTest
     const string Challenge = "Game/UI/ChallengeFriends", ResultBox = "Game/UI/ChallengeResultBox";
     const string Ghost = "{\"monstername\":\"PrePlayerMonster01\",\"bikename\":\"PreMotobike01\",\"maxrunspeed\":20,\"acceleration\":5,"
         + "\"start\":0.9,\"events\":[{\"t\":3.5,\"id\":0,\"acc\":0.8,\"spd\":21}],\"finish\":63.25}";
-    readonly GameServer server = new GameServer();
 
     public FacebookTests()
     {
-        SocialGraph.Reset();
-        server.AddGame(GameServer.DefaultGameId, GameServer.DefaultApiKey);
-        server.AddStandardLeaderboards(GameServer.DefaultGameId);
-        server.Start();
-        settings.serverUrl = server.Url;
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        SocialGraph.Reset();
-        server.Stop();
+        UseServer();
     }
 
     // ---------------------------------------------------------------- sign-in and linking

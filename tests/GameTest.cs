@@ -12,6 +12,8 @@ public abstract class GameTest : IDisposable
     protected readonly StringWriter output = new StringWriter();
     protected readonly HostSettings settings;
     protected GameHost host;
+    /// <summary>The game-server stand-in, once UseServer has started it.</summary>
+    protected Server.GameServer server;
 
     protected GameTest()
     {
@@ -33,6 +35,18 @@ public abstract class GameTest : IDisposable
         Engine.RunSeconds(1f);
     }
 
+    /// <summary>The game-server stand-in in-process on a free loopback port, which the game's server
+    /// setting points at, with the social graph empty and signed out.</summary>
+    protected void UseServer(bool leaderboards = true)
+    {
+        server = new Server.GameServer();
+        server.AddGame(Server.GameServer.DefaultGameId, Server.GameServer.DefaultApiKey);
+        if (leaderboards) server.AddStandardLeaderboards(Server.GameServer.DefaultGameId);
+        server.Start();
+        settings.serverUrl = server.Url;
+        Facebook.SocialGraph.Reset();
+    }
+
     /// <summary>Runs host commands, as a command file would.</summary>
     protected void Run(params string[] commands)
     {
@@ -43,6 +57,11 @@ public abstract class GameTest : IDisposable
 
     public virtual void Dispose()
     {
+        if (server != null)
+        {
+            server.Stop();
+            Facebook.SocialGraph.Reset();
+        }
         Engine.Reset();
         if (Directory.Exists(settings.savePath)) Directory.Delete(settings.savePath, true);
     }

@@ -14,22 +14,10 @@ public class GhostTests : RaceTest
     const string Ann = "1001", Bob = "1002", Cid = "1003";
     const string Leaderboard = "Game/UI/FriendLeaderboard", Challenge = "Game/UI/ChallengeFriends";
     const string Inbox = "Game/UI/LetterBox", ResultBox = "Game/UI/ChallengeResultBox";
-    readonly GameServer server = new GameServer();
 
     public GhostTests()
     {
-        SocialGraph.Reset();
-        server.AddGame(GameServer.DefaultGameId, GameServer.DefaultApiKey);
-        server.AddStandardLeaderboards(GameServer.DefaultGameId);
-        server.Start();
-        settings.serverUrl = server.Url;
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        SocialGraph.Reset();
-        server.Stop();
+        UseServer();
     }
 
     /// <summary>Friends on the social graph, a player on Bike01 past the first races, signed in

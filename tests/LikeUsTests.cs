@@ -6,16 +6,12 @@ using Xunit;
 public class LikeUsTests : ShopTest
 {
     const string Ann = "1001", Page = "YOUR_FACEBOOK_PAGE_ID";
-    readonly GameServer server = new GameServer();
 
     static LikeUsOnFacebook LikeUs { get { return Find("Game/UI/Menu/Options/LikeUsOnFacebook").GetComponent<LikeUsOnFacebook>(); } }
 
     public LikeUsTests()
     {
-        SocialGraph.Reset();
-        server.AddGame(GameServer.DefaultGameId, GameServer.DefaultApiKey);
-        server.Start();
-        settings.serverUrl = server.Url;
+        UseServer(false);
     }
 
     /// <summary>Ann signs in with Facebook on the start screen (her first sign-in pays 10 gems) and
@@ -71,12 +67,5 @@ public class LikeUsTests : ShopTest
         Assert.False(LikeUs.m_LikeUsButton.activeSelf);
         Assert.Equal(0, Profile.economy.PremiumCash);
         lock (server.SyncRoot) Assert.DoesNotContain(server.RequestLog, l => l.Contains("FBLiked5"));
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        SocialGraph.Reset();
-        server.Stop();
     }
 }

@@ -9,16 +9,11 @@ using UnityEngine;
 
 public abstract class OnlineTest : GameTest
 {
-    protected readonly GameServer server = new GameServer();
     readonly List<string> m_OtherSaves = new List<string>();
 
     protected OnlineTest()
     {
-        server.AddGame(GameServer.DefaultGameId, GameServer.DefaultApiKey);
-        server.AddStandardLeaderboards(GameServer.DefaultGameId);
-        server.Start();
-        settings.serverUrl = server.Url;
-        Facebook.SocialGraph.Reset();
+        UseServer();
     }
 
     /// <summary>Starts the game as a new process of the app would (no callbacks left from an
@@ -109,9 +104,7 @@ public abstract class OnlineTest : GameTest
 
     public override void Dispose()
     {
-        server.Stop();
         base.Dispose();
-        Facebook.SocialGraph.Reset();
         foreach (string dir in m_OtherSaves)
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
     }

@@ -116,29 +116,17 @@ public class ScreenshotTests : GameTest
     [Fact]
     public void ASignedInPlayerSharesTheAlbumPhotoOnFacebook()
     {
-        var server = new Server.GameServer();
-        server.AddGame(Server.GameServer.DefaultGameId, Server.GameServer.DefaultApiKey);
-        server.Start();
-        settings.serverUrl = server.Url;
-        Facebook.SocialGraph.Reset();
-        try
-        {
-            Facebook.SocialGraph.AddUser("1001", "Ann Lee");
-            Boot();
-            Run("send Game/UI/Menu/Start/PhotoAlbum OnClick", "send Game/UI/Menu/PhotoAlbum/Close OnClick");
-            Take("Front");
-            Run("send Game/UI/Menu/Start/PhotoAlbum OnClick", "send Game/UI/Menu/PhotoAlbum/Share OnClick", "wait 2");
-            Assert.Empty(Facebook.SocialGraph.Photos);
+        UseServer(false);
+        Facebook.SocialGraph.AddUser("1001", "Ann Lee");
+        Boot();
+        Run("send Game/UI/Menu/Start/PhotoAlbum OnClick", "send Game/UI/Menu/PhotoAlbum/Close OnClick");
+        Take("Front");
+        Run("send Game/UI/Menu/Start/PhotoAlbum OnClick", "send Game/UI/Menu/PhotoAlbum/Share OnClick", "wait 2");
+        Assert.Empty(Facebook.SocialGraph.Photos);
 
-            Facebook.SocialGraph.LoginUserId = "1001";
-            Run("send Game/UI/Menu/PhotoAlbum/Share OnClick", "wait 3");
-            Assert.Equal("1001", Facebook.SocialGraph.Photos.Single().OwnerId);
-            Assert.False(Obj("Game/UI/BusyScreen").activeSelf);
-        }
-        finally
-        {
-            Facebook.SocialGraph.Reset();
-            server.Stop();
-        }
+        Facebook.SocialGraph.LoginUserId = "1001";
+        Run("send Game/UI/Menu/PhotoAlbum/Share OnClick", "wait 3");
+        Assert.Equal("1001", Facebook.SocialGraph.Photos.Single().OwnerId);
+        Assert.False(Obj("Game/UI/BusyScreen").activeSelf);
     }
 }

@@ -5,7 +5,6 @@ using Xunit;
 
 public class StoreTests : ShopTest
 {
-    readonly GameServer server = new GameServer();
 
     static GameObject Popup(string name) { return Find("Game/UI/Menu/" + name); }
     static string Label(string path) { return Find("Game/UI/Menu/" + path).GetComponent<UILabel>().text; }
@@ -13,9 +12,7 @@ public class StoreTests : ShopTest
     /// <summary>With the server stand-in up: the popups check for internet access first.</summary>
     void BootOnline()
     {
-        server.AddGame(GameServer.DefaultGameId, GameServer.DefaultApiKey);
-        server.Start();
-        settings.serverUrl = server.Url;
+        UseServer(false);
         Boot();
         Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
     }
@@ -103,11 +100,5 @@ public class StoreTests : ShopTest
             "call Game/UI/Menu MenuMainScript SwitchState MenuCash");
         Assert.Equal(20000, Profile.economy.Cash);
         Assert.Equal(100, Profile.economy.PremiumCash);
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        server.Stop();
     }
 }

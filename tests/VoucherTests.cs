@@ -5,17 +5,13 @@ using Xunit;
 
 public class VoucherTests : ShopTest
 {
-    readonly GameServer server = new GameServer();
 
     static MonsterVoucherBox Box { get { return Menu.GetComponent<MenuOptions>().m_VoucherBox; } }
     static MonsterSimpleMessageBox Message { get { return Singleton<GameManager>.Instance.simpleMessageBox; } }
 
     public VoucherTests()
     {
-        SocialGraph.Reset();
-        server.AddGame(GameServer.DefaultGameId, GameServer.DefaultApiKey);
-        server.Start();
-        settings.serverUrl = server.Url;
+        UseServer(false);
     }
 
     /// <summary>A player signed in with Facebook on the start screen (the first sign-in pays 10 gems)
@@ -94,12 +90,5 @@ public class VoucherTests : ShopTest
         Assert.Equal("Code accepted! Your reward has been added.", Message.labelText.text);
         Assert.Equal(50, Profile.economy.PremiumCash);
         Assert.DoesNotContain(IBBridgeCode.Encode(2, 1234), Profile.economy.m_UsedVoucherCodes);
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        SocialGraph.Reset();
-        server.Stop();
     }
 }
