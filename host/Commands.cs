@@ -417,9 +417,7 @@ public class Commands
     void Wait(string[] w)
     {
         Need(w, 2, "wait SECONDS");
-        float s = GameHost.ParseFloat(w[1]);
-        int frames = Mathf.Max(1, Mathf.CeilToInt(s / Engine.frameTime - 1e-4f));
-        Engine.RunFrames(frames);
+        int frames = Engine.RunSeconds(GameHost.ParseFloat(w[1]));
         Say("wait " + w[1] + "s (" + frames + " frames)");
     }
 

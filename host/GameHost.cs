@@ -130,11 +130,13 @@ public class GameHost
 
     // ------------------------------------------------------------------ values
 
+    /// <summary>The game's and the stand-ins' types, read once (every component of a scene file is looked up here).</summary>
+    static readonly Type[] s_Types = typeof(GameManager).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()).ToArray();
+
     public static Type FindType(string name, Type baseType)
     {
-        foreach (Assembly a in new[] { typeof(GameManager).Assembly, typeof(GameObject).Assembly })
-            foreach (Type t in a.GetTypes())
-                if ((t.Name == name || t.FullName == name) && baseType.IsAssignableFrom(t)) return t;
+        foreach (Type t in s_Types)
+            if ((t.Name == name || t.FullName == name) && baseType.IsAssignableFrom(t)) return t;
         return null;
     }
 

@@ -31,7 +31,12 @@ namespace UnityEngine
         class InvokeEntry { public MonoBehaviour target; public string method; public float time, rate; }
 
         public static void RunFrames(int frames) { for (int i = 0; i < frames; i++) Step(); }
-        public static void RunSeconds(float seconds) { RunFrames(Mathf.Max(1, Mathf.CeilToInt(seconds / frameTime - 1e-4f))); }
+        public static int RunSeconds(float seconds)
+        {
+            int frames = Mathf.Max(1, Mathf.CeilToInt(seconds / frameTime - 1e-4f));
+            RunFrames(frames);
+            return frames;
+        }
 
         /// <summary>Destroys every object, kept or not, and resets the clock: a fresh player.</summary>
         public static void Reset()
