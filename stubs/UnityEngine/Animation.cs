@@ -21,8 +21,7 @@ namespace UnityEngine
         /// <summary>The state's name, or its "Layer.State" path.</summary>
         public bool IsName(string name)
         {
-            int dot = name.LastIndexOf('.');
-            return Animator.StringToHash(dot >= 0 ? name.Substring(dot + 1) : name) == m_NameHash;
+            return Animator.StateHash(name) == m_NameHash;
         }
         public bool IsTag(string tag) { return m_Tag == tag; }
         public int nameHash { get { return m_NameHash; } }
@@ -53,10 +52,12 @@ namespace UnityEngine
 
         /// <summary>Enters the state (a "Layer.State" path or a state name) from its start, or goes
         /// on if it is the current state already.</summary>
-        public void Play(string stateName)
+        public void Play(string stateName) { Play(StateHash(stateName)); }
+        /// <summary>The hash of a state name, or of the state part of a "Layer.State" path.</summary>
+        internal static int StateHash(string name)
         {
-            int dot = stateName.LastIndexOf('.');
-            Play(StringToHash(dot >= 0 ? stateName.Substring(dot + 1) : stateName));
+            int dot = name.LastIndexOf('.');
+            return StringToHash(dot >= 0 ? name.Substring(dot + 1) : name);
         }
         /// <summary>By name hash; 0 restarts the current state.</summary>
         public void Play(int stateNameHash)

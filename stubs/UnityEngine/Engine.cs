@@ -182,8 +182,7 @@ namespace UnityEngine
                 if (c is Behaviour b)
                 {
                     if (c.gameObject.activeInHierarchy) Deactivate(b);
-                    if (b.m_Awoken) Message(b, "OnDestroy");
-                    if (b is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb, null); }
+                    Destroying(b);
                 }
                 else if (c.gameObject.activeInHierarchy) c.OnEngineDisable();
                 c.gameObject.m_Components.Remove(c);
@@ -194,15 +193,17 @@ namespace UnityEngine
         static void DestroyTree(GameObject go)
         {
             foreach (Component c in go.m_Components.ToArray())
-                if (c is Behaviour b)
-                {
-                    if (b.m_Awoken) Message(b, "OnDestroy");
-                    if (b is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb, null); }
-                }
+                if (c is Behaviour b) Destroying(b);
             foreach (Transform child in go.transform.m_Children.ToArray()) DestroyTree(child.gameObject);
             foreach (Component c in go.m_Components) c.m_Destroyed = true;
             go.m_Destroyed = true;
             s_Scene.Remove(go);
+        }
+        /// <summary>OnDestroy, then the script's coroutines and invokes end.</summary>
+        static void Destroying(Behaviour b)
+        {
+            if (b.m_Awoken) Message(b, "OnDestroy");
+            if (b is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb, null); }
         }
 
         // ---------------------------------------------------------------- messages
@@ -251,9 +252,8 @@ namespace UnityEngine
 
         static void Message(Behaviour b, string name, params object[] args)
         {
-            if (!(b is MonoBehaviour) || !HasMethod(b, name)) return;
-            object r = Call(b, name, args);
-            if (r is IEnumerator e) StartCoroutine((MonoBehaviour)b, e, null);
+            if (!(b is MonoBehaviour)) return;
+            if (Call(b, name, args) is IEnumerator e) StartCoroutine((MonoBehaviour)b, e, null);
         }
 
         internal static bool Send(GameObject go, string name, object value)
@@ -264,8 +264,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.m_Destroyed && HasMethod(mb, name))
                 {
                     any = true;
-                    object r = Call(mb, name, value == null ? new object[0] : new[] { value });
-                    if (r is IEnumerator e) StartCoroutine(mb, e, null);
+                    Message(mb, name, value == null ? new object[0] : new[] { value });
                 }
             return any;
         }

@@ -50,15 +50,17 @@ namespace UnityEngine
             Object[] all = FindObjectsOfType(type);
             return all.Length > 0 ? all[0] : null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
         /// <summary>Objects of active GameObjects in the loaded scene only (disabled components
         /// count), as in Unity; the array is of the type asked for, so it casts to T[].</summary>
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
+        /// <summary>With includeInactive, the objects of inactive GameObjects too (Resources.FindObjectsOfTypeAll).</summary>
+        internal static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
             var found = new List<Object>();
             foreach (GameObject go in Engine.SceneObjects())
             {
-                if (!go.activeInHierarchy) continue;
+                if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
                 foreach (Component c in go.m_Components)
                     if (type.IsInstanceOfType(c) && !c.m_Destroyed) found.Add(c);

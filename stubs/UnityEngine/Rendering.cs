@@ -156,35 +156,30 @@ namespace UnityEngine
     public class Renderer : Component
     {
         bool m_Enabled = true;
-        Material[] m_Materials = { new Material(Shader.Find("Diffuse")) };
+        Material m_Material = new Material(Shader.Find("Diffuse"));
         [NonSerialized] bool m_Instanced;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        /// <summary>This renderer's own copy of its first material, made on first use (Unity's
+        /// <summary>This renderer's own copy of its material, made on first use (Unity's
         /// material instancing), so changing it leaves other renderers alone.</summary>
         public Material material
         {
             get
             {
-                if (m_Materials.Length == 0 || m_Materials[0] == null) return null;
+                if (m_Material == null) return null;
                 if (!m_Instanced)
                 {
-                    m_Materials[0] = new Material(m_Materials[0]) { name = m_Materials[0].name + " (Instance)" };
+                    m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" };
                     m_Instanced = true;
                 }
-                return m_Materials[0];
+                return m_Material;
             }
-            set { SetFirst(value); m_Instanced = true; }
+            set { m_Material = value; m_Instanced = true; }
         }
         public Material sharedMaterial
         {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { SetFirst(value); m_Instanced = false; }
-        }
-        void SetFirst(Material m)
-        {
-            if (m_Materials.Length == 0) m_Materials = new Material[1];
-            m_Materials[0] = m;
+            get { return m_Material; }
+            set { m_Material = value; m_Instanced = false; }
         }
     }
     public class MeshRenderer : Renderer { }

@@ -70,18 +70,7 @@ namespace UnityEngine
         }
 
         /// <summary>Inactive objects too; the array's element type is the type asked for.</summary>
-        public static Object[] FindObjectsOfTypeAll(Type type)
-        {
-            var found = new List<Object>();
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (type.IsInstanceOfType(go)) found.Add(go);
-                foreach (Component c in go.m_Components) if (type.IsInstanceOfType(c)) found.Add(c);
-            }
-            Array a = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
-            return (Object[])a;
-        }
+        public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type, true); }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
     }
 }

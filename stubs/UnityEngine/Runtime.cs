@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : scaledDelta; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float realtimeSinceStartup { get; private set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Mathf.Max(0f, value); } }
         static float scaledDelta;
@@ -28,11 +28,10 @@ namespace UnityEngine
             scaledDelta = frame * s_TimeScale;
             time += scaledDelta;
             unscaledTime += frame;
-            realtimeSinceStartup += frame;
         }
         internal static void Reset()
         {
-            time = unscaledTime = realtimeSinceStartup = scaledDelta = unscaledDeltaTime = 0f;
+            time = unscaledTime = scaledDelta = unscaledDeltaTime = 0f;
             frameCount = 0; s_TimeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }
