@@ -147,35 +147,9 @@ namespace ChartboostSDK
         }
     }
 
-    /// <summary>Raises the SDK's events from the frame loop: each queued call runs in the next
-    /// frame's Update. Lives on its own kept object, made when first needed.</summary>
-    internal class CBDispatcher : MonoBehaviour
+    /// <summary>Raises the SDK's events from the frame loop (NextFrameDispatcher).</summary>
+    internal class CBDispatcher : NextFrameDispatcher<CBDispatcher>
     {
-        static CBDispatcher s_Instance;
-        readonly List<Action> m_Pending = new List<Action>();
-
-        internal static void Later(Action action)
-        {
-            if (s_Instance == null)
-            {
-                var go = new GameObject("Chartboost");
-                DontDestroyOnLoad(go);
-                s_Instance = go.AddComponent<CBDispatcher>();
-            }
-            s_Instance.m_Pending.Add(action);
-        }
-
-        void Update()
-        {
-            Action[] due = m_Pending.ToArray();
-            m_Pending.Clear();
-            foreach (Action action in due)
-            {
-                try { action(); }
-                catch (Exception e) { Engine.LogException(e); }
-            }
-        }
-
         void OnDestroy()
         {
             // The ads it was to end go with it.

@@ -110,32 +110,5 @@ public static class Everyplay
     }
 }
 
-/// <summary>Raises Everyplay's events from the frame loop: each queued call runs in the next
-/// frame's Update. Lives on its own kept object, made when first needed.</summary>
-internal class EveryplayDispatcher : MonoBehaviour
-{
-    static EveryplayDispatcher s_Instance;
-    readonly List<Action> m_Pending = new List<Action>();
-
-    internal static void Later(Action action)
-    {
-        if (s_Instance == null)
-        {
-            var go = new GameObject("Everyplay");
-            DontDestroyOnLoad(go);
-            s_Instance = go.AddComponent<EveryplayDispatcher>();
-        }
-        s_Instance.m_Pending.Add(action);
-    }
-
-    void Update()
-    {
-        Action[] due = m_Pending.ToArray();
-        m_Pending.Clear();
-        foreach (Action action in due)
-        {
-            try { action(); }
-            catch (Exception e) { Engine.LogException(e); }
-        }
-    }
-}
+/// <summary>Raises Everyplay's events from the frame loop (NextFrameDispatcher).</summary>
+internal class EveryplayDispatcher : NextFrameDispatcher<EveryplayDispatcher> { }

@@ -35,13 +35,15 @@ public static class NGUITools
     /// <summary>The first T on the object or above it.</summary>
     public static T FindInParents<T>(GameObject go) where T : Component
     {
-        if (go == null) return null;
-        for (Transform t = go.transform; t != null; t = t.parent)
-        {
-            T c = t.GetComponent<T>();
-            if (c != null) return c;
-        }
-        return null;
+        return go != null ? go.GetComponentInParent<T>() : null;
+    }
+
+    /// <summary>The receiver is enabled and its collider, if it has one, too.</summary>
+    internal static bool IsClickable(Behaviour b)
+    {
+        if (!b.enabled) return false;
+        Collider c = b.GetComponent<Collider>();
+        return c == null || c.enabled;
     }
 
     /// <summary>Marks an object changed for the editor; at run time there is nothing to refresh
@@ -51,6 +53,13 @@ public static class NGUITools
 
 public static class NGUIMath
 {
+    /// <summary>The world corners of the rect (x0, y0)-(x1, y1) in t's plane: bottom-left, top-left,
+    /// top-right, bottom-right.</summary>
+    internal static Vector3[] WorldCorners(Transform t, float x0, float y0, float x1, float y1)
+    {
+        return new[] { t.TransformPoint(x0, y0, 0f), t.TransformPoint(x0, y1, 0f), t.TransformPoint(x1, y1, 0f), t.TransformPoint(x1, y0, 0f) };
+    }
+
     /// <summary>A world point seen by worldCam, put at the same place on screen for uiCam, in
     /// the space of relativeTo's parent (so it can be relativeTo's localPosition).</summary>
     public static Vector3 WorldToLocalPoint(Vector3 worldPos, Camera worldCam, Camera uiCam, Transform relativeTo)

@@ -8,20 +8,9 @@ public class UIButton : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
-    /// <summary>The component is enabled and its collider, if it has one, too.</summary>
-    bool isEnabled
-    {
-        get
-        {
-            if (!enabled) return false;
-            Collider c = GetComponent<Collider>();
-            return c == null || c.enabled;
-        }
-    }
-
     void OnClick()
     {
-        if (isEnabled) EventDelegate.Execute(onClick);
+        if (NGUITools.IsClickable(this)) EventDelegate.Execute(onClick);
     }
 }
 
@@ -31,25 +20,15 @@ public class UIEventTrigger : MonoBehaviour
     public List<EventDelegate> onRelease = new List<EventDelegate>();
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
-    bool isColliderEnabled
-    {
-        get
-        {
-            if (!enabled) return false;
-            Collider c = GetComponent<Collider>();
-            return c == null || c.enabled;
-        }
-    }
-
     void OnPress(bool pressed)
     {
-        if (!isColliderEnabled) return;
+        if (!NGUITools.IsClickable(this)) return;
         EventDelegate.Execute(pressed ? onPress : onRelease);
     }
 
     void OnClick()
     {
-        if (isColliderEnabled) EventDelegate.Execute(onClick);
+        if (NGUITools.IsClickable(this)) EventDelegate.Execute(onClick);
     }
 }
 

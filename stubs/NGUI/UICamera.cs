@@ -128,7 +128,6 @@ public class UICamera : MonoBehaviour
             int bestDepth = int.MinValue;
             foreach (RaycastHit hit in Physics.RaycastAll(ray, cam.farClipPlane, cam.cullingMask))
             {
-                if (!hit.collider.enabled) continue;
                 GameObject go = hit.collider.gameObject;
                 UIWidget w = go.GetComponent<UIWidget>();
                 int depth = w != null ? w.depth : int.MinValue + 1;

@@ -35,10 +35,10 @@ public class UIPanel : UIRect
                 UIRoot root = NGUITools.FindInParents<UIRoot>(gameObject);
                 if (root != null) return root.worldCorners;
                 float w = Screen.width * 0.5f, h = Screen.height * 0.5f;
-                return new[] { transform.TransformPoint(-w, -h, 0f), transform.TransformPoint(-w, h, 0f), transform.TransformPoint(w, h, 0f), transform.TransformPoint(w, -h, 0f) };
+                return NGUIMath.WorldCorners(transform, -w, -h, w, h);
             }
             Rect r = finalClipRegion;
-            return new[] { transform.TransformPoint(r.xMin, r.yMin, 0f), transform.TransformPoint(r.xMin, r.yMax, 0f), transform.TransformPoint(r.xMax, r.yMax, 0f), transform.TransformPoint(r.xMax, r.yMin, 0f) };
+            return NGUIMath.WorldCorners(transform, r.xMin, r.yMin, r.xMax, r.yMax);
         }
     }
 
@@ -79,7 +79,7 @@ public class UIRoot : MonoBehaviour
         get
         {
             float h = activeHeight * 0.5f, w = h * Screen.width / Mathf.Max(1, Screen.height);
-            return new[] { transform.TransformPoint(-w, -h, 0f), transform.TransformPoint(-w, h, 0f), transform.TransformPoint(w, h, 0f), transform.TransformPoint(w, -h, 0f) };
+            return NGUIMath.WorldCorners(transform, -w, -h, w, h);
         }
     }
 

@@ -1,7 +1,7 @@
 // Stand-ins for NGUI's tweens: UITweener moves a factor from 0 to 1 (or back) over duration
 // seconds of the engine's clock (unscaled when ignoreTimeScale), after delay, once, looping or
-// ping-ponging, and runs onFinished when a one-shot play ends; TweenPosition, TweenRotation,
-// TweenScale, TweenAlpha and TweenColor apply from..to at that factor.
+// ping-ponging, and runs onFinished when a one-shot play ends; TweenRotation, TweenScale and
+// TweenAlpha apply from..to at that factor.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -105,17 +105,6 @@ public abstract class UITweener : MonoBehaviour
     protected abstract void OnUpdate(float factor, bool isFinished);
 }
 
-public class TweenPosition : UITweener
-{
-    public Vector3 from;
-    public Vector3 to;
-
-    Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
-
-    protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-    public override void SetStartToCurrentValue() { from = value; }
-}
-
 public class TweenRotation : UITweener
 {
     public Vector3 from;
@@ -171,33 +160,5 @@ public class TweenAlpha : UITweener
     UIRect Rect() { return GetComponent<UIRect>() ?? GetComponentInChildren<UIRect>(); }
 
     protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.LerpUnclamped(from, to, factor); }
-    public override void SetStartToCurrentValue() { from = value; }
-}
-
-/// <summary>Tints the widget on the object, else the renderer's material.</summary>
-public class TweenColor : UITweener
-{
-    public Color from = Color.white;
-    public Color to = Color.white;
-
-    Color value
-    {
-        get
-        {
-            UIWidget w = GetComponent<UIWidget>();
-            if (w != null) return w.color;
-            Renderer r = GetComponent<Renderer>();
-            return r != null && r.material != null ? r.material.color : Color.white;
-        }
-        set
-        {
-            UIWidget w = GetComponent<UIWidget>();
-            if (w != null) { w.color = value; return; }
-            Renderer r = GetComponent<Renderer>();
-            if (r != null && r.material != null) r.material.color = value;
-        }
-    }
-
-    protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
     public override void SetStartToCurrentValue() { from = value; }
 }

@@ -47,22 +47,12 @@ public class UIWidget : UIRect
     internal UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(gameObject); } }
 
     /// <summary>Corners around the transform's position (the widget is centred on it).</summary>
-    Vector3[] localCorners
-    {
-        get
-        {
-            float x = mWidth * 0.5f, y = mHeight * 0.5f;
-            return new[] { new Vector3(-x, -y, 0f), new Vector3(-x, y, 0f), new Vector3(x, y, 0f), new Vector3(x, -y, 0f) };
-        }
-    }
-
     public override Vector3[] worldCorners
     {
         get
         {
-            Vector3[] c = localCorners;
-            for (int i = 0; i < 4; i++) c[i] = transform.TransformPoint(c[i]);
-            return c;
+            float x = mWidth * 0.5f, y = mHeight * 0.5f;
+            return NGUIMath.WorldCorners(transform, -x, -y, x, y);
         }
     }
 
