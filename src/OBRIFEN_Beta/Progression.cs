@@ -282,9 +282,6 @@ namespace OBRIFEN_Beta
     }
 
     /// <summary>
-    /// Progress and trackIndex are taken as stored; no range check is applied here.
-    /// </summary>
-    /// <summary>
     /// The first daily race played starts the day.
     /// </summary>
     public void StartDailyRaceTimer()
@@ -324,6 +321,9 @@ namespace OBRIFEN_Beta
         _dayWon = true;
     }
 
+    /// <summary>
+    /// Progress and trackIndex are taken as stored; no range check is applied here.
+    /// </summary>
     public void Load(BinaryReader br)
     {
       _progress = br.ReadInt32();
