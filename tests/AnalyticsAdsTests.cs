@@ -25,7 +25,7 @@ public class AnalyticsAdsTests : GameTest
         Assert.False(start.ended);
         Assert.Equal("GameBootup", events.Single(e => e.name == "ChartBoost Dismiss").parameters["Location"]);
         Assert.Equal(1, Singleton<AddsManager>.Instance.m_AddInfo["GameBootup"].dissmissed);
-        Assert.False(host.commands.Find("Game/UI/BusyScreen", false).activeSelf);
+        Assert.False(Obj("Game/UI/BusyScreen").activeSelf);
 
         Run("send Game/UI/Menu/Start/Options OnClick");
         Assert.True(start.ended);
@@ -42,12 +42,6 @@ public class AnalyticsAdsTests : GameTest
         var group = OBRIFEN.GameSettings.registeredSettingsGroups["Add Settings"].settings;
         group["CacheTime"].fvalue = cacheTime;
         group["AddTime"].fvalue = addTime;
-    }
-
-    public override void Dispose()
-    {
-        AdSettings(30, 180);
-        base.Dispose();
     }
 
     [Fact]

@@ -100,9 +100,7 @@ public class CameraHudTests : RaceTest
     {
         BootToRaceSelection(null);
         StartRace("Training");
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         MonsterCameraAreaDistanceCurve blend = Get<MonsterCameraAreaDistanceCurve>("Track/Course/BlendCam");
         Assert.True(DriveTo(116));
         Assert.Same(blend, Cameras.activeBlendCameraArea);

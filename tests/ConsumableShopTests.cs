@@ -6,11 +6,6 @@ public class ConsumableShopTests : ShopTest
 {
     const string Shop = "Game/UI/Menu/ConsumableShop";
 
-    static int Count(PlayerInventory.Item.Type type)
-    {
-        return Profile.playerInventory.GetItemCount(type);
-    }
-
     /// <summary>A player past the tutorial opens the race selection screen and its shop button.</summary>
     void OpenShop()
     {
@@ -76,11 +71,6 @@ public class ConsumableShopTests : ShopTest
 public class ConsumableRaceTests : RaceTest
 {
     const string Icons = "Game/UI/HUD/Consumables/Table";
-
-    static int Count(PlayerInventory.Item.Type type)
-    {
-        return Profile.playerInventory.GetItemCount(type);
-    }
 
     [Fact]
     public void ARocketJumpArmedFromTheHudIsSpentAtTheJumpAndTheLastOneDisarms()

@@ -54,7 +54,7 @@ public class DailyTests : ShopTest
         Assert.Equal(500, Profile.economy.Cash);
         Assert.True(Progress.dayWon);
         Assert.Equal(500, PlayerProfilerManager.Load("default").economy.Cash);
-        Click(Find("Game/UI/Menu/DailyChallengeReward/OK").transform);
+        Click("Game/UI/Menu/DailyChallengeReward/OK");
 
         OpenCalendar();
         Assert.False(Calendar.m_PlayButton.activeSelf);
@@ -139,13 +139,11 @@ public class DailyRaceTests : RaceTest
         Run("send " + Select + "/Tiers/Tier01/Daily OnClick", "send " + Select + "/DailyRewards OnClick");
         Assert.Equal("500", Get<UILabel>("Game/UI/Menu/DailyRewards/Scroll/Days/Day1/Coins").text);
         Run("send Game/UI/Menu/DailyRewards/Play OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("Daily", Race.currentRaceSetupData.track.Type);
         Assert.Equal(fuel - 1, Profile.economy.currentFuel);
 
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         Assert.True(RunUntil(() => MenuMainScript.Instance.menuState == MenuMainScript.MenuState.RaceDone, 30));
         Assert.Equal(0, Stats.playerPos);
         Assert.True(Find("Game/UI/Menu/DailyChallengeReward"));

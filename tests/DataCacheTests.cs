@@ -35,13 +35,6 @@ public class DataCacheTests : GameTest
         return json;
     }
 
-    public override void Dispose()
-    {
-        // The settings groups are the game's statics: a new process registers them anew.
-        OBRIFEN.GameSettings.registeredSettingsGroups.Clear();
-        base.Dispose();
-    }
-
     [Fact]
     public void EveryTableRoundTripsThroughItsCacheFile()
     {
@@ -69,7 +62,6 @@ public class DataCacheTests : GameTest
         Game.playerBikeData.playerBikeData.DumpToDisk();
         Settings.gameSettingsData.DumpToDisk();
 
-        OBRIFEN.GameSettings.registeredSettingsGroups.Clear();
         Boot();
         Assert.Equal(40, Game.levelUpData.GetRequiredXp(1));
         Assert.Equal(777, Game.playerBikeData.GetBikeByName("Bike01").Price_Gold);

@@ -5,18 +5,11 @@ using Xunit;
 
 public class DebugToolsTests : GameTest
 {
-    public override void Dispose()
-    {
-        Application.platform = RuntimePlatform.Android;
-        QualitySettings.SetQualityLevel(0, true);
-        base.Dispose();
-    }
-
     [Fact]
     public void DebugPanelCheatsScalesTimeCountsFramesAndReloadsTheLevel()
     {
         Boot();
-        Assert.Equal("30.00 FPS", host.commands.Find("Game/UI/Debug/FPS", false).GetComponent<GUIText>().text);
+        Assert.Equal("30.00 FPS", Obj("Game/UI/Debug/FPS").GetComponent<GUIText>().text);
 
         Run("send Game/UI/Debug/GiveMoney OnClick", "send Game/UI/Debug/Cash OnClick");
         Assert.Equal(20000, Profile.economy.Cash);
@@ -34,7 +27,7 @@ public class DebugToolsTests : GameTest
         Application.LoadLevel("DebugTrack");
         Run("wait 0.1", "call Game/Managers/Race RaceManager ReloadSelectedTrackLayers");
         Assert.Equal("LoadLevelScene", Application.loadedLevelName);
-        Assert.True(host.commands.Find("Game/UI/Menu/Loading/Screen", false).activeSelf);
+        Assert.True(Obj("Game/UI/Menu/Loading/Screen").activeSelf);
         Run("wait 0.5");
         Assert.Equal("DebugTrack", Application.loadedLevelName);
     }
@@ -65,9 +58,7 @@ public class DebugToolsTests : GameTest
     [Fact]
     public void LowFramesLowerTheQualityAfterTheirTime()
     {
-        Application.platform = RuntimePlatform.IPhonePlayer;
-        QualitySettings.SetQualityLevel(3, true);
-        Boot();
+        BootOnDevice(3);
         MonsterQualitySettingsManager quality = Singleton<MonsterQualitySettingsManager>.Instance;
         FPSCounterScript counter = Singleton<FPSCounterScript>.Instance;
         Assert.Equal(3, QualitySettings.GetQualityLevel());

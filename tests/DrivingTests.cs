@@ -10,7 +10,7 @@ public class DrivingTests : RaceTest
     {
         // A moment after the last race's end (its slow motion is over), as a player restarts.
         Run("wait 1", "call Game GameManager SetRestartLevel false");
-        RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10);
+        WaitForStart();
         Countdown();
     }
 
@@ -70,9 +70,7 @@ public class DrivingTests : RaceTest
     {
         BootToRaceSelection(null);
         StartRace("Training");
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         Assert.True(DriveTo(67.5f));
         Tap();
         Assert.True(Player.monsterStunt.stuntActive);
@@ -171,9 +169,7 @@ public class DrivingTests : RaceTest
     {
         BootToRaceSelection("Bike01", 1, "TrainingRaceIntro01", "TrainingRaceIntro02");
         StartRace("Challenge");
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         int jumpScore = Stats.playerJumpScore;
         Assert.True(DriveTo(138.8f, 15));
         Tap();

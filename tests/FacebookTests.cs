@@ -9,7 +9,7 @@ using Server;
 using UnityEngine;
 using Xunit;
 
-public class FacebookTests : GameTest
+public class FacebookTests : OnlineTest
 {
     const string Ann = "1001", Bob = "1002", Cid = "1003";
     const string Inbox = "Game/UI/LetterBox", Row0 = "Game/UI/LetterBox/View/Wrap/Row0", Mail = "Game/UI/Menu/StatusBar/Mail";
@@ -18,11 +18,6 @@ public class FacebookTests : GameTest
     const string Challenge = "Game/UI/ChallengeFriends", ResultBox = "Game/UI/ChallengeResultBox";
     const string Ghost = "{\"monstername\":\"PrePlayerMonster01\",\"bikename\":\"PreMotobike01\",\"maxrunspeed\":20,\"acceleration\":5,"
         + "\"start\":0.9,\"events\":[{\"t\":3.5,\"id\":0,\"acc\":0.8,\"spd\":21}],\"finish\":63.25}";
-
-    public FacebookTests()
-    {
-        UseServer();
-    }
 
     // ---------------------------------------------------------------- sign-in and linking
 
@@ -520,11 +515,6 @@ public class FacebookTests : GameTest
         Run("set " + Picker + "/Search UIInput value " + text, "call " + Picker + " SelectFriendsScreen UpdateFilter");
     }
 
-    TELRONEXManager.TELRONEXCookie Cookie
-    {
-        get { return Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie; }
-    }
-
     /// <summary>The graph's users (each with a picture file of its own size), friends of each
     /// other, then the game's first start past the tutorial.</summary>
     void StartWith(params string[] ids)
@@ -547,21 +537,6 @@ public class FacebookTests : GameTest
         }
         Boot();
         Profile.tutorialProgression.tutorialModeActive = false;
-    }
-
-    /// <summary>The start screen's "Sign in with Facebook" as the user (null: the sign-in is cancelled).</summary>
-    void SignIn(string id)
-    {
-        SocialGraph.LoginUserId = id;
-        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
-        Engine.RunSeconds(2f);
-    }
-
-    /// <summary>The options' account button, accepted: the server logout, which signs out of Facebook too.</summary>
-    void SignOut()
-    {
-        Run("call Game/UI/Menu MenuOptions OnOBRIFENButtonPress", "send Game/UI/QueryBox/Accept OnClick");
-        Engine.RunSeconds(1f);
     }
 
     Player EmailPlayer(string email, string facebookId)

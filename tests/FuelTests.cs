@@ -100,7 +100,8 @@ public class FuelTests : ShopTest
     public void AFullTankOffersNoRefillAndNoVideo()
     {
         Boot();
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected", "send Game/UI/Menu/StatusBar/FuelBar OnPress true");
+        ShowGarage();
+        Run("send Game/UI/Menu/StatusBar/FuelBar OnPress true");
         Engine.RunSeconds(1.5f);
         Assert.Equal("FULL", Popup.remainingTimeLabel.text);
         Assert.False(Popup.refill.activeSelf);
@@ -123,7 +124,8 @@ public class FuelTests : ShopTest
         Economy.UseFuel(4);
         SetTimestamp(Economy, "_lastFuelAddTime", 100);
         long refillTime = Economy.lastFuelAddTime;
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected", "send Game/UI/Menu/StatusBar/FuelBar OnPress true");
+        ShowGarage();
+        Run("send Game/UI/Menu/StatusBar/FuelBar OnPress true");
         Engine.RunSeconds(2.2f);
         Assert.True(Popup.m_FuelWatchVideoButton.activeSelf);
 

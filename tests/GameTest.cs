@@ -28,11 +28,21 @@ public abstract class GameTest : IDisposable
     /// <summary>Starts the game (a new player unless the save folder holds a profile).</summary>
     protected void Boot()
     {
-        // The pool registry is static (in Unity it lasts as long as the app); a boot here is a new app.
+        // The pool registry and the game settings' groups are static (in Unity they last as long
+        // as the app); a boot here is a new app.
         ((System.Collections.IDictionary)typeof(PoolManager).GetField("Pools", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        OBRIFEN.GameSettings.registeredSettingsGroups.Clear();
         host = new GameHost(settings, output);
         host.Boot();
         Engine.RunSeconds(1f);
+    }
+
+    /// <summary>A device other than Android, at the given quality level, as the player starts.</summary>
+    protected void BootOnDevice(int quality)
+    {
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        QualitySettings.SetQualityLevel(quality, true);
+        Boot();
     }
 
     /// <summary>The game-server stand-in in-process on a free loopback port, which the game's server
@@ -47,13 +57,56 @@ public abstract class GameTest : IDisposable
         Facebook.SocialGraph.Reset();
     }
 
+    /// <summary>Starts the game as a new process of the app would (no callbacks left from an
+    /// earlier start); the save folder, and the cookie in it, are kept.</summary>
+    protected void Start()
+    {
+        TELRONEXManager.m_StateChangeCallbacks.Clear();
+        Boot();
+    }
+
+    /// <summary>The start screen's "Sign in with Facebook" as the user (null: the sign-in is cancelled).</summary>
+    protected void SignIn(string facebookUser)
+    {
+        Facebook.SocialGraph.LoginUserId = facebookUser;
+        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
+        Engine.RunSeconds(2f);
+    }
+
+    /// <summary>The options' account button, accepted: the server logout, which signs out of Facebook too.</summary>
+    protected void SignOut()
+    {
+        Run("call Game/UI/Menu MenuOptions OnOBRIFENButtonPress", "send Game/UI/QueryBox/Accept OnClick");
+        Engine.RunSeconds(1f);
+    }
+
+    static readonly string[] Tutorials = { "FirstTutorialRace", "SecondTutorialRace", "BuyBikeTutorial", "TrainingIntroTutorial", "LeagueIntroTutorial", "BuyBoostTutorial", "LadderIntroTutorial", "CustomizeTutorial" };
+
+    /// <summary>Every tutorial step done and the tutorial mode off.</summary>
+    protected static void PastTheTutorials()
+    {
+        foreach (string t in Tutorials) TutorialManager.SetTutorialCompleted(t);
+        Profile.tutorialProgression.tutorialModeActive = false;
+    }
+
     /// <summary>Runs host commands, as a command file would.</summary>
     protected void Run(params string[] commands)
     {
         foreach (string c in commands) host.commands.Execute(c);
     }
 
+    /// <summary>The object at the path, active or not, as the host's commands find it.</summary>
+    protected GameObject Obj(string path) { return host.commands.Find(path, false); }
+
     protected static OBRIFEN.PlayerProfile Profile { get { return Singleton<MonsterProfileManager>.Instance.activeProfile; } }
+
+    /// <summary>How many items of the given types the player holds, all together.</summary>
+    protected static int Count(params OBRIFEN.PlayerInventory.Item.Type[] types)
+    {
+        int count = 0;
+        foreach (OBRIFEN.PlayerInventory.Item.Type t in types) count += Profile.playerInventory.GetItemCount(t);
+        return count;
+    }
 
     public virtual void Dispose()
     {
@@ -63,6 +116,9 @@ public abstract class GameTest : IDisposable
             Facebook.SocialGraph.Reset();
         }
         Engine.Reset();
+        // A test on another device (BootOnDevice) leaves the default one: Android at the lowest quality.
+        Application.platform = RuntimePlatform.Android;
+        QualitySettings.SetQualityLevel(0, true);
         if (Directory.Exists(settings.savePath)) Directory.Delete(settings.savePath, true);
     }
 }

@@ -8,9 +8,7 @@ using Xunit;
 public class GarageDisplayTests : GameTest
 {
     const string Menu = "Game/UI/Menu/";
-    static readonly string[] Tutorials = { "FirstTutorialRace", "SecondTutorialRace", "BuyBikeTutorial", "TrainingIntroTutorial", "LeagueIntroTutorial", "BuyBoostTutorial", "LadderIntroTutorial", "CustomizeTutorial" };
 
-    GameObject Obj(string path) { return host.commands.Find(path, false); }
     void Tap(params string[] paths) { foreach (string p in paths) Run("send " + Menu + p + " OnClick"); }
     static Transform Camera { get { return Singleton<MonsterMenuCamera>.Instance.transform; } }
     static VehicleDatabase Bikes { get { return Profile.vehicleDatabase; } }
@@ -40,8 +38,7 @@ public class GarageDisplayTests : GameTest
     void BootGarage(params string[] bikes)
     {
         Boot();
-        foreach (string t in Tutorials) TutorialManager.SetTutorialCompleted(t);
-        Profile.tutorialProgression.tutorialModeActive = false;
+        PastTheTutorials();
         foreach (string b in bikes) Bikes.UnlockVehicle(b);
         Bikes.EquipVehicle(bikes[0]);
         Profile.economy.AwardCash(5000);

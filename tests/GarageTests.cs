@@ -39,16 +39,13 @@ public class GarageTests : GameTest
         Run("wait 1");
     }
 
-    static readonly string[] Tutorials = { "FirstTutorialRace", "SecondTutorialRace", "BuyBikeTutorial", "TrainingIntroTutorial", "LeagueIntroTutorial", "BuyBoostTutorial", "LadderIntroTutorial", "CustomizeTutorial" };
-
     /// <summary>A player past the tutorials, with money, who taps the start screen's garage button.</summary>
     void BootGarage(int cash, int gems)
     {
         Boot();
         Money.AwardCash(cash);
         Money.AwardPremiumCash(gems);
-        foreach (string t in Tutorials) TutorialManager.SetTutorialCompleted(t);
-        Profile.tutorialProgression.tutorialModeActive = false;
+        PastTheTutorials();
         Tap("Start/Play");
         Assert.Equal(MenuMainScript.MenuState.MonsterSelected, Main.menuState);
     }

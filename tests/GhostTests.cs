@@ -34,19 +34,6 @@ public class GhostTests : RaceTest
         SignIn(user);
     }
 
-    void SignIn(string user)
-    {
-        SocialGraph.LoginUserId = user;
-        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
-        Engine.RunSeconds(2f);
-    }
-
-    void SignOut()
-    {
-        Run("call Game/UI/Menu MenuOptions OnOBRIFENButtonPress", "send Game/UI/QueryBox/Accept OnClick");
-        Engine.RunSeconds(1f);
-    }
-
     void Open(string path)
     {
         Run("call Game/Managers TELRONEXManager TriggerValidateAndOpen @" + path);
@@ -84,12 +71,10 @@ public class GhostTests : RaceTest
         StartAs(Bob);
         Open(Leaderboard);
         Run("send " + Leaderboard + "/Play OnClick");
-        RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10);
+        WaitForStart();
         Assert.Equal("FriendTier01", Application.loadedLevelName);
         Assert.True(RaceRecorder.Instance.enableRecording);
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         Assert.True(RunUntil(() => Race.raceTimer >= 9f, 10));
         float bobAt9 = Player.transform.position.z;
         Assert.True(RunUntil(() => MenuMainScript.Instance.menuState == MenuMainScript.MenuState.RaceDone, 30));
@@ -118,7 +103,7 @@ public class GhostTests : RaceTest
         SignIn(Ann);
         Run("send Game/UI/Menu/StatusBar/Mail OnClick", "wait 1");
         Run("send " + Inbox + "/View/Wrap/Row0/Challenge OnClick", "send " + Inbox + "/Accept OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         MonsterMain ghostRacer = RacePlayback.Instance.playbackData.Single().monster;
         Assert.Equal(MonsterMain.ControllerType.Playback, ghostRacer.controllerType);
         Assert.Equal(Bob, ghostRacer.UserID);
@@ -154,7 +139,7 @@ public class GhostTests : RaceTest
         Open(Leaderboard);
         Run("send " + Leaderboard + "/View/Wrap/Entry0 OnClick", "send " + Leaderboard + "/View/Wrap/Entry1 OnClick",
             "send " + Leaderboard + "/Play OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
 
         // Both bot slots are the runs, with the recorded bike, rider and stats, named on the boards.
         for (int lap = 0; lap < 2; lap++)
@@ -176,7 +161,7 @@ public class GhostTests : RaceTest
             {
                 // A moment later (the crash's slow motion over), as a player restarts.
                 Run("wait 1", "send Game/UI/Menu/RaceDone/Buttons/Restart OnClick");
-                Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+                Assert.True(WaitForStart());
             }
         }
         Engine.RunSeconds(1f);

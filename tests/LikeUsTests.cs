@@ -20,9 +20,7 @@ public class LikeUsTests : ShopTest
     {
         Boot();
         SocialGraph.AddUser(Ann, "Ann Lee");
-        SocialGraph.LoginUserId = Ann;
-        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
-        Engine.RunSeconds(2f);
+        SignIn(Ann);
         Assert.True(Singleton<TELRONEXManager>.Instance.IsValid(TELRONEXManager.ValidationAttributes.FacebookAccount));
         Click("Game/UI/Menu/Start/Options");
         Engine.RunSeconds(0.5f);
@@ -48,8 +46,7 @@ public class LikeUsTests : ShopTest
         // The game started again: the server holds the like, so nothing more is paid.
         Singleton<MonsterProfileManager>.Instance.SaveProfile();
         Engine.RunSeconds(2f);
-        TELRONEXManager.m_StateChangeCallbacks.Clear();
-        Boot();
+        Start();
         Click("Game/UI/Menu/Start/Options");
         Engine.RunSeconds(1f);
         Assert.False(LikeUs.m_LikeUsButton.activeSelf);

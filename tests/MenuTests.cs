@@ -75,16 +75,12 @@ public class MenuTests : GameTest
         Assert.False(Shown("Game/UI/Menu/BackButton"));
         Menu.backFunctionalityEnabled = true;
         Application.platform = RuntimePlatform.IPhonePlayer;
-        try
-        {
-            Run("key Escape");
-            Assert.Equal(State.MonsterSelected, Menu.menuState);
-            Assert.True(Shown("Game/UI/Menu/BackButton"));
-            Menu.SwitchState(State.InGame);
-            Run("wait 0.1");
-            Assert.False(Shown("Game/UI/Menu/BackButton"));
-        }
-        finally { Application.platform = RuntimePlatform.Android; }
+        Run("key Escape");
+        Assert.Equal(State.MonsterSelected, Menu.menuState);
+        Assert.True(Shown("Game/UI/Menu/BackButton"));
+        Menu.SwitchState(State.InGame);
+        Run("wait 0.1");
+        Assert.False(Shown("Game/UI/Menu/BackButton"));
     }
 
     [Fact]

@@ -8,8 +8,6 @@ using Xunit;
 
 public class NetworkSyncTests : GameTest
 {
-    GameObject Obj(string path) { return host.commands.Find(path, false); }
-
     void Clip(string path, string clip)
     {
         Run("new " + path + " AudioEventData AudioSource", "add " + path + " AudioEventData SoundDefinitions {}",
@@ -96,7 +94,6 @@ public class NetworkSyncTests : GameTest
     [Fact]
     public void ExtrapolatorsGiveTheLastRateTimesTheStep()
     {
-        Boot();
         var f = new FloatLinearExtrapolator();
         var v = new Vector3LinearExtrapolator();
         var q = new QuaternionLinearExtrapolator();

@@ -16,14 +16,6 @@ public abstract class OnlineTest : GameTest
         UseServer();
     }
 
-    /// <summary>Starts the game as a new process of the app would (no callbacks left from an
-    /// earlier start); the save folder, and the cookie in it, are kept.</summary>
-    protected void Start()
-    {
-        TELRONEXManager.m_StateChangeCallbacks.Clear();
-        Boot();
-    }
-
     /// <summary>Starts the game on another device: a new, empty save folder.</summary>
     protected void StartOnAnotherDevice()
     {

@@ -6,24 +6,12 @@ using Xunit;
 
 public class OptionsTests : GameTest
 {
-    GameObject Obj(string path) { return host.commands.Find(path, false); }
-
     static TELRONEXManager.TELRONEXCookie Cookie { get { return Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie; } }
 
     public override void Dispose()
     {
-        Application.platform = RuntimePlatform.Android;
-        QualitySettings.SetQualityLevel(0, true);
         Everyplay.recordingSupported = true;
         base.Dispose();
-    }
-
-    /// <summary>A device other than Android, at the given quality level, as the player starts.</summary>
-    void BootOnDevice(int quality)
-    {
-        Application.platform = RuntimePlatform.IPhonePlayer;
-        QualitySettings.SetQualityLevel(quality, true);
-        Boot();
     }
 
     [Fact]

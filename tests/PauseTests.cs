@@ -54,7 +54,7 @@ public class PauseTests : RaceTest
         // A retry in the middle of the race is free: the same track again, the fuel kept.
         Run("send " + Pause + "/Buttons/Retry OnClick", "send " + Confirm + "/Yes OnClick");
         Assert.False(Find(Pause));
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal(track, Application.loadedLevelName);
         Assert.Equal(fuel, Profile.economy.currentFuel);
         Assert.Equal(0f, Race.raceTimer);
@@ -79,9 +79,7 @@ public class PauseTests : RaceTest
         Profile.economy.UseFuel(9);
         StartRace("Ladder");
         Assert.Equal(0, Profile.economy.currentFuel);
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         // Over the line the pause button is gone; the keyboard's pause key still pauses.
         Assert.True(RunUntil(() => Stats.GetPlayerRaceResult() != null, 30));
         Assert.False(Find("Game/UI/HUD/PauseButton"));
@@ -95,7 +93,7 @@ public class PauseTests : RaceTest
         // With a unit of fuel the retry takes it.
         Profile.economy.AddFuel(1, 10, false);
         Run("send " + Pause + "/Buttons/Retry OnClick", "send " + Confirm + "/Yes OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal(0, Profile.economy.currentFuel);
         Assert.Equal("LadderRaceTier01_02", Stats.raceName);
     }
@@ -174,7 +172,7 @@ public class PauseTests : RaceTest
         Boot();
         Run("send Game/UI/MessageBox/OK OnClick");
         GameManager.Instance.LoadLevel("TrainingRaceIntro01", false);
-        RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10);
+        WaitForStart();
         Countdown();
         Assert.False(Find("Game/UI/HUD/PauseButton"));
         Run("pause", "resume");

@@ -7,8 +7,6 @@ using Xunit;
 
 public class PoolTests : GameTest
 {
-    GameObject Obj(string path) { return host.commands.Find(path, false); }
-
     [Fact]
     public void OneShotsSpawnFromThePoolWhichGrowsAndTakesThemBack()
     {

@@ -57,7 +57,7 @@ public class RaceSetupTests : RaceTest
 
         // No tap but the hold that starts the countdown (its first tenth is ignored): no start boost.
         Run("call Game GameManager SetRestartLevel false");
-        RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10);
+        WaitForStart();
         Countdown(-1);
         Assert.Equal(0, Stats.playerStartScore);
         Assert.Equal("InGame/loc_late", UIManager.Instance.multiplierStartData[0].name);
@@ -66,7 +66,7 @@ public class RaceSetupTests : RaceTest
 
         // Too early: a small boost.
         Run("call Game GameManager SetRestartLevel false");
-        RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10);
+        WaitForStart();
         Countdown(0.5f);
         Assert.InRange(Stats.playerStartScore, 1, 60);
     }

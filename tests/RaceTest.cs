@@ -41,7 +41,13 @@ public abstract class RaceTest : GameTest
     {
         Run("send " + Select + "/Tiers/" + Profile.gameProgression.lastPlayedTier + "/" + type + " OnClick",
             "send " + Select + "/Details/Race OnClick");
-        RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10);
+        WaitForStart();
+    }
+
+    /// <summary>Runs until the race waits for its start (false after 10 seconds).</summary>
+    protected static bool WaitForStart()
+    {
+        return RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10);
     }
 
     /// <summary>Holds the screen to start the countdown, then taps startTap seconds later (a
@@ -56,6 +62,14 @@ public abstract class RaceTest : GameTest
     }
 
     protected void Tap() { Run("touch 320 180", "release"); }
+
+    /// <summary>Races cleanly: a start on time, the jump's win zone.</summary>
+    protected void RaceWell()
+    {
+        Countdown();
+        DriveTo(58.8f);
+        Tap();
+    }
 
     /// <summary>In a tutorial race: OK on the window that holds the race (the start windows).</summary>
     protected void CloseTutorialWindow()

@@ -9,14 +9,6 @@ public class ResultsTests : RaceTest
 
     static string Label(string path) { return Get<UILabel>(Done + "/Results/" + path).text; }
 
-    /// <summary>Races cleanly: a start on time, the jump's win zone.</summary>
-    void RaceWell()
-    {
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
-    }
-
     [Fact]
     public void AWonRaceShowsItsResultsPaysTheProfileOnceAndMovesOnToTheNextTrack()
     {
@@ -112,7 +104,7 @@ public class ResultsTests : RaceTest
         Assert.Equal("0", Label("JumpPerfection"));
 
         Run("send " + Done + "/Buttons/Restart OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal(9, Profile.economy.currentFuel);
         Assert.Equal(0, Profile.economy.Cash);
         Assert.DoesNotContain("TrainingTier01", Profile.gameProgression.wonTracks);
@@ -123,7 +115,7 @@ public class ResultsTests : RaceTest
         Assert.True(Find(Done + "/Buttons/Restart"));
         Run("send " + Done + "/Buttons/Restart OnClick");
         Assert.True(Profile.economy.Cash > 0);
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("TrainingTier01", Application.loadedLevelName);
         Assert.Equal(8, Profile.economy.currentFuel);
     }

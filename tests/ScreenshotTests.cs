@@ -8,8 +8,6 @@ using Xunit;
 
 public class ScreenshotTests : GameTest
 {
-    GameObject Obj(string path) { return host.commands.Find(path, false); }
-
     static ScreenshotManager Shots { get { return Singleton<ScreenshotManager>.Instance; } }
 
     void Take(string camera)

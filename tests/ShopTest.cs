@@ -37,10 +37,17 @@ public abstract class ShopTest : GameTest
         return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
     }
 
+    /// <summary>The menu's garage screen.</summary>
+    protected void ShowGarage()
+    {
+        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
+    }
+
     /// <summary>The garage's race button opens the race selection screen.</summary>
     protected void ShowRaceSelection()
     {
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected", "send Game/UI/Menu/RaceButton OnClick");
+        ShowGarage();
+        Run("send Game/UI/Menu/RaceButton OnClick");
     }
 
     /// <summary>A stored timestamp (DateTime.Now ticks) set to the given seconds ago.</summary>

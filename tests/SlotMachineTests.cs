@@ -34,7 +34,7 @@ public class SlotMachineTests : ShopTest
     void OpenMachine()
     {
         Boot();
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
+        ShowGarage();
         Click("Game/UI/Menu/SlotMachineButton");
         foreach (Slot s in Machine.slots) s.spinTimeSeconds = 0.01f;
     }
@@ -43,7 +43,7 @@ public class SlotMachineTests : ShopTest
     public void FreeSpinsThenABoughtCoinPayPrizesIntoTheProfile()
     {
         Boot();
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
+        ShowGarage();
         Assert.Equal(3, Economy.slotFreeCoin);
         Assert.True(Find("Game/UI/Menu/SlotMachineButton/Tutorial").activeSelf);
         Click("Game/UI/Menu/SlotMachineButton");
@@ -91,8 +91,7 @@ public class SlotMachineTests : ShopTest
         for (int i = 0; i < 200; i++)
         {
             long cash = Economy.Cash, premium = Economy.PremiumCash;
-            Click("Game/UI/Menu/SlotMachine/Spin");
-            Engine.RunFrames(2);
+            Spin();
             string[] reels = Reels();
             if (Economy.Cash > cash) { gold++; Assert.Equal(new[] { "IcoSlotGold", "IcoSlotGold", "IcoSlotGold" }, reels); }
             else if (Economy.PremiumCash > premium) { gems++; Assert.Equal("IcoSlotGem", reels[1]); }
@@ -112,18 +111,13 @@ public class SlotMachineTests : ShopTest
         Spin();
         Assert.Equal(1, Economy.PremiumCash);
         SetOdds(1, 0, 0, 1);
-        int items = Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.RocketJump)
-            + Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.SuperPerfect)
-            + Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.BoostRefill);
+        int items = Count(PlayerInventory.Item.Type.RocketJump, PlayerInventory.Item.Type.SuperPerfect, PlayerInventory.Item.Type.BoostRefill);
         Spin();
-        Assert.Equal(items + 1, Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.RocketJump)
-            + Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.SuperPerfect)
-            + Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.BoostRefill));
+        Assert.Equal(items + 1, Count(PlayerInventory.Item.Type.RocketJump, PlayerInventory.Item.Type.SuperPerfect, PlayerInventory.Item.Type.BoostRefill));
         SetOdds(1, 0, 0, 0, 1, 1);
         Spin();
         Spin();
-        Assert.Equal(2 + 2, Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.FreeUpgrade)
-            + Profile.playerInventory.GetItemCount(PlayerInventory.Item.Type.FreeMechanic));
+        Assert.Equal(2 + 2, Count(PlayerInventory.Item.Type.FreeUpgrade, PlayerInventory.Item.Type.FreeMechanic));
 
         SetOdds(1, 0, 0, 0, 0, 0, 1);
         Spin();
@@ -137,7 +131,7 @@ public class SlotMachineTests : ShopTest
     public void FreeSpinsAreSetToThreeADayAndACoinNeedsItsPrice()
     {
         Boot();
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
+        ShowGarage();
         Economy.UseCoin();
         Engine.RunFrames(1);
         Assert.Equal(2, Economy.slotFreeCoin);

@@ -14,7 +14,7 @@ public class StoreTests : ShopTest
     {
         UseServer(false);
         Boot();
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
+        ShowGarage();
     }
 
     static void Open(string button)
@@ -91,7 +91,7 @@ public class StoreTests : ShopTest
     public void OfflineThePacksDoNotOpenAndTheCashScreenPaysOnEveryVisit()
     {
         Boot();
-        Run("call Game/UI/Menu MenuMainScript SwitchState MonsterSelected");
+        ShowGarage();
         Open("Game/UI/Menu/StatusBar/AddCash");
         Assert.False(Popup("BuyMoney").activeSelf);
         Assert.Equal("No internet connection. Please check your connection.", Singleton<GameManager>.Instance.simpleMessageBox.labelText.text);

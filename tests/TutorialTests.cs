@@ -18,9 +18,7 @@ public class TutorialTests : RaceTest
     /// cut the finish's slow motion and the podium short).</summary>
     void RaceTo(string endWindow, float seconds = 30)
     {
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.FinishLine, seconds));
         Tap();
         Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.Outro, 10));
@@ -41,7 +39,7 @@ public class TutorialTests : RaceTest
     {
         BootAt();
         Run("send Game/UI/Menu/Start/Play OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("TrainingRaceIntro01", Application.loadedLevelName);
         // The start window holds the race; then the finger shows where to hold.
         Assert.True(Shown("THTapToStart"));
@@ -73,7 +71,7 @@ public class TutorialTests : RaceTest
         Ok("TWFirstRaceCompl");
         Assert.True(Done("FirstTutorialRace"));
         Assert.Equal(prize, Profile.economy.Cash);
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("TrainingRaceIntro02", Application.loadedLevelName);
         Assert.Equal(2, Race.racerList.Count);
 
@@ -114,7 +112,7 @@ public class TutorialTests : RaceTest
         Assert.False(Get<BoxCollider>(Select + "/Tiers/Tier01/League").enabled);
         Run("send " + Select + "/Details/Race OnClick");
         Assert.False(Shown("THTrainingSelect"));
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("TrainingRaceIntro03", Application.loadedLevelName);
         RaceTo("TWToTheTierMapRace");
         Ok("TWToTheTierMapRace");
@@ -125,7 +123,7 @@ public class TutorialTests : RaceTest
         // The league race ends in the upgrade window (its text by the place), which opens the
         // upgrades on the boost part.
         Run("send " + Select + "/Details/Race OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("LeagueRaceTier01_01", Application.loadedLevelName);
         RaceTo("TWUpgradeMenu", 40);
         Assert.Equal(Stats.playerPos == 0 ? "Well done! Win races to earn cash for more upgrades." : "Upgrade your bike's parts here to make it faster.",
@@ -161,11 +159,9 @@ public class TutorialTests : RaceTest
         Assert.Equal(MenuMainScript.MenuState.RaceSelection, MenuMainScript.Instance.menuState);
         Assert.True(Shown("THLadderSelect"));
         Run("send " + Select + "/Details/Race OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("LadderRaceTier01_01", Application.loadedLevelName);
-        Countdown();
-        DriveTo(58.8f);
-        Tap();
+        RaceWell();
         // The boost window once the boost button shows (the meter filled from a refill): its OK boosts.
         DriveTo(120);
         Run("key E");
@@ -198,7 +194,7 @@ public class TutorialTests : RaceTest
     {
         BootAt();
         Run("send Game/UI/Menu/Start/Play OnClick");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Countdown();
         // No tap at the jump: a crash, and a tap ends the race.
         Assert.True(RunUntil(() => Player.monsterState == MonsterMain.MonsterState.RaceCrashed, 10));
@@ -206,7 +202,7 @@ public class TutorialTests : RaceTest
         Assert.True(RunUntil(() => Shown("TWFail"), 2));
         Assert.False(Shown("TWFirstRaceCompl"));
         Ok("TWFail");
-        Assert.True(RunUntil(() => Race.raceState == RaceManager.RaceState.WaitingToStart, 10));
+        Assert.True(WaitForStart());
         Assert.Equal("TrainingRaceIntro01", Application.loadedLevelName);
         Assert.Equal(10, Profile.economy.currentFuel);
         Assert.Equal(0, Profile.economy.Cash);

@@ -20,9 +20,7 @@ public class VoucherTests : ShopTest
     {
         Boot();
         SocialGraph.AddUser("1001", "Ann Lee");
-        SocialGraph.LoginUserId = "1001";
-        Run("send Game/UI/Menu/Start/SignInFacebook OnClick");
-        Engine.RunSeconds(2f);
+        SignIn("1001");
         Assert.True(Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie.IsLoggedIn());
         Click("Game/UI/Menu/Start/Options");
     }
@@ -73,8 +71,7 @@ public class VoucherTests : ShopTest
         Assert.True(Box.m_ButtonAccept.gameObject.activeSelf);
 
         // Signing out (the options' account button, accepted) closes the box.
-        Run("call Game/UI/Menu MenuOptions OnOBRIFENButtonPress", "send Game/UI/QueryBox/Accept OnClick");
-        Engine.RunSeconds(1f);
+        SignOut();
         Assert.False(Singleton<TELRONEXManager>.Instance.m_TELRONEXCookie.IsLoggedIn());
         Assert.False(Box.gameObject.activeSelf);
     }
