@@ -188,38 +188,23 @@ public class Commands
 
     // ------------------------------------------------------------------ fields
 
-    /// <summary>set PATH Component member.path VALUE; add appends VALUE to a list or array.</summary>
+    /// <summary>set PATH Component member.path VALUE; add appends VALUE to a list or array. set CLASS
+    /// member.path VALUE: through a static member of a class (Facebook.SocialGraph LoginUserId,
+    /// Input gyro.attitude).</summary>
     void Set(string[] w, bool add)
     {
-        Type st = add || w.Length < 2 ? null : StaticClass(w[1]);
-        if (st != null)
-        {
-            // set CLASS member VALUE: a static setting of a stand-in (Facebook.SocialGraph LoginUserId).
-            Need(w, 4, "set CLASS member VALUE");
-            string text = string.Join(" ", w.Skip(3));
-            FieldInfo sf = st.GetField(w[2], BindingFlags.Static | BindingFlags.Public);
-            PropertyInfo sp = sf == null ? st.GetProperty(w[2], BindingFlags.Static | BindingFlags.Public) : null;
-            if (sf == null && (sp == null || !sp.CanWrite)) throw new CommandError(st.Name + " has no settable static member " + w[2]);
-            if (sf != null) sf.SetValue(null, m_Host.Parse(text, sf.FieldType, this));
-            else sp.SetValue(null, m_Host.Parse(text, sp.PropertyType, this));
-            Say("set " + w[1] + " " + w[2] + " " + text);
-            return;
-        }
-        Need(w, 5, (add ? "add" : "set") + " PATH Component member VALUE");
-        object target = Target(w[1], w[2]);
-        string value = string.Join(" ", w.Skip(4));
-        string[] members = w[3].Split('.');
-        for (int i = 0; i < members.Length - 1; i++)
-        {
-            object next = GetMember(target, members[i]);
-            if (next == null) throw new CommandError(members[i] + " is null");
-            target = next;
-        }
+        Type st = w.Length < 3 ? null : StaticClass(w[1], w[2]);
+        int at = st != null ? 2 : 3;
+        Need(w, at + 2, (add ? "add" : "set") + " PATH Component member VALUE | " + (add ? "add" : "set") + " CLASS member VALUE");
+        object target = st != null ? null : Target(w[1], w[2]);
+        string value = string.Join(" ", w.Skip(at + 1));
+        string[] members = w[at].Split('.');
+        target = Walk(target, st, members, members.Length - 1);
         string last = members[members.Length - 1];
-        Type type = MemberType(target, last);
+        Type type = MemberType(target, last, st);
         if (add)
         {
-            object list = GetMember(target, last);
+            object list = GetMember(target, last, st);
             Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
             object item = m_Host.Parse(value, element, this);
             if (type.IsArray)
@@ -228,21 +213,24 @@ public class Commands
                 Array grown = Array.CreateInstance(element, a == null ? 1 : a.Length + 1);
                 if (a != null) Array.Copy(a, grown, a.Length);
                 grown.SetValue(item, grown.Length - 1);
-                SetMember(target, last, grown);
+                SetMember(target, last, grown, st);
             }
             else
             {
-                if (list == null) { list = Activator.CreateInstance(type); SetMember(target, last, list); }
+                if (list == null) { list = Activator.CreateInstance(type); SetMember(target, last, list, st); }
                 ((IList)list).Add(item);
             }
         }
-        else SetMember(target, last, m_Host.Parse(value, type, this));
-        Say((add ? "add " : "set ") + w[1] + " " + w[2] + " " + w[3] + " " + value);
+        else SetMember(target, last, m_Host.Parse(value, type, this), st);
+        Say((add ? "add " : "set ") + string.Join(" ", w.Skip(1).Take(at)) + " " + value);
     }
 
-    const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+    const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
-    static object GetMember(object target, string name)
+    /// <summary>The instance's member, or the class's static member where the target is null.</summary>
+    static BindingFlags Scope(object target) { return Members | (target == null ? BindingFlags.Static : BindingFlags.Instance); }
+
+    static object GetMember(object target, string name, Type statics = null)
     {
         int index = -1;
         int open = name.IndexOf('[');
@@ -251,13 +239,14 @@ public class Commands
             index = int.Parse(name.Substring(open + 1, name.Length - open - 2), CultureInfo.InvariantCulture);
             name = name.Substring(0, open);
         }
+        Type type = target != null ? target.GetType() : statics;
         object value;
-        FieldInfo f = FindField(target.GetType(), name);
+        FieldInfo f = FindField(type, name, Scope(target));
         if (f != null) value = f.GetValue(target);
         else
         {
-            PropertyInfo p = target.GetType().GetProperty(name, Members);
-            if (p == null) throw new CommandError(target.GetType().Name + " has no member " + name);
+            PropertyInfo p = type.GetProperty(name, Scope(target));
+            if (p == null) throw new CommandError(type.Name + " has no member " + name);
             value = p.GetValue(target);
         }
         if (index < 0) return value;
@@ -267,31 +256,45 @@ public class Commands
         throw new CommandError(name + " is not a list");
     }
 
-    static FieldInfo FindField(Type t, string name)
+    /// <summary>What the first count members of the path lead to, from the target (from the class's
+    /// static member where the target is null).</summary>
+    static object Walk(object target, Type statics, string[] members, int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            target = GetMember(target, members[i], statics);
+            if (target == null) throw new CommandError(members[i] + " is null");
+        }
+        return target;
+    }
+
+    static FieldInfo FindField(Type t, string name, BindingFlags scope)
     {
         for (; t != null; t = t.BaseType)
         {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            FieldInfo f = t.GetField(name, scope | BindingFlags.DeclaredOnly);
             if (f != null) return f;
         }
         return null;
     }
 
-    static Type MemberType(object target, string name)
+    static Type MemberType(object target, string name, Type statics)
     {
-        FieldInfo f = FindField(target.GetType(), name);
+        Type type = target != null ? target.GetType() : statics;
+        FieldInfo f = FindField(type, name, Scope(target));
         if (f != null) return f.FieldType;
-        PropertyInfo p = target.GetType().GetProperty(name, Members);
-        if (p == null) throw new CommandError(target.GetType().Name + " has no member " + name);
+        PropertyInfo p = type.GetProperty(name, Scope(target));
+        if (p == null) throw new CommandError(type.Name + " has no member " + name);
         return p.PropertyType;
     }
 
-    static void SetMember(object target, string name, object value)
+    static void SetMember(object target, string name, object value, Type statics)
     {
-        FieldInfo f = FindField(target.GetType(), name);
+        Type type = target != null ? target.GetType() : statics;
+        FieldInfo f = FindField(type, name, Scope(target));
         if (f != null) { f.SetValue(target, value); return; }
-        PropertyInfo p = target.GetType().GetProperty(name, Members);
-        if (p == null || !p.CanWrite) throw new CommandError(target.GetType().Name + " has no settable member " + name);
+        PropertyInfo p = type.GetProperty(name, Scope(target));
+        if (p == null || !p.CanWrite) throw new CommandError(type.Name + " has no settable member " + name);
         p.SetValue(target, value);
     }
 
@@ -309,56 +312,36 @@ public class Commands
     }
 
     /// <summary>call PATH Component [member.path.]Method [args]: an inspector binding, arguments by
-    /// parameter type; a member path calls the method on the object it leads to. call CLASS Method
-    /// [args]: a static method of a stand-in's class (Facebook.SocialGraph).</summary>
+    /// parameter type; a member path calls the method on the object it leads to. call CLASS
+    /// [member.path.]Method [args]: through the class's static members (Facebook.SocialGraph AddUser,
+    /// SimplePoolManager Spawn).</summary>
     void Call(string[] w)
     {
-        Type st = StaticClass(w.Length > 1 ? w[1] : "");
-        if (st != null)
-        {
-            Need(w, 3, "call CLASS Method [args]");
-            Invoke(null, st, w[2], w.Skip(3).ToArray(), w);
-            return;
-        }
-        Need(w, 4, "call PATH Component [member.path.]Method [args]");
-        object target = Target(w[1], w[2]);
-        string[] members = w[3].Split('.');
-        for (int i = 0; i < members.Length - 1; i++)
-        {
-            target = GetMember(target, members[i]);
-            if (target == null) throw new CommandError(members[i] + " is null");
-        }
-        Invoke(target, target.GetType(), members[members.Length - 1], w.Skip(4).ToArray(), w);
+        Need(w, 3, "call PATH Component [member.path.]Method [args] | call CLASS [member.path.]Method [args]");
+        Type st = StaticClass(w[1], w[2]);
+        int at = st != null ? 2 : 3;
+        Need(w, at + 1, "call PATH Component [member.path.]Method [args]");
+        string[] members = w[at].Split('.');
+        object target = Walk(st != null ? null : Target(w[1], w[2]), st, members, members.Length - 1);
+        Invoke(target, target != null ? target.GetType() : st, members[members.Length - 1], w.Skip(at + 1).ToArray(), w);
     }
 
-    /// <summary>A static field's or property's value (a list or dictionary indexed as in member paths).</summary>
-    static object StaticMember(Type type, string name)
-    {
-        int open = name.IndexOf('[');
-        string bare = open > 0 ? name.Substring(0, open) : name;
-        FieldInfo f = type.GetField(bare, BindingFlags.Static | BindingFlags.Public);
-        PropertyInfo p = f == null ? type.GetProperty(bare, BindingFlags.Static | BindingFlags.Public) : null;
-        if (f == null && p == null) throw new CommandError(type.Name + " has no static member " + bare);
-        object value = f != null ? f.GetValue(null) : p.GetValue(null);
-        if (open < 0) return value;
-        return GetMember(new StaticValue { v = value }, "v" + name.Substring(open));
-    }
-
-    class StaticValue { public object v; }
-
-    /// <summary>A static class named by its full name (such as Facebook.SocialGraph), or another
-    /// class that is no engine object (its static members, such as AndroidRateUsPopUp.Answer), where
-    /// no root object has that name; else null.</summary>
-    Type StaticClass(string name)
+    /// <summary>The class named, where no root object has that name, when the command goes through
+    /// its static members: a static class, a class that is no engine object (Facebook.SocialGraph,
+    /// AndroidRateUsPopUp), or a game's or stand-in's class with a static member of that name
+    /// (AdvancedTime globalScaleDebug, SimplePoolManager Spawn); else null.</summary>
+    Type StaticClass(string name, string member)
     {
         if (name.IndexOf('/') >= 0 || m_PrefabRoot != null || m_Host.FindRoot(name) != null) return null;
         Type t = GameHost.FindType(name, typeof(object));
-        return t != null && (t.IsAbstract && t.IsSealed || !typeof(Object).IsAssignableFrom(t)) ? t : null;
+        if (t == null) return null;
+        return t.IsAbstract && t.IsSealed || !typeof(Object).IsAssignableFrom(t)
+            || t.GetMember(member.Split('.', '[')[0], BindingFlags.Static | Members).Length > 0 ? t : null;
     }
 
     void Invoke(object target, Type type, string name, string[] args, string[] w)
     {
-        MethodInfo m = type.GetMethods(target == null ? BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic : Members)
+        MethodInfo m = type.GetMethods(Scope(target))
             .FirstOrDefault(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length);
         if (m == null) throw new CommandError(type.Name + " has no method " + name + " taking " + args.Length + " arguments");
         ParameterInfo[] ps = m.GetParameters();
@@ -421,17 +404,17 @@ public class Commands
         Say("wait " + w[1] + "s (" + frames + " frames)");
     }
 
-    /// <summary>show PATH Component member.path: prints a value.</summary>
+    /// <summary>show PATH Component member.path, or show CLASS member.path (from a static member): prints a value.</summary>
     void Show(string[] w)
     {
         Need(w, 3, "show PATH Component [member.path] | show CLASS member.path");
-        Type st = StaticClass(w[1]);
+        Type st = StaticClass(w[1], w[2]);
         string[] path = st != null ? w[2].Split('.') : w.Length > 3 ? w[3].Split('.') : new string[0];
-        object value = st != null ? StaticMember(st, path[0]) : Target(w[1], w[2]);
-        foreach (string m in st != null ? path.Skip(1) : path)
+        object value = st != null ? null : Target(w[1], w[2]);
+        for (int i = 0; i < path.Length; i++)
         {
-            if (value == null) throw new CommandError("null before " + m);
-            value = GetMember(value, m);
+            if (value == null && i > 0) throw new CommandError("null before " + path[i]);
+            value = GetMember(value, path[i], st);
         }
         m_Out.WriteLine("show " + string.Join(" ", w.Skip(1)) + " = " + GameHost.Format(value));
     }

@@ -1,5 +1,5 @@
 // Does the Unity player's part for the game's scripts: the settings (save folder, data folder,
-// screen, server, Facebook user and Google Play sign-in), the levels (scene files in
+// device and its quality level, screen, server, Facebook user and Google Play sign-in), the levels (scene files in
 // data/scenes, built by the commands as a scene would be), prefabs (data/Resources/*.prefab) and
 // data tables (data/tables/*.json loaded into the data components' asset fields), the start of
 // the game's persistent core, and the frames.
@@ -26,6 +26,9 @@ public class HostSettings
     public string facebookUser;
     /// <summary>Whether the player is signed in to Google Play on the device; not by default.</summary>
     public bool googlePlaySignedIn;
+    /// <summary>The device the game runs on (Application.platform) and its quality level, set before the boot.</summary>
+    public RuntimePlatform platform = RuntimePlatform.Android;
+    public int quality;
     public int screenWidth = 1280, screenHeight = 720;
     /// <summary>Print the game's Debug.Log lines (warnings and errors are always printed).</summary>
     public bool verbose;
@@ -60,6 +63,8 @@ public class GameHost
     public void Boot()
     {
         Engine.Reset();
+        Application.platform = settings.platform;
+        QualitySettings.SetQualityLevel(settings.quality, true);
         Application.persistentDataPath = settings.savePath;
         Application.levels.Clear();
         Application.levels.AddRange(File.ReadAllLines(Path.Combine(settings.dataPath, "scenes", "levels.txt")).Select(l => l.Trim()).Where(l => l.Length > 0));
@@ -153,7 +158,7 @@ public class GameHost
 
     /// <summary>A value of the given type: null, @PATH (an object, or its component of that type),
     /// data:FILE (a table or prefab from data/), asset:NAME (a blank placeholder asset), numbers, true/false, enum names, "x,y,z" vectors,
-    /// "r,g,b,a" colours, "@PATH Component Method [arg]" handlers, or text.</summary>
+    /// rotations as "x,y,z" angles or "x,y,z,w", "r,g,b,a" colours, "@PATH Component Method [arg]" handlers, or text.</summary>
     public object Parse(string s, Type type, Commands context)
     {
         if (s == "null") return null;
@@ -197,7 +202,7 @@ public class GameHost
             float[] v = s.Trim('(', ')').Split(',').Select(ParseFloat).ToArray();
             if (type == typeof(Vector3)) return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0);
             if (type == typeof(Vector2)) return new Vector2(v[0], v[1]);
-            if (type == typeof(Quaternion)) return Quaternion.Euler(v[0], v[1], v[2]);
+            if (type == typeof(Quaternion)) return v.Length > 3 ? new Quaternion(v[0], v[1], v[2], v[3]) : Quaternion.Euler(v[0], v[1], v[2]);
             return new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f);
         }
         if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);

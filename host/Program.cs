@@ -1,5 +1,5 @@
 // The start: `dotnet run --project host [-- FILE] [--save DIR] [--server URL] [--facebook-user ID]
-// [--google-play] [--data DIR] [--verbose]`. Boots the game, prints what it loaded, then runs the
+// [--google-play] [--platform NAME] [--quality N] [--data DIR] [--verbose]`. Boots the game, prints what it loaded, then runs the
 // commands of FILE (or of standard input), one a line.
 using System;
 using System.IO;
@@ -27,6 +27,8 @@ public static class Program
                 case "--server": settings.serverUrl = args[++i]; break;
                 case "--facebook-user": settings.facebookUser = args[++i]; break;
                 case "--google-play": settings.googlePlaySignedIn = true; break;
+                case "--platform": settings.platform = Enum.Parse<RuntimePlatform>(args[++i], true); break;
+                case "--quality": settings.quality = int.Parse(args[++i]); break;
                 case "--verbose": settings.verbose = true; break;
                 default: file = args[i]; break;
             }

@@ -37,11 +37,12 @@ public abstract class GameTest : IDisposable
         Engine.RunSeconds(1f);
     }
 
-    /// <summary>A device other than Android, at the given quality level, as the player starts.</summary>
+    /// <summary>A device other than Android, at the given quality level, as the player starts
+    /// (the host's --platform and --quality).</summary>
     protected void BootOnDevice(int quality)
     {
-        Application.platform = RuntimePlatform.IPhonePlayer;
-        QualitySettings.SetQualityLevel(quality, true);
+        settings.platform = RuntimePlatform.IPhonePlayer;
+        settings.quality = quality;
         Boot();
     }
 

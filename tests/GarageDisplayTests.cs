@@ -152,8 +152,7 @@ public class GarageDisplayTests : GameTest
         BootGarage("Bike01");
         Transform pivot = Obj("Garage/CameraPositions/Garage").transform;
         Quaternion rest = pivot.rotation;
-        Input.gyro.attitude = Quaternion.Euler(0, 20, 0);
-        Run("wait 0.1");
+        Run("set Input gyro.attitude 0,20,0", "wait 0.1");
         Assert.InRange(Angle(rest, pivot.rotation), 1.8f, 2.1f);
         Run("wait 10");
         Assert.True(Angle(rest, pivot.rotation) < 1.2f);
@@ -164,8 +163,7 @@ public class GarageDisplayTests : GameTest
 
         // The backdrop follows a tenth of the tilt since a second after it started.
         Transform backdrop = Obj("Garage/Backdrop").transform;
-        Input.gyro.attitude = Quaternion.Euler(0, 60, 0);
-        Run("wait 0.1");
+        Run("set Input gyro.attitude 0,60,0", "wait 0.1");
         Assert.InRange(Angle(Quaternion.identity, backdrop.rotation), 5.8f, 6.2f);
     }
 }

@@ -70,7 +70,8 @@ public class PoolTests : GameTest
         Assert.Same(a, pool.Pop());
 
         Assert.Null(SimplePoolManager.Spawn("Nothing"));
-        GameObject copy = SimplePoolManager.Spawn("Sparks", 0.5f);
+        Run("call SimplePoolManager Spawn Sparks 0.5");
+        GameObject copy = Obj("Sparks(Clone)");
         Assert.Equal(2, pool.Used.Count);
         Run("wait 0.6");
         Assert.True(copy == null);
