@@ -179,12 +179,8 @@ public class DrivingTests : RaceTest
         float z = Player.transform.position.z;
         Run("wait 0.3");
         Assert.Equal(z, Player.transform.position.z);
-        // The bike's animator reaches the loop's end state (the loop animation is not here).
-        Animator bike = Player.monsterAnimator.animators[1];
-        bike.m_StateTag = "ChallengeLoopEnd";
-        Run("wait 0.1");
-        bike.m_StateTag = "";
-        Assert.Null(Player.monsterLoop.currentLoopSequenceArea);
+        // The bike's animator plays the loop to its end state, which lets the racer go.
+        Assert.True(RunUntil(() => Player.monsterLoop.currentLoopSequenceArea == null, 5));
         Assert.True(DriveTo(152, 3));
 
         // Slower than the loop's pass speed: the fail state plays through and the racer crashes
@@ -196,11 +192,9 @@ public class DrivingTests : RaceTest
         Tap();
         Assert.True(DriveTo(142.5f, 15));
         Run("wait 0.1");
-        bike = Player.monsterAnimator.animators[1];
+        Animator bike = Player.monsterAnimator.animators[1];
         Assert.True((bool)bike.m_Parameters[Animator.StringToHash("ChallengeLoopFail")]);
-        bike.m_StateTag = "ChallengeLoopFail";
-        bike.Play("LoopFail");
-        Assert.True(RunUntil(() => Player.monsterState == MonsterMain.MonsterState.RaceCrashed, 5));
+        Assert.True(RunUntil(() => Player.monsterState == MonsterMain.MonsterState.RaceCrashed, 8));
         Assert.Null(Player.monsterLoop.currentLoopSequenceArea);
     }
 }

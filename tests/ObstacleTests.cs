@@ -28,9 +28,6 @@ public class ObstacleTests : RaceTest
         Assert.True(RunUntil(() =>
         {
             chaserJumped |= Chaser.heightState == ChaseObstacle.EHeightState.jumping;
-            // The loop's animation ends at once (the art is not here).
-            if (Player.monsterLoop.currentLoopSequenceArea) Player.monsterAnimator.animators[1].m_StateTag = "ChallengeLoopEnd";
-            else Player.monsterAnimator.animators[1].m_StateTag = "";
             return Chaser.nextState == ChaseObstacle.ChaseObstacleState.Stop;
         }, 20));
         Assert.True(chaserJumped);
@@ -44,6 +41,8 @@ public class ObstacleTests : RaceTest
     public void TheChaserCrashesARacerHeldUpInTheLoop()
     {
         StartChallenge();
+        // Too slow for the loop: the racer is held through the loop and its fail state.
+        Get<OBRIFEN.ChallengeLoopArea>("Track/Challenge/Loop").requiredPassSpeed = 100;
         Assert.True(DriveTo(58.8f));
         Tap();
         Assert.True(DriveTo(142.5f, 15));

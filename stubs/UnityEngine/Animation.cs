@@ -1,7 +1,8 @@
 // Stand-in for Unity's animation: Animator keeps its parameters and current state (set by Play,
 // with normalised time running on the engine's clock); Animation plays its default clip for the
 // clip's length (at its state's speed; on enable when playAutomatically) and keeps a state per
-// clip. No controller assets are here, so no transitions run.
+// clip. No controller assets are here: of the bikes' controller, the challenge loop's states run
+// (see Animator.Transit), as the game reads them; no other transitions run.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,16 +60,48 @@ namespace UnityEngine
             int dot = name.LastIndexOf('.');
             return StringToHash(dot >= 0 ? name.Substring(dot + 1) : name);
         }
-        /// <summary>By name hash; 0 restarts the current state.</summary>
+        /// <summary>By name hash (a state of no tag); 0 restarts the current state.</summary>
         public void Play(int stateNameHash)
         {
             if (stateNameHash != 0 && stateNameHash == m_StateHash) return;
-            if (stateNameHash != 0) m_StateHash = stateNameHash;
-            m_StateStart = Time.time;
+            if (stateNameHash != 0) Enter(stateNameHash, "");
+            else m_StateStart = Time.time;
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            Transit();
             return new AnimatorStateInfo { m_NameHash = m_StateHash, m_Tag = m_StateTag, m_NormalizedTime = (Time.time - m_StateStart) * speed };
+        }
+        static readonly int s_LoopType = StringToHash("ChallengeLoopType"), s_LoopFail = StringToHash("ChallengeLoopFail");
+        [NonSerialized] int m_StateBeforeLoop;
+        /// <summary>The challenge loop of the bikes' controller: a non-zero ChallengeLoopType enters
+        /// the state tagged ChallengeLoop; once that has played (normalised time 1), the state tagged
+        /// ChallengeLoopFail follows while the ChallengeLoopFail bool is set, else ChallengeLoopEnd;
+        /// a zero type goes back to the state the loop began from.</summary>
+        void Transit()
+        {
+            bool inLoop = m_StateTag.StartsWith("ChallengeLoop", StringComparison.Ordinal);
+            if (GetInteger(s_LoopType) == 0)
+            {
+                if (inLoop) Enter(m_StateBeforeLoop, "");
+            }
+            else if (!inLoop)
+            {
+                m_StateBeforeLoop = m_StateHash;
+                Enter(StringToHash("ChallengeLoop"), "ChallengeLoop");
+            }
+            else if (m_StateTag == "ChallengeLoop" && (Time.time - m_StateStart) * speed >= 1f)
+            {
+                object fail;
+                string next = m_Parameters.TryGetValue(s_LoopFail, out fail) && (bool)fail ? "ChallengeLoopFail" : "ChallengeLoopEnd";
+                Enter(StringToHash(next), next);
+            }
+        }
+        void Enter(int stateHash, string tag)
+        {
+            m_StateHash = stateHash;
+            m_StateTag = tag;
+            m_StateStart = Time.time;
         }
         /// <summary>Bones are children named after HumanBodyBones, if the model has them.</summary>
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
