@@ -1,6 +1,7 @@
 // Stand-in for Unity's rendering types: renderers, materials, shaders, textures, meshes, cameras,
 // lights, text meshes, particle systems and the render/quality settings. Nothing is drawn; they
-// keep state (a renderer's material is copied on first use of .material, as in Unity).
+// keep state (a renderer's material is copied on first use of .material, as in Unity). Textures
+// encode PNG and JPEG through StbImageWriteSharp and decode them through StbImageSharp.
 using System;
 using System.Collections.Generic;
 
@@ -114,23 +115,39 @@ namespace UnityEngine
                 for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
         }
         public void Apply() { }
-        /// <summary>Not a real PNG or JPEG: the size and the pixels' bytes, which LoadImage reads back.</summary>
-        public byte[] EncodeToPNG()
+        /// <summary>A PNG of the pixels (StbImageWriteSharp), top row first.</summary>
+        public byte[] EncodeToPNG() { return Encode((w, data, s) => w.WritePng(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, s)); }
+        /// <summary>A JPEG of the pixels at Unity's default quality, 75 (alpha is dropped).</summary>
+        public byte[] EncodeToJPG() { return Encode((w, data, s) => w.WriteJpg(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, s, 75)); }
+        byte[] Encode(Action<StbImageWriteSharp.ImageWriter, byte[], System.IO.Stream> write)
         {
-            var bytes = new List<byte>(BitConverter.GetBytes(width));
-            bytes.AddRange(BitConverter.GetBytes(height));
-            foreach (Color c in m_Pixels) { Color32 p = c; bytes.Add(p.r); bytes.Add(p.g); bytes.Add(p.b); bytes.Add(p.a); }
-            return bytes.ToArray();
+            var data = new byte[width * height * 4];
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    // Texture rows run bottom up, an image file's top down.
+                    Color32 p = m_Pixels[(height - 1 - y) * width + x];
+                    int i = (y * width + x) * 4;
+                    data[i] = p.r; data[i + 1] = p.g; data[i + 2] = p.b; data[i + 3] = p.a;
+                }
+            var stream = new System.IO.MemoryStream();
+            write(new StbImageWriteSharp.ImageWriter(), data, stream);
+            return stream.ToArray();
         }
-        public byte[] EncodeToJPG() { return EncodeToPNG(); }
-        /// <summary>Reads what EncodeToPNG/EncodeToJPG wrote; other image bytes give a blank 8x8 image.</summary>
+        /// <summary>Reads PNG or JPEG bytes (StbImageSharp) into the texture's size and pixels;
+        /// other bytes leave a blank 8x8 image and answer false.</summary>
         internal bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length < 8) return false;
-            int w = BitConverter.ToInt32(data, 0), h = BitConverter.ToInt32(data, 4);
-            if (w <= 0 || h <= 0 || data.Length != 8 + (long)w * h * 4) { Resize(8, 8); return true; }
-            Resize(w, h);
-            for (int i = 0; i < w * h; i++) m_Pixels[i] = new Color32(data[8 + i * 4], data[9 + i * 4], data[10 + i * 4], data[11 + i * 4]);
+            StbImageSharp.ImageResult image;
+            try { image = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
+            catch (Exception) { Resize(8, 8); return false; }
+            Resize(image.Width, image.Height);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    int i = (y * width + x) * 4;
+                    m_Pixels[(height - 1 - y) * width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
+                }
             return true;
         }
     }

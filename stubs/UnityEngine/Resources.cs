@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject: Resources.Load reads the
-// project's data/Resources folder where a file of that path exists (text as a TextAsset, images as
-// blank textures, sounds as blank clips, prefabs built by the host, or a component on a prefab's
-// root when a component type is asked for), else answers null.
+// project's data/Resources folder where a file of that path exists (text as a TextAsset, images
+// read by Texture2D.LoadImage (an empty placeholder file gives a blank texture), sounds as blank
+// clips, prefabs built by the host, or a component on a prefab's root when a component type is
+// asked for), else answers null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +54,12 @@ namespace UnityEngine
                 var root = Load(path, typeof(GameObject)) as GameObject;
                 return root != null ? root.GetComponent(type) : null;
             }
-            else if ((ext == ".png" || ext == ".jpg") && type.IsAssignableFrom(typeof(Texture2D))) o = new Texture2D(8, 8);
+            else if ((ext == ".png" || ext == ".jpg") && type.IsAssignableFrom(typeof(Texture2D)))
+            {
+                var texture = new Texture2D(8, 8);
+                texture.LoadImage(File.ReadAllBytes(file));
+                o = texture;
+            }
             else if ((ext == ".wav" || ext == ".ogg") && type.IsAssignableFrom(typeof(AudioClip))) o = new AudioClip();
             else if (type.IsAssignableFrom(typeof(TextAsset)) && ext != ".prefab") o = new TextAsset(File.ReadAllText(file));
             if (o == null) return null;

@@ -78,7 +78,7 @@ namespace UnityEngine
         byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Dictionary<string, string> responseHeaders { get { return isDone ? m_Headers : new Dictionary<string, string>(); } }
-        /// <summary>The image bytes as a texture (a blank one where they are not this stand-in's).</summary>
+        /// <summary>The PNG or JPEG bytes as a texture (a blank one where they are neither).</summary>
         public Texture2D texture
         {
             get
