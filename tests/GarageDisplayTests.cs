@@ -130,8 +130,8 @@ public class GarageDisplayTests : GameTest
         Color stored = Bikes.GetActiveVehicleProfile().colorRed;
         Assert.Equal(stored, picker.currentColor);
 
-        // On the picker the colour under the finger (the blank placeholder art has one) paints the
-        // bike's body at once; it is not kept until bought.
+        // On the picker the colour under the finger paints the bike's body at once; it is not
+        // kept until bought.
         Run("touch 640 360", "wait 0.1", "release");
         Assert.NotEqual(stored, picker.currentColor);
         Assert.Equal(picker.currentColor, Body().GetColor("_ChanelRed"));

@@ -425,18 +425,20 @@ public class GarageTests : GameTest
         Run("touch 640 360", "wait 0.1", "release");
         Assert.NotEqual(picked, Get<MonsterColorPicker>("Customize/ColorPicker").currentColor);
         picked = Get<MonsterColorPicker>("Customize/ColorPicker").currentColor;
+        // A colour of the picker's image (opaque), kept as 8-bit channels.
+        Assert.Equal(1f, picked.a);
         Assert.Equal("500", Text("Customize/Buy/Dual/CashPrice"));
         Tap("Customize/Buy/Dual/BuyCash");
         Accept();
         Assert.Equal(500, Money.Cash);
-        Assert.Equal(picked, Bike("Bike01").colorRed);
+        Assert.Equal((Color32)picked, (Color32)Bike("Bike01").colorRed);
 
         Run("send Game/UI/Menu/BackButton OnClick", "wait 1.5");
         PlayerProfile saved = Saved;
         Assert.Equal("Costume01", saved.driverProfile.usedCostumeName);
         Assert.Equal("Prefabs/Monsters/Bikers/PrePlayerMonster01", saved.driverProfile.usedCostumePrefabPath);
         Assert.Equal("Decal01", saved.vehicleDatabase.GetVehicleProfile("Bike01").usedDecal);
-        Assert.Equal(picked, saved.vehicleDatabase.GetVehicleProfile("Bike01").colorRed);
+        Assert.Equal((Color32)picked, (Color32)saved.vehicleDatabase.GetVehicleProfile("Bike01").colorRed);
         Assert.StartsWith("PrePlayerMonster01", Rider().name);
     }
 
