@@ -1,9 +1,11 @@
 // Stand-in for the social SDK's entry points (FB, FBResult, FacebookDelegate and, in namespace
 // Facebook, HttpMethod and OGActionType): sign-in, Graph API queries, app requests and feed
 // posts, answered from the in-memory SocialGraph (SocialGraph.cs) in the JSON shape of the
-// service. Callbacks run before the call returns.
+// service. Callbacks run before the call returns. As the SDK does, the signed-in session is kept
+// on the device (a file under persistentDataPath) and comes back with Init; Logout removes it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Facebook;
 using Facebook.MiniJSON;
 using UnityEngine;
@@ -51,6 +53,8 @@ public static class FB
     static string s_UserId;
     static string s_AccessToken;
     static Action<bool> s_OnHideUnity;
+    /// <summary>The device's copy of the session: the user's id, token and name, a line each.</summary>
+    static string s_SessionFile;
 
     /// <summary>Setting: the application id the game builds its links with.</summary>
     public static string AppId { get; set; } = string.Empty;
@@ -77,12 +81,25 @@ public static class FB
         get { return s_AccessToken ?? string.Empty; }
     }
 
-    /// <summary>Readies the SDK and calls onInitComplete. onHideUnity is told (false, then true)
-    /// around each dialog the SDK shows over the game.</summary>
+    /// <summary>Readies the SDK with the session the device kept, if any, and calls
+    /// onInitComplete. onHideUnity is told (false, then true) around each dialog the SDK shows
+    /// over the game.</summary>
     public static void Init(Action onInitComplete, Action<bool> onHideUnity = null)
     {
         s_Initialized = true;
         s_OnHideUnity = onHideUnity;
+        s_SessionFile = Path.Combine(Application.persistentDataPath, "facebook-session.txt");
+        if (File.Exists(s_SessionFile))
+        {
+            string[] kept = File.ReadAllLines(s_SessionFile);
+            // The graph lives as long as the process: it learns again of the user who signed in.
+            if (SocialGraph.GetUser(kept[0]) == null)
+            {
+                SocialGraph.AddUser(kept[0], kept[2]);
+            }
+            s_UserId = kept[0];
+            s_AccessToken = kept[1];
+        }
         if (onInitComplete != null)
         {
             onInitComplete();
@@ -90,7 +107,8 @@ public static class FB
     }
 
     /// <summary>Signs in the user SocialGraph.LoginUserId names (adding that user to the graph when
-    /// it is new); fails when no user is named, as a cancelled sign-in does.</summary>
+    /// it is new) and keeps the session on the device; fails when no user is named, as a cancelled
+    /// sign-in does.</summary>
     public static void Login(string scope, FacebookDelegate callback)
     {
         if (!s_Initialized)
@@ -114,6 +132,7 @@ public static class FB
         user.UsesApp = true;
         s_UserId = id;
         s_AccessToken = "token-" + id + "-" + SocialGraph.NewId();
+        File.WriteAllLines(s_SessionFile, new[] { s_UserId, s_AccessToken, user.Name });
         ShowDialog(true);
 
         Dictionary<string, object> answer = new Dictionary<string, object>();
@@ -127,6 +146,10 @@ public static class FB
     {
         s_UserId = null;
         s_AccessToken = null;
+        if (s_SessionFile != null && File.Exists(s_SessionFile))
+        {
+            File.Delete(s_SessionFile);
+        }
     }
 
     /// <summary>A Graph API call for the signed-in user: GET "me" (with fields), "me/apprequests",
