@@ -43,6 +43,21 @@ public class FacebookTests : OnlineTest
     }
 
     [Fact]
+    public void AReturningPlayerIsSignedInAgainUntilSigningOut()
+    {
+        StartWith(Ann);
+        SignIn(Ann);
+        Start();
+        Assert.True(Session.IsValid(TELRONEXManager.ValidationAttributes.FacebookAccount));
+        Assert.Equal("Ann Lee", Label("Game/UI/Menu/Start/SignInFacebook/Label"));
+
+        SignOut();
+        Start();
+        Assert.False(FB.IsLoggedIn);
+        Assert.Equal("Sign in with Facebook", Label("Game/UI/Menu/Start/SignInFacebook/Label"));
+    }
+
+    [Fact]
     public void CancelledSignInShowsTheErrorAndLinksNothing()
     {
         StartWith(Ann);

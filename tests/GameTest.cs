@@ -28,10 +28,13 @@ public abstract class GameTest : IDisposable
     /// <summary>Starts the game (a new player unless the save folder holds a profile).</summary>
     protected void Boot()
     {
-        // The pool registry and the game settings' groups are static (in Unity they last as long
-        // as the app); a boot here is a new app.
+        // The pool registry, the game settings' groups, the time of the last Facebook profile
+        // update and the Facebook SDK's session in memory are static (in Unity they last as long as
+        // the app); a boot here is a new app.
         ((System.Collections.IDictionary)typeof(PoolManager).GetField("Pools", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         OBRIFEN.GameSettings.registeredSettingsGroups.Clear();
+        typeof(FBFriends).GetField("m_UpdateTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.MinValue);
+        typeof(FB).GetField("s_UserId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         host = new GameHost(settings, output);
         host.Boot();
         Engine.RunSeconds(1f);
