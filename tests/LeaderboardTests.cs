@@ -97,9 +97,12 @@ public class LeaderboardTests : OnlineTest
         Wait(0.5f);
         Assert.Equal(63250000, Best("Tier01Training", server.Players[Cookie.m_PlayerID]));
 
-        Profile.gameProgression.lastPlayedTier = "Tier01";
-        Singleton<GameManager>.Instance.SetSelectedTrack(Singleton<GameManager>.Instance.trackData.trackDictionary["TrainingRaceIntro01"]);
-        Run("call Game/UI/Menu MenuRaceSelectionStateScript ShowTrainingLeaderboard");
+        // The race selection's leaderboard button, by the tier's grindable training.
+        Profile.gameProgression.wonTracks.AddRange(new[] { "TrainingRaceIntro01", "TrainingRaceIntro02" });
+        Profile.gameProgression.playedTracks.Add("TrainingRaceIntro03*");
+        PastTheTutorials();
+        Run("send Game/UI/Menu/Start/Play OnClick", "send Game/UI/Menu/RaceButton OnClick",
+            "send Game/UI/Menu/RaceSelection/Tiers/Tier01/Training OnClick", "send Game/UI/Menu/RaceSelection/Details/Leaderboard OnClick");
         Wait(1f);
         Assert.Equal("Tier 1 training: best times", Text(Board + "/Title"));
         Assert.Equal("1 Bob Builder 61.500; 2 Ann Example 63.250; ", Rows());
