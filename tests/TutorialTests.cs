@@ -152,7 +152,6 @@ public class TutorialTests : RaceTest
         Profile.vehicleDatabase.EquipVehicle("Bike01");
         Profile.vehicleDatabase.UnlockVehicleUpgrade("Bike01", "Boost", 1);
         Profile.vehicleDatabase.EquipVehicleUpgrade("Bike01", "Boost", 1);
-        Profile.playerInventory.AddItem(PlayerInventory.Item.Type.BoostRefill, 1);
         long gems = Profile.economy.PremiumCash;
         // Play goes on with the tutorial: the ladder on the tier map.
         Run("send Game/UI/Menu/Start/Play OnClick");
@@ -162,10 +161,8 @@ public class TutorialTests : RaceTest
         Assert.True(WaitForStart());
         Assert.Equal("LadderRaceTier01_01", Application.loadedLevelName);
         RaceWell();
-        // The boost window once the boost button shows (the meter filled from a refill): its OK boosts.
-        DriveTo(120);
-        Run("key E");
-        Assert.True(RunUntil(() => Shown("THBoost"), 5));
+        // The boost window where the meter has filled (Boost 1's charge): its OK boosts.
+        Assert.True(RunUntil(() => Shown("THBoost"), 100));
         Assert.True(GameManager.Instance.IsGamePaused());
         Ok("THBoost");
         Assert.True(Player.monsterMovement.boost.isActive());
