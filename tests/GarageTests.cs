@@ -58,6 +58,13 @@ public class GarageTests : GameTest
         Engine.RunFrames(1);
     }
 
+    /// <summary>The mechanic's track played: the race selection, opened and left, shows its button.</summary>
+    void UnlockMechanic()
+    {
+        Profile.gameProgression.playedTracks.Add("LeagueRaceTier01_02");
+        Tap("RaceButton", "BackButton");
+    }
+
     /// <summary>The game's clock moves on: the deliveries were ordered that much earlier.</summary>
     static void Later(int seconds)
     {
@@ -479,6 +486,8 @@ public class GarageTests : GameTest
     {
         BootGarage(0, 0);
         Own("Bike01");
+        Assert.False(Shown("GarageButtons/Mechanic"));
+        UnlockMechanic();
         Tap("GarageButtons/Mechanic");
         Assert.True(Shown("MechanicScreen/FirstTime"));
         Assert.True(Shown("MechanicScreen/Offer1/Free"));
@@ -506,6 +515,7 @@ public class GarageTests : GameTest
         BootGarage(0, 15);
         Own("Bike01");
         Profile.playerProgression.UseFreeTuneUp();
+        UnlockMechanic();
         Tap("GarageButtons/Mechanic");
         Assert.True(Shown("MechanicScreen/Generic"));
         Assert.True(Shown("MechanicScreen/Offer1/Pay"));
@@ -533,6 +543,7 @@ public class GarageTests : GameTest
         Own("Bike01");
         Profile.playerProgression.UseFreeTuneUp();
         Profile.playerInventory.AddItem(PlayerInventory.Item.Type.FreeMechanic, 1);
+        UnlockMechanic();
         Tap("GarageButtons/Mechanic");
         Assert.True(Shown("MechanicScreen/Generic"));
         Assert.True(Shown("MechanicScreen/Offer1/Free"));
