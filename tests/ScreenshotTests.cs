@@ -6,7 +6,7 @@ using OBRIFEN;
 using UnityEngine;
 using Xunit;
 
-public class ScreenshotTests : GameTest
+public class ScreenshotTests : RaceTest
 {
     static ScreenshotManager Shots { get { return Singleton<ScreenshotManager>.Instance; } }
 
@@ -15,10 +15,27 @@ public class ScreenshotTests : GameTest
         Run("call Game/Managers ScreenshotManager TakeScreenshot @Game/RaceCamera/Screenshot/" + camera + " true true", "wait 0.2");
     }
 
+    /// <summary>The tier's grindable training on the first bike, under way.</summary>
+    void StartATrainingRace()
+    {
+        BootToRaceSelection("Bike01", 0, "TrainingRaceIntro01", "TrainingRaceIntro02");
+        Profile.gameProgression.playedTracks.Add("TrainingRaceIntro03*");
+        StartRace("Training");
+        Countdown();
+    }
+
+    /// <summary>No tap at the jump: the crash, and a tap on to the race results.</summary>
+    void CrashToTheResults()
+    {
+        Assert.True(RunUntil(() => Player.monsterState == MonsterMain.MonsterState.RaceCrashed, 10));
+        Tap();
+        Assert.True(RunUntil(() => MenuMainScript.Instance.menuState == MenuMainScript.MenuState.RaceDone, 2));
+    }
+
     [Fact]
     public void ShotsShowAfterTheRaceAndTheAlbumSavesThem()
     {
-        Boot();
+        StartATrainingRace();
         Take("Front");
         Take("Side");
         Assert.Equal(2, Shots.screenshotList.Count);
@@ -27,8 +44,7 @@ public class ScreenshotTests : GameTest
         Assert.Null(Obj("Game/RaceCamera/Screenshot/Front").GetComponent<Camera>().targetTexture);
 
         // The results show the shots as thumbnails; a thumbnail opens full screen and saves.
-        Singleton<RaceManager>.Instance.raceState = RaceManager.RaceState.RacePlayerCrash;
-        Run("wait 0.1");
+        CrashToTheResults();
         Assert.True(Obj("Game/UI/Menu/Screenshots/Thumbs").activeSelf);
         Assert.Same(Shots.screenshotList[1], Obj("Game/UI/Menu/Screenshots/Thumbs/2").GetComponent<UITexture>().mainTexture);
         Assert.Null(Obj("Game/UI/Menu/Screenshots/Thumbs/3").GetComponent<UITexture>().mainTexture);
@@ -40,10 +56,9 @@ public class ScreenshotTests : GameTest
         Assert.Equal(saved + 1, AndroidCamera.instance.savedImages.Count);
         Assert.Equal(Screen.width, AndroidCamera.instance.savedImages.Last().width);
         Assert.True(Obj("Game/UI/Menu/Screenshots/Thumbs").activeSelf);
-        Singleton<RaceManager>.Instance.raceState = RaceManager.RaceState.Inactive;
 
-        // The album pages round through the shots and saves the one shown.
-        Run("send Game/UI/Menu/Start/PhotoAlbum OnClick");
+        // The results' album pages round through the shots and saves the one shown.
+        Run("send Game/UI/Menu/RaceDone/PhotoAlbum OnClick");
         UITexture photo = Obj("Game/UI/Menu/PhotoAlbum/Photo").GetComponent<UITexture>();
         Assert.Same(Shots.screenshotList[0], photo.mainTexture);
         Run("send Game/UI/Menu/PhotoAlbum/Left OnClick");
@@ -60,18 +75,22 @@ public class ScreenshotTests : GameTest
     [Fact]
     public void AnEmptyAlbumOffersNothingAndExtraShotsAreTrimmedToTheSlots()
     {
-        Boot();
-        Run("send Game/UI/Menu/Start/PhotoAlbum OnClick");
+        StartATrainingRace();
+        CrashToTheResults();
+        Run("send Game/UI/Menu/RaceDone/PhotoAlbum OnClick");
         Assert.True(Obj("Game/UI/Menu/PhotoAlbum").activeSelf);
         foreach (string b in new[] { "Save", "Share", "Left", "Right" })
             Assert.False(Obj("Game/UI/Menu/PhotoAlbum/" + b).activeSelf);
         Run("send Game/UI/Menu/PhotoAlbum/Close OnClick");
 
+        // The restart's race: six shots, four on the results; leaving them ends the session.
+        Run("send Game/UI/Menu/RaceDone/Buttons/Restart OnClick");
+        Assert.True(WaitForStart());
+        Countdown();
         for (int i = 0; i < 6; i++) Take("Front");
-        Singleton<RaceManager>.Instance.raceState = RaceManager.RaceState.RacePlayerCrash;
-        Run("wait 0.1");
+        CrashToTheResults();
         Assert.Equal(4, Shots.screenshotList.Count);
-        ScreenshotManager.ResetSession();
+        Run("send Game/UI/Menu/RaceDone/Buttons/Next OnClick", "wait 1");
         Assert.Empty(Shots.screenshotList);
     }
 
@@ -116,10 +135,10 @@ public class ScreenshotTests : GameTest
     {
         UseServer(false);
         Facebook.SocialGraph.AddUser("1001", "Ann Lee");
-        Boot();
-        Run("send Game/UI/Menu/Start/PhotoAlbum OnClick", "send Game/UI/Menu/PhotoAlbum/Close OnClick");
+        StartATrainingRace();
         Take("Front");
-        Run("send Game/UI/Menu/Start/PhotoAlbum OnClick", "send Game/UI/Menu/PhotoAlbum/Share OnClick", "wait 2");
+        CrashToTheResults();
+        Run("send Game/UI/Menu/RaceDone/PhotoAlbum OnClick", "send Game/UI/Menu/PhotoAlbum/Share OnClick", "wait 2");
         Assert.Empty(Facebook.SocialGraph.Photos);
 
         Facebook.SocialGraph.LoginUserId = "1001";
