@@ -16,20 +16,29 @@ public class DebugToolsTests : GameTest
         Assert.Equal(150, Profile.economy.PremiumCash);
         Assert.Equal(MenuMainScript.MenuState.MenuCash, Singleton<MenuMainScript>.Instance.menuState);
 
+        // A debug start of a shipped track races the level's bike and rider; O+L in the race
+        // reloads the track through the placeholder level, which loads it again.
+        Run("set Game GameManager debugMode true");
+        Application.LoadLevel("TrainingTier01");
+        Run("wait 2", "touch 320 180", "release", "wait 3");
+        Assert.Equal(RaceManager.RaceState.Race, RaceManager.Instance.raceState);
+        Assert.Equal("Prefabs/Vehicles/PreMotobike01", RaceManager.Instance.currentRaceSetupData.playerBikeName);
+        Input.Press(KeyCode.O);
+        Run("key L");
+        Input.Release(KeyCode.O);
+        Assert.Equal("TrainingTier01", Singleton<GameManager>.Instance.debugReloadLevelScene);
+        Assert.True(Obj("Game/UI/Menu/Loading/Screen").activeSelf);
+        Run("wait 2.5");
+        Assert.Equal("TrainingTier01", Application.loadedLevelName);
+        Assert.False(Obj("Game/UI/Menu/Loading/Screen").activeSelf);
+        Assert.Equal(RaceManager.RaceState.WaitingToStart, RaceManager.Instance.raceState);
+
         Run("key F4");
         Assert.Equal(0.2f, AdvancedTime.globalScaleDebug);
         Run("wait 0.1");
         Assert.Equal(Time.fixedDeltaTime * 0.2f, AdvancedTime.dtGame1, 5);
         Run("key F6");
         Assert.Equal(2f, AdvancedTime.globalScaleDebug);
-
-        // A debug reload of the track goes through the placeholder level, which loads it again.
-        Application.LoadLevel("DebugTrack");
-        Run("wait 0.1", "call Game/Managers/Race RaceManager ReloadSelectedTrackLayers");
-        Assert.Equal("LoadLevelScene", Application.loadedLevelName);
-        Assert.True(Obj("Game/UI/Menu/Loading/Screen").activeSelf);
-        Run("wait 0.5");
-        Assert.Equal("DebugTrack", Application.loadedLevelName);
     }
 
     [Fact]
