@@ -16,6 +16,8 @@ public class FacebookTests : OnlineTest
     const string Picker = "Game/UI/AskFuel", Tiles = "Game/UI/AskFuel/View/Wrap/";
     const string Leaderboard = "Game/UI/FriendLeaderboard", Entries = "Game/UI/FriendLeaderboard/View/Wrap/";
     const string Challenge = "Game/UI/ChallengeFriends", ResultBox = "Game/UI/ChallengeResultBox";
+    const string Gauge = "Game/UI/Menu/StatusBar/FuelBar", AskFriends = "Game/UI/Menu/FuelPopup/AskFriends";
+    const string Garage = "Game/UI/Menu/Start/Play", Races = "Game/UI/Menu/RaceButton", ToLeaderboard = "Game/UI/Menu/RaceSelection/FriendLeaderboard";
     const string Ghost = "{\"monstername\":\"PrePlayerMonster01\",\"bikename\":\"PreMotobike01\",\"maxrunspeed\":20,\"acceleration\":5,"
         + "\"start\":0.9,\"events\":[{\"t\":3.5,\"id\":0,\"acc\":0.8,\"spd\":21}],\"finish\":63.25}";
 
@@ -123,7 +125,7 @@ public class FacebookTests : OnlineTest
         Assert.Equal(new[] { Bob }, ServerPlayer(Ann).FacebookFriends);
         Assert.Equal(2, Get<UITexture>("Game/UI/Menu/Start/SignInFacebook/Picture").mainTexture.width);
 
-        Open(Picker);
+        Open(Picker, Gauge, AskFriends);
         Assert.Equal("Bob", Label(Tiles + "0/Left/FirstName"));
         Assert.Equal("Moreno", Label(Tiles + "0/Right/LastName"));
         Engine.RunSeconds(0.5f);
@@ -141,7 +143,7 @@ public class FacebookTests : OnlineTest
         StartWith(Ann, Bob, Cid);
         SignIn(Ann);
         FBFriend bob = Friend(Bob), cid = Friend(Cid);
-        Open(Picker);
+        Open(Picker, Gauge, AskFriends);
         Engine.RunSeconds(0.5f);
         Run("send " + Picker + "/Close OnClick");
         Engine.RunSeconds(3.5f);
@@ -149,7 +151,7 @@ public class FacebookTests : OnlineTest
         Assert.DoesNotContain(bob.imageResource, Singleton<FBFriends>.Instance.activeImageResources);
         Assert.Null(bob.imageResource.texImage);
 
-        Open(Picker);
+        Open(Picker, Gauge, AskFriends);
         for (int frame = 0; frame < 60; frame++)
         {
             Engine.RunFrames(1);
@@ -165,7 +167,7 @@ public class FacebookTests : OnlineTest
         StartWith(Ann, Bob, Cid, "1004", "1005");
         SignIn(Ann);
         Singleton<FBFriends>.Instance.cacheSettings.maxCachedImages = 4;
-        Open(Picker);
+        Open(Picker, Gauge, AskFriends);
         Filter("n");
         Engine.RunSeconds(2f);
         Assert.Equal(new[] { "Bob", "Cid", "Eve" }, new[] { "0/Left", "0/Right", "1/Left" }.Select(t => Label(Tiles + t + "/FirstName")));
@@ -189,7 +191,7 @@ public class FacebookTests : OnlineTest
     {
         StartWith(Ann, Bob);
         SignIn(Bob);
-        Open(Picker);
+        Open(Picker, Gauge, AskFriends);
         Run("send " + Tiles + "0/Left OnClick", "send " + Picker + "/Send OnClick");
         Engine.RunSeconds(0.5f);
         SocialGraph.Request asked = SocialGraph.RequestsTo(Ann).Single();
@@ -294,11 +296,11 @@ public class FacebookTests : OnlineTest
         SignIn(Bob);
         Singleton<RaceLeaderboard>.Instance.UploadScore("Tier01Friend", 63250000, JSONObject.Parse(Ghost));
         Engine.RunSeconds(0.5f);
-        Open(Leaderboard);
+        Open(Leaderboard, Garage, Races, ToLeaderboard);
         Assert.Equal("Bob Stone", Label(Entries + "Entry0/Name"));
         Assert.Equal("63.250", Label(Entries + "Entry0/Time"));
         Run("send " + Leaderboard + "/Close OnClick");
-        Open(Challenge);
+        Open(Challenge, ToLeaderboard, Leaderboard + "/Challenge");
         Run("send " + Challenge + "/View/Wrap/0/Left OnClick", "send " + Challenge + "/Send OnClick");
         Engine.RunSeconds(0.5f);
         SocialGraph.Request sent = SocialGraph.RequestsTo(Ann).Single();
@@ -308,6 +310,7 @@ public class FacebookTests : OnlineTest
         Assert.Equal(ServerPlayer(Bob).Id, data.GetString("playerID"));
         Assert.Equal(1, data.GetNumber("tier"));
         Assert.Equal("Friend", data.GetString("type"));
+        BackToTheStart();
         SignOut();
 
         SignIn(Ann);
@@ -365,12 +368,13 @@ public class FacebookTests : OnlineTest
         StartWith(Ann, Bob);
         Ride("Bike07", "Tier01");
         SignIn(Bob);
-        Open(Challenge);
+        Open(Challenge, Garage, Races, ToLeaderboard, Leaderboard + "/Challenge");
         Run("send " + Challenge + "/View/Wrap/0/Left OnClick", "send " + Challenge + "/Send OnClick");
         Engine.RunSeconds(0.5f);
         Assert.Equal("Post a score on this tier first, then you can challenge your friends.", Label("Game/UI/MessageBox/Label"));
         Assert.Empty(SocialGraph.RequestsTo(Ann));
         Run("send Game/UI/MessageBox/OK OnClick", "send " + Challenge + "/Close OnClick");
+        BackToTheStart();
         SignOut();
 
         Send(Bob, Ann, "ChallengeRequest", OGActionType.AskFor, "challenge", "{\"version\":0,\"playerID\":\"gone\",\"tier\":1,\"type\":\"Friend\"}");
@@ -400,7 +404,7 @@ public class FacebookTests : OnlineTest
         PostTime("1004", 65.5f);
         Ride("Bike01", "Tier01");
         SignIn(Ann);
-        Open(Leaderboard);
+        Open(Leaderboard, Garage, Races, ToLeaderboard);
         Engine.RunSeconds(1.5f);
         Assert.Equal(new[] { "Bob Stone", "Cid Moreno", "Dee Park" }, new[] { 0, 1, 2 }.Select(i => Label(Entries + "Entry" + i + "/Name")));
         Assert.Equal("2", Label(Entries + "Entry1/Rank"));
@@ -501,12 +505,23 @@ public class FacebookTests : OnlineTest
         return Singleton<FBFriends>.Instance.FindFriendData(id);
     }
 
-    /// <summary>A button that opens a Facebook screen once the account is valid.</summary>
-    void Open(string path)
+    /// <summary>The buttons on the way to a Facebook screen, tapped in turn (the fuel gauge is
+    /// pressed); the last one opens the screen once the account is valid.</summary>
+    void Open(string screen, params string[] buttons)
     {
-        Run("call Game/Managers TELRONEXManager TriggerValidateAndOpen @" + path);
-        Engine.RunSeconds(0.5f);
-        Assert.True(Active(path));
+        foreach (string b in buttons)
+        {
+            Run("send " + b + (b == Gauge ? " OnPress true" : " OnClick"));
+            Engine.RunSeconds(0.5f);
+        }
+        Assert.True(Active(screen));
+    }
+
+    /// <summary>From the friend leaderboard: its close button, and back past the garage to the start screen.</summary>
+    void BackToTheStart()
+    {
+        Run("send " + Leaderboard + "/Close OnClick", "send Game/UI/Menu/BackButton OnClick", "send Game/UI/Menu/BackButton OnClick");
+        Assert.Equal(MenuMainScript.MenuState.Start, Singleton<MenuMainScript>.Instance.menuState);
     }
 
     /// <summary>Typing in the picker's search input (its change runs UpdateFilter).</summary>

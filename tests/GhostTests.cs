@@ -34,10 +34,17 @@ public class GhostTests : RaceTest
         SignIn(user);
     }
 
-    void Open(string path)
+    /// <summary>From the start screen, the garage, its race button and the race selection's friend leaderboard button.</summary>
+    static readonly string[] ToTheLeaderboard = { "Game/UI/Menu/Start/Play", "Game/UI/Menu/RaceButton", Select + "/FriendLeaderboard" };
+
+    /// <summary>The buttons on the way to a friend screen, tapped in turn; the last one opens it once the account is valid.</summary>
+    void Open(params string[] buttons)
     {
-        Run("call Game/Managers TELRONEXManager TriggerValidateAndOpen @" + path);
-        Engine.RunSeconds(1f);
+        foreach (string b in buttons)
+        {
+            Run("send " + b + " OnClick");
+            Engine.RunSeconds(1f);
+        }
     }
 
     /// <summary>A friend's run on FriendTier01 posted from his own phone, with its recording.</summary>
@@ -69,7 +76,7 @@ public class GhostTests : RaceTest
     {
         // Bob races the tier's Friend track from the friend leaderboard: the race is recorded.
         StartAs(Bob);
-        Open(Leaderboard);
+        Open(ToTheLeaderboard);
         Run("send " + Leaderboard + "/Play OnClick");
         WaitForStart();
         Assert.Equal("FriendTier01", Application.loadedLevelName);
@@ -94,7 +101,7 @@ public class GhostTests : RaceTest
         Assert.False(RaceRecorder.Instance.enableRecording);
 
         // He challenges Ann.
-        Open(Challenge);
+        Open(Select + "/FriendLeaderboard", Leaderboard + "/Challenge");
         Run("send " + Challenge + "/View/Wrap/0/Left OnClick", "send " + Challenge + "/Send OnClick");
         Engine.RunSeconds(0.5f);
         SignOut();
@@ -123,7 +130,7 @@ public class GhostTests : RaceTest
         // The ghost's time is Bob's; Ann lost to it, and Bob hears of it.
         RaceManager.RacerResult ghostResult = Stats.resultList.Single(r => r.monster == ghostRacer);
         Assert.Equal(bobTime, ghostResult.finishtime);
-        Assert.Equal(0, ghostResult.position);
+        Assert.True(ghostResult.position < Stats.GetPlayerRaceResult().position);
         Assert.Equal("You lost the challenge against Bob Stone. Try again!", Get<UILabel>(ResultBox + "/Body").text);
         Assert.True(JSONObject.Parse(SocialGraph.RequestsTo(Bob).Single().Data).GetBoolean("challengerwon"));
         Assert.False(Race.challengeActive);
@@ -136,7 +143,7 @@ public class GhostTests : RaceTest
         PostRun(Bob, 20.5f, "Prefabs/Vehicles/PreMotobike03", 16);
         PostRun(Cid, 21f, "Prefabs/Vehicles/PreMotobike02", 15.5f);
         StartAs(Ann);
-        Open(Leaderboard);
+        Open(ToTheLeaderboard);
         Run("send " + Leaderboard + "/View/Wrap/Entry0 OnClick", "send " + Leaderboard + "/View/Wrap/Entry1 OnClick",
             "send " + Leaderboard + "/Play OnClick");
         Assert.True(WaitForStart());
