@@ -239,16 +239,8 @@ public class Commands
             index = int.Parse(name.Substring(open + 1, name.Length - open - 2), CultureInfo.InvariantCulture);
             name = name.Substring(0, open);
         }
-        Type type = target != null ? target.GetType() : statics;
-        object value;
-        FieldInfo f = FindField(type, name, Scope(target));
-        if (f != null) value = f.GetValue(target);
-        else
-        {
-            PropertyInfo p = type.GetProperty(name, Scope(target));
-            if (p == null) throw new CommandError(type.Name + " has no member " + name);
-            value = p.GetValue(target);
-        }
+        MemberInfo m = FindMember(target, name, statics);
+        object value = m is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)m).GetValue(target);
         if (index < 0) return value;
         if (value is IList list) return list[index];
         if (value is IDictionary dict)
@@ -268,33 +260,33 @@ public class Commands
         return target;
     }
 
-    static FieldInfo FindField(Type t, string name, BindingFlags scope)
+    /// <summary>The field (of the type or a base type, private ones too) or property of that name:
+    /// the instance's, or the class's static one where the target is null.</summary>
+    static MemberInfo FindMember(object target, string name, Type statics)
     {
-        for (; t != null; t = t.BaseType)
+        Type type = target != null ? target.GetType() : statics;
+        for (Type t = type; t != null; t = t.BaseType)
         {
-            FieldInfo f = t.GetField(name, scope | BindingFlags.DeclaredOnly);
+            FieldInfo f = t.GetField(name, Scope(target) | BindingFlags.DeclaredOnly);
             if (f != null) return f;
         }
-        return null;
+        PropertyInfo p = type.GetProperty(name, Scope(target));
+        if (p == null) throw new CommandError(type.Name + " has no member " + name);
+        return p;
     }
 
     static Type MemberType(object target, string name, Type statics)
     {
-        Type type = target != null ? target.GetType() : statics;
-        FieldInfo f = FindField(type, name, Scope(target));
-        if (f != null) return f.FieldType;
-        PropertyInfo p = type.GetProperty(name, Scope(target));
-        if (p == null) throw new CommandError(type.Name + " has no member " + name);
-        return p.PropertyType;
+        MemberInfo m = FindMember(target, name, statics);
+        return m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
     }
 
     static void SetMember(object target, string name, object value, Type statics)
     {
-        Type type = target != null ? target.GetType() : statics;
-        FieldInfo f = FindField(type, name, Scope(target));
-        if (f != null) { f.SetValue(target, value); return; }
-        PropertyInfo p = type.GetProperty(name, Scope(target));
-        if (p == null || !p.CanWrite) throw new CommandError(type.Name + " has no settable member " + name);
+        MemberInfo m = FindMember(target, name, statics);
+        if (m is FieldInfo f) { f.SetValue(target, value); return; }
+        var p = (PropertyInfo)m;
+        if (!p.CanWrite) throw new CommandError((target != null ? target.GetType() : statics).Name + " has no settable member " + name);
         p.SetValue(target, value);
     }
 
