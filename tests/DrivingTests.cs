@@ -169,9 +169,12 @@ public class DrivingTests : RaceTest
     {
         BootToRaceSelection("Bike01", 1, "TrainingRaceIntro01", "TrainingRaceIntro02");
         StartRace("Challenge");
-        RaceWell();
+        Countdown();
+        Boost();
+        Assert.True(DriveTo(58.8f));
+        Tap();
         int jumpScore = Stats.playerJumpScore;
-        Assert.True(DriveTo(138.8f, 15));
+        Assert.True(DriveTo(138.3f, 15));
         Tap();
         Assert.InRange(Stats.playerJumpScore - jumpScore, 80, 100);
         Assert.True(DriveTo(142.5f));
@@ -183,10 +186,10 @@ public class DrivingTests : RaceTest
         Assert.True(RunUntil(() => Player.monsterLoop.currentLoopSequenceArea == null, 5));
         Assert.True(DriveTo(152, 3));
 
-        // Slower than the loop's pass speed: the fail state plays through and the racer crashes
-        // (the chase obstacle, which would catch a racer held in the loop, is left out).
+        // No tap in the boost area, slower than the loop's pass speed: the fail state plays through
+        // and the racer crashes (the chase obstacle, which would catch a racer held in the loop, is
+        // left out).
         Restart();
-        Get<ChallengeLoopArea>("Track/Challenge/Loop").requiredPassSpeed = 100;
         Run("call Track/Challenge/Chase GameObject SetActive false");
         DriveTo(58.8f);
         Tap();

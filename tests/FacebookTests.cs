@@ -434,6 +434,7 @@ public class FacebookTests : OnlineTest
         Assert.True(Singleton<RacePlayback>.Instance.enablePlayback);
         Assert.Equal("FriendTier01", Singleton<GameManager>.Instance.selectedTrackData.Name_of_the_track);
         Assert.Equal(MenuMainScript.MenuState.InGame, Singleton<MenuMainScript>.Instance.menuState);
+        Assert.False(Active(Leaderboard));
     }
 
     [Fact]

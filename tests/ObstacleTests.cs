@@ -17,6 +17,7 @@ public class ObstacleTests : RaceTest
     {
         StartChallenge();
         float start = Chaser.transform.position.z;
+        Boost();
         bool chaserJumped = false;
         Assert.True(RunUntil(() =>
         {
@@ -41,8 +42,8 @@ public class ObstacleTests : RaceTest
     public void TheChaserCrashesARacerHeldUpInTheLoop()
     {
         StartChallenge();
-        // Too slow for the loop: the racer is held through the loop and its fail state.
-        Get<OBRIFEN.ChallengeLoopArea>("Track/Challenge/Loop").requiredPassSpeed = 100;
+        // No tap in the boost area: too slow for the loop, the racer is held through the loop and
+        // its fail state.
         Assert.True(DriveTo(58.8f));
         Tap();
         Assert.True(DriveTo(142.5f, 15));

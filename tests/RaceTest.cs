@@ -63,6 +63,9 @@ public abstract class RaceTest : GameTest
 
     protected void Tap() { Run("touch 320 180", "release"); }
 
+    /// <summary>A tap in the boost area's win zone: the top speed the challenge loop needs.</summary>
+    protected void Boost() { DriveTo(24.8f); Tap(); }
+
     /// <summary>Races cleanly: a start on time, the jump's win zone.</summary>
     protected void RaceWell()
     {
