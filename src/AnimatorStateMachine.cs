@@ -112,6 +112,10 @@ public class AnimatorStateMachine : MonoBehaviour
 					stateTime = 0;
 				}
 			}
+			else
+			{
+				i = -1;
+			}
 
 			// Set even when the state is unlisted (i becomes -1), so leaving an unlisted state
 			// starts no end callback.
