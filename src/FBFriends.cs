@@ -126,8 +126,8 @@ public class FBFriends : Singleton<FBFriends>
 
         if (force) 
         {
-            // Cleared only in OnRequestFriends; on an error in either request busy stays true, and
-            // FBLogin.Validate keeps waiting on it.
+            // Cleared in OnRequestFriends, or when either request fails; FBLogin.Validate waits on
+            // it.
             busy = true;
             Debug.Log ("[FB] Getting FB data");
             FB.API("me?fields=picture.width(130).height(130),name", Facebook.HttpMethod.GET, OnGetMyFaceBookData);
@@ -143,6 +143,7 @@ public class FBFriends : Singleton<FBFriends>
         if(!string.IsNullOrEmpty(result.Error))
         {
             Debug.LogError(result.Error);
+            busy = false;
             return;
         }
 
@@ -214,6 +215,7 @@ public class FBFriends : Singleton<FBFriends>
         if (!string.IsNullOrEmpty (result.Error)) 
         {
             Debug.LogError (result.Error);
+            busy = false;
             return;
         }
 
@@ -221,6 +223,7 @@ public class FBFriends : Singleton<FBFriends>
             object>;
         if ( dict == null )
         {
+            busy = false;
             return;
         }
 
@@ -357,12 +360,19 @@ public class FBFriends : Singleton<FBFriends>
         for (int i=0; i<removenum; i++)
         {
             FBFriendImageResource imageResource = resList[i];
+            // Decrements only for a picked resource that held a texture.
+            if (imageResource.texImage != null)
+            {
+                --loadedImages;
+            }
+            if (imageResource.state == FBFriendImageResource.State.Loading)
+            {
+                getpic = null;
+            }
             imageResource.texImage = null;
             // Listeners are told before the state changes, so they see texImage already null.
             imageResource.StateChanged();
             imageResource.state = FBFriendImageResource.State.Unwanted;
-            // Decrements for every picked resource, whether or not it held a texture.
-            --loadedImages;
         }
     }
 
