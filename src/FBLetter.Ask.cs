@@ -31,7 +31,7 @@ public class FBAsk : FBLetter
 			GameManager.Instance.FacebookObjectGas, 
 			selectedRecipients, 
 			jsonQuery.ToString(), 
-			MonsterUtility.Localize("Facebok/loc_fuelreq_reply_text"), 
+			MonsterUtility.Localize("Facebook/loc_fuelreq_reply_text"), 
 			SentCallBack);
 
 		MainAnalytics.Log("FuelConfirmSent");
