@@ -31,14 +31,17 @@ public class FBFriendChallengeResult : FBLetter
 	
 	public override void Execute ()
 	{
-		GameManager.Instance.friendChallengeMessageBox.openClose.Open();
-		if (iwon)
+		if (friend != null)
 		{
-			GameManager.Instance.friendChallengeMessageBox.ShowChallengerWin(friend.shortname);
-		}
-		else
-		{
-			GameManager.Instance.friendChallengeMessageBox.ShowChallengerLoose(friend.shortname);
+			GameManager.Instance.friendChallengeMessageBox.openClose.Open();
+			if (iwon)
+			{
+				GameManager.Instance.friendChallengeMessageBox.ShowChallengerWin(friend.shortname);
+			}
+			else
+			{
+				GameManager.Instance.friendChallengeMessageBox.ShowChallengerLoose(friend.shortname);
+			}
 		}
 
 		// Delete Msg
