@@ -186,6 +186,7 @@ public class FBLetterBox : Singleton<FBLetterBox> {
         if (!string.IsNullOrEmpty(result.Error))
         {
             Debug.LogError(result.Error);
+            GameManager.Instance.simpleBusyScreen.Close();
             return;
         }
 
@@ -197,6 +198,7 @@ public class FBLetterBox : Singleton<FBLetterBox> {
         if (data == null)
         {
             Debug.LogError("data is null");
+            GameManager.Instance.simpleBusyScreen.Close();
             return;
         }
         // Cleared only after a usable response, so a failed request keeps the previous rows.
