@@ -40,11 +40,11 @@ public class FBPackage : FBLetter
         if (!string.IsNullOrEmpty(result.Error))
         {
             Debug.LogError(result.Error);
+            FBLetterBox.Instance.OnExecuteEnd();
         }
         else
         {
-            // The inbox reloads only on success; on an error the busy screen opened by OnAccept
-            // stays open.
+            // The inbox reloads and the busy screen opened by OnAccept closes on success or error.
             FBLetterBox.Instance.OnExecuteEnd();
         }
     }
