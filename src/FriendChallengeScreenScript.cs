@@ -25,6 +25,7 @@ public class FriendChallengeScreenScript : SelectFriendsScreen
 			if(RaceLeaderboard.Instance.leaderboardData.TryGetValue(friendlyid,out ld) && ld.myEntry.value < 0) {
 			GameManager.Instance.simpleMessageBox.labelText.text = MonsterUtility.Localize("General/loc_post_score_to_challenge");
         	GameManager.Instance.simpleMessageBox.openClose.Open();
+				busy = false;
 				yield break;
 			}
 
