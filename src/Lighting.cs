@@ -58,7 +58,7 @@ public class Lighting : MonoBehaviour {
 		if(l.type != LightType.Directional) {
 			if(l.type == LightType.Spot) {
 				// beyond the angle?
-				float thetaCos = Mathf.Cos(l.spotAngle);
+				float thetaCos = Mathf.Cos(l.spotAngle * 0.5f * Mathf.Deg2Rad);
 				float epsilon = 1.0f - thetaCos;
 				float dot = Vector3.Dot(l.transform.forward, -dirToTarget) - thetaCos;
 				float intensity = 1.0f - Mathf.Clamp(dot / epsilon, 0.0f, 1.0f);
@@ -116,7 +116,7 @@ public class Lighting : MonoBehaviour {
 			// At most updatesPerFrame enabled lights are counted per frame, and null or disabled
 			// lights cost nothing. For example, 25 enabled lights at 10 per frame take three
 			// frames.
-			while(updated < this.updatesPerFrame) {
+			while(updated < this.updatesPerFrame && index < aLight.Length) {
 				Light l = aLight[index];
 				
 				if (l != null && l.enabled) {
