@@ -36,10 +36,14 @@ public class LikeUsOnFacebook : MonoBehaviour {
     }
 
     void Awake() {
-        // Callbacks are added in Awake and never removed here.
+        // Callbacks are added in Awake and removed in OnDestroy.
         TELRONEXManager.m_StateChangeCallbacks.Add(OnTELRONEXStateChange);
 
         m_Finished = false;
+    }
+
+    void OnDestroy() {
+        TELRONEXManager.m_StateChangeCallbacks.Remove(OnTELRONEXStateChange);
     }
 
     void OnEnable() {
@@ -196,7 +200,7 @@ public class LikeUsOnFacebook : MonoBehaviour {
 
     private void OnRegisterFBPageLike(TELRONEXManager.RequestWrapper rw, TELRONEXServerError.Value erval)
     {
-        if (!gameObject.activeInHierarchy)
+        if (!gameObject.activeInHierarchy && erval != TELRONEXServerError.Value.OK)
         {
             busyCheckProcess = false;
             return;
