@@ -193,11 +193,14 @@ public class MenuBarScript : MonoBehaviour
                 {
                     CalculatedBikeUpgradeMatrix.Level stats = Singleton<GameManager>.Instance.playerBikeData.GetVehicleStatsFromProfile(vehicle);
 
-                    // Tier 0 leaves the rating text as it was, so the "+" below can be added again
-                    // on every frame.
+                    // Tier 0 clears the rating text before the "+" below is added.
                     if (stats.tier > 0)
                     {
                         bikeRatingLabel.text = "T" + ((int)stats.tier).ToString() + " - " +  Mathf.CeilToInt(stats.rating).ToString();
+                    }
+                    else
+                    {
+                        bikeRatingLabel.text = string.Empty;
                     }
 
                     // The "+" shows that a tune-up is active.
