@@ -264,9 +264,11 @@ public class MenuMonsterUpgradingStateScript : MenuStateBaseScript
 			
 			if ( currentLevelIndex == 0)
 			{
-				// selectedPartTypeLabel is only null-checked above, so a missing label throws here
-				// once a vehicle is selected.
-				selectedPartTypeLabel.text = selectedPartTypeLabel.text + " - STOCK PART";
+				// selectedPartTypeLabel is optional, so it is null-checked before each change.
+				if (selectedPartTypeLabel)
+				{
+					selectedPartTypeLabel.text = selectedPartTypeLabel.text + " - STOCK PART";
+				}
 				if (stageLabel)
 				{
 					stageLabel.text	= "STOCK";
@@ -274,14 +276,20 @@ public class MenuMonsterUpgradingStateScript : MenuStateBaseScript
 			}
 			else
 			{
-				selectedPartTypeLabel.text = selectedPartTypeLabel.text + " - STAGE " + currentLevelIndex;
+				if (selectedPartTypeLabel)
+				{
+					selectedPartTypeLabel.text = selectedPartTypeLabel.text + " - STAGE " + currentLevelIndex;
+				}
 				if (stageLabel)
 				{
 					stageLabel.text	= "STAGE " + currentLevelIndex;
 				}
 				if (currentLevelIndex == Singleton<GameManager>.Instance.playerBikeData.playerBikeSettings.upgradeCount)
 				{
-					selectedPartTypeLabel.text = selectedPartTypeLabel.text + " - MAX";
+					if (selectedPartTypeLabel)
+					{
+						selectedPartTypeLabel.text = selectedPartTypeLabel.text + " - MAX";
+					}
 					if (stageLabel)
 					{
 						stageLabel.text			+=  " - MAX";
