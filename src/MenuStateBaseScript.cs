@@ -43,12 +43,12 @@ public class MenuStateBaseScript : MonoBehaviour {
 				if (toggleObjectsList[i] != null) {
 					GameObject obj = null;
 					// Inactive ancestors are switched on up the chain until one is active in
-					// hierarchy. If no ancestor becomes active, the walk reaches the root's null
-					// parent.
-					obj = toggleObjectsList[i].transform.parent.gameObject;
-					while (!obj.activeInHierarchy) {
+					// hierarchy. If no ancestor becomes active, the walk stops after the root.
+					Transform parent = toggleObjectsList[i].transform.parent;
+					while (parent != null && !parent.gameObject.activeInHierarchy) {
+						obj = parent.gameObject;
 						obj.SetActive(true);
-						obj = obj.transform.parent.gameObject;
+						parent = obj.transform.parent;
 					}
 					toggleObjectsList[i].SetActive(true);
 				}
