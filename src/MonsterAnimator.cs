@@ -397,7 +397,7 @@ public class MonsterAnimator : MonsterComponent
 			}
 			
 			//get big jump type
-			if( Singleton<RaceManager>.Instance.currentRaceSetupData.track != null )
+			if( Singleton<RaceManager>.Instance && Singleton<RaceManager>.Instance.currentRaceSetupData.track != null )
 			{
 				if( Singleton<RaceManager>.Instance.currentRaceSetupData.track.Type == "BigJump" )
 				{
