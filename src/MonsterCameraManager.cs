@@ -479,8 +479,7 @@ public class MonsterCameraManager : Singleton<MonsterCameraManager> {
 	}
 	
 	/// <summary>
-	/// Activate runs before the list may be filled from the scene, so a first call with an empty
-	/// list shows no camera.
+	/// Activate runs first and again once an empty list has been filled from the scene.
 	/// </summary>
 	public void SetupCameraControllers() {
 		Activate();
@@ -495,6 +494,7 @@ public class MonsterCameraManager : Singleton<MonsterCameraManager> {
 			MonsterCameraController[] mccList = GameObject.FindObjectsOfType<MonsterCameraController>();
 							
 			cameraControllerList.AddRange(mccList);
+			Activate();
 		}
 
 		for(int i = 0; i < cameraControllerList.Count; i++) {
