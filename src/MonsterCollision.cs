@@ -87,8 +87,9 @@ public class MonsterCollision : MonsterComponent {
 			// edge; settings already prepared are reused.
 			if( !main.monsterMovement.jumpSettingsReady )
 				main.monsterMovement.DoJumpInit();
-			// Reads currentObstacleRoot, so exit must follow an enter that set a non-null root.
-			float distFrom = main.monsterCollision.currentObstacleRoot.GetDistanceFromEndEdge(main.transform.position);
+			// Reads currentObstacleRoot; with no root the jump launches with zero distance.
+			ObstacleRootScript root = main.monsterCollision.currentObstacleRoot;
+			float distFrom = root != null ? root.GetDistanceFromEndEdge(main.transform.position) : 0f;
 			main.monsterMovement.DoJumpActivate( distFrom );
 		}
 		else{
