@@ -77,6 +77,7 @@ public class MonsterFinishLineSequence : MonoBehaviour
 			}
 			else
 			{
+				activateArea.onMonsterLeaveAreaDelegate -= OnMonsterLeaveArea;
 				activateArea.onMonsterLeaveAreaDelegate += OnMonsterLeaveArea;
 			}
 		}
