@@ -175,6 +175,11 @@ public class MonsterMenuMechanicScreen : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 
+		if (buttonList.Count == 0)
+		{
+			Validate();
+		}
+
 		// check if first time
 		// check if free tuneup for player
 
