@@ -63,7 +63,7 @@ public class MonsterMoveObstacle : MonsterArea
 				{
 					if ((bool)audObstacleColl && !audObstacleColl.IsPlaying())
 					{
-						audObstacleFall.Stop(true);
+						if ((bool)audObstacleFall) audObstacleFall.Stop(true);
 						audObstacleColl.Play();
 					}
 					moveObstacle = false;
@@ -85,7 +85,7 @@ public class MonsterMoveObstacle : MonsterArea
 			{
 				if ((bool)audObstacleColl && !audObstacleColl.IsPlaying())
 				{
-					audObstacleFall.Stop(true);
+					if ((bool)audObstacleFall) audObstacleFall.Stop(true);
 					audObstacleColl.Play();
 				}
 				moveObstacle = false;
