@@ -157,9 +157,9 @@ public class MonsterJump {
                     // Blend factor t: for example min 20, max 30 and speed 25 give t = 0.5.
                     t = (v - min.value) / (max.value - min.value);
                 }
-                // The absolute difference is added, so the result always lies at or above the min
-                // curve, even when the max curve is lower.
-                return f1 + Mathf.Abs(f2 - f1) * t;
+                // The signed difference is added, so the result lies between the min and max
+                // curves, even when the max curve is lower.
+                return f1 + (f2 - f1) * t;
             }
             else {
                 return min.curve.Evaluate(time);
