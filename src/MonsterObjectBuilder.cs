@@ -168,14 +168,17 @@ public class MonsterObjectBuilder : Singleton<MonsterObjectBuilder>
     	        }
 			}
 
-			GameObject gobike = (GameObject) Instantiate(bikeprefab);
-			gobike.transform.position = Vector3.zero;
+			GameObject gobike = null;
+			if (bikeprefab != null)
+				gobike = (GameObject) Instantiate(bikeprefab);
 
 			if (gobike == null)
 			{
 				Debug.LogError("BuildMonster FAIL! bike model can't be instanced!");
 				return null;
 			}
+
+			gobike.transform.position = Vector3.zero;
 
 			LinkMonsterCollisionAudio(gobike);
 
