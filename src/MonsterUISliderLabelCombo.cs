@@ -68,6 +68,7 @@ public class MonsterUISliderLabelCombo : MonoBehaviour {
 
         if (sliderBack)
         {
+            sliderBack.gameObject.SetActive(true);
             sliderBack.value = ((curhigher) ? (currentStat) : (currentStat + deltaStat)) / maxStat;
             sliderBack.GetComponent<UISprite>().color = (deltaok) ? (positiveColor) : (negativeColor);
         }
