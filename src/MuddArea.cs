@@ -32,6 +32,7 @@ public class MuddArea : MonsterArea
 	
 	public override void OnMonsterLeaveArea(MonsterMain mm)
 	{
+		if( mm != Singleton<RaceManager>.Instance.GetPlayerRacer() ) return;
 		// Moving the emitters back under this area lets the next entry attach them again. Pause
 		// plus Clear stops emission and removes particles already in flight.
 		muddParticlesBack.transform.parent = transform;
