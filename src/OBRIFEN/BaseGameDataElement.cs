@@ -70,8 +70,8 @@ namespace OBRIFEN
 					switch(typeCode)
 					{
 					case System.TypeCode.String:
-						// A null string here makes BinaryWriter throw, which stops the save.
-						bw.Write((string)value);
+						// A null string is written as empty, since BinaryWriter cannot write null.
+						bw.Write((string)value ?? string.Empty);
 						break;
 					case System.TypeCode.Boolean:
 						bw.Write((bool)value);
