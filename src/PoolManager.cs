@@ -56,9 +56,8 @@ public class PoolManager : MonoBehaviour
 			}
 			
 			pool.Awake();
-			// Dictionary.Add throws on a duplicate prefab name, which stops registration of the
-			// remaining pools.
-			PoolManager.Pools.Add(pool.Prefab.PrefabName, pool);
+			// A pool already registered under the same prefab name is replaced by this one.
+			PoolManager.Pools[pool.Prefab.PrefabName] = pool;
 			PoolManager.print("Add prefab pool: " + pool.Prefab.PrefabName);
 		}
 	}
