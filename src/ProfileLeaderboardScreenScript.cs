@@ -61,7 +61,11 @@ public class ProfileLeaderboardScreenScript : Singleton<ProfileLeaderboardScreen
 			{
 				entry.Init(index + 1,friend,ldEntry,valueAsTime);
 				entry.gameObject.SetActive(true);				
-			}			
+			}
+			else
+			{
+				entry.gameObject.SetActive(false);
+			}
 		}
 		else
 		{
