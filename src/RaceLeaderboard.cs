@@ -294,10 +294,10 @@ public class RaceLeaderboard : Singleton<RaceLeaderboard>
             }
             
             JSONObject scorePlayer = jsonData.GetObject("player");
-            ld.myEntry.friendlyID = scorePlayer.GetValue("displayName").Str;
-            // Unlike the friends list, these keys are read without ContainsKey, so the response
-            // must carry displayName, facebookId and id.
-            ld.myEntry.facebookID = scorePlayer.GetValue("facebookId").Str;
+            ld.myEntry.friendlyID = scorePlayer.ContainsKey("displayName") ? scorePlayer.GetValue("displayName").Str : null;
+            // As in the friends list, displayName and facebookId are optional; the response
+            // must carry id.
+            ld.myEntry.facebookID = scorePlayer.ContainsKey("facebookId") ? scorePlayer.GetValue("facebookId").Str : null;
             ld.myEntry.telronexID = scorePlayer.GetValue("id").Str;
 
             ld.myEntry.value = (long)jsonData.GetValue("value").Number;
@@ -366,8 +366,8 @@ public class RaceLeaderboard : Singleton<RaceLeaderboard>
             if(le == null)
             {
                 le = new LeaderboardEntry();
-                le.friendlyID = scorePlayer.GetValue("displayName").Str;
-                le.facebookID = scorePlayer.GetValue("facebookId").Str;
+                le.friendlyID = scorePlayer.ContainsKey("displayName") ? scorePlayer.GetValue("displayName").Str : null;
+                le.facebookID = scorePlayer.ContainsKey("facebookId") ? scorePlayer.GetValue("facebookId").Str : null;
                 le.telronexID = scorePlayer.GetValue("id").Str;
                 ld.data.Add(le);
             }
