@@ -574,7 +574,11 @@ public class RaceManager : Singleton<RaceManager>
 				{
 					currentRaceSetupData.playerCustomization.availableStuntList.Add(i);
 				}
-				// Assumes playerStats was set above; an unknown bike name leaves it null.
+				// An unknown bike name gets default stats before upgrades are added.
+				if (currentRaceSetupData.playerStats == null)
+				{
+					currentRaceSetupData.playerStats = new MonsterStats();
+				}
 				currentRaceSetupData.playerStats.Add(Settings.current.GetPlayerUpgradeStats());
 
 				if (Settings.current.botList != null && Settings.current.botList.Count > 0)
@@ -1248,7 +1252,10 @@ public class RaceManager : Singleton<RaceManager>
 	
 	private void OnStateCountdownStart()
 	{
-		introSequenceHandler.activeSequence.ReleaseBoards();
+		if (introSequenceHandler.activeSequence)
+		{
+			introSequenceHandler.activeSequence.ReleaseBoards();
+		}
 		Singleton<UIManager>.Instance.tutorialFinger.gameObject.SetActive(false);
 
 		countdownCurrent = countdown;
