@@ -50,6 +50,11 @@ public class SelectFriendsScreen : MonoBehaviour
 
     TELRONEXManager.m_StateChangeCallbacks.Add(TELRONEXStateChange);
 	}
+
+	private void OnDestroy()
+	{
+		TELRONEXManager.m_StateChangeCallbacks.Remove(TELRONEXStateChange);
+	}
 	
 	public void Rebuild()
 	{
