@@ -475,7 +475,7 @@ public class TELRONEXAccountManager : Singleton<TELRONEXAccountManager>
         }
 
         value = null;
-        if (data.TryGetValue("birthday", out value))
+        if (data.TryGetValue("birthday", out value) && value.ToString().Split("/"[0]).Length == 3)
         {
             string[] temp = value.ToString().Split("/"[0]);
             DateTime dt = new DateTime(int.Parse(temp[2]), int.Parse(temp[0]), int.Parse(temp[1]));
