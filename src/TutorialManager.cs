@@ -99,6 +99,8 @@ public class TutorialManager : Singleton<TutorialManager>
 				// hideTimer.
 				if (hideTimer >= 6)
 				{
+					isActiveHintBack = false;
+					hideTimer = 0;
 					DeactivateTutorial("THCustomizeBack");
 				}
 				else
@@ -126,8 +128,8 @@ public class TutorialManager : Singleton<TutorialManager>
 	
 	private void _ActivateTutorial(string t)
 	{
-		// Only one tutorial window is open at a time; the current one is closed before the next is
-		// opened.
+		// A window named in activeTutorialWindow is closed before the next is opened; a window and
+		// its hint (TWBoost and THBuyBoost) stay open together.
 		if (!string.IsNullOrEmpty(activeTutorialWindow))
 		{
 			TutorialManager.DeactivateTutorial(activeTutorialWindow);
