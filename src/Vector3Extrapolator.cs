@@ -12,7 +12,9 @@ public class Vector3LinearExtrapolator
 	public void Set(Vector3 newend)
 	{
 		// E.g. moving from (0,0,0) to (2,0,0) over 0.5 s gives a rate of (4,0,0) per second.
-		Delta = (newend - End) / (Time.time - EndTime);
+		float elapsed = Time.time - EndTime;
+		if (elapsed > 0)
+			Delta = (newend - End) / elapsed;
 		EndTime = Time.time;
 
 		End = newend;
@@ -49,8 +51,14 @@ public class QuaternionLinearExtrapolator
 		float a;
 		Vector3 axis;
 		QDelta.ToAngleAxis(out a, out axis);
-		DeltaAngle = a / (UnityEngine.Time.time - EndTime);
-		DeltaAxis = axis;
+		if (a > 180)
+			a -= 360;
+		float elapsed = UnityEngine.Time.time - EndTime;
+		if (elapsed > 0)
+		{
+			DeltaAngle = a / elapsed;
+			DeltaAxis = axis;
+		}
 
 		EndTime = Time.time;
 
