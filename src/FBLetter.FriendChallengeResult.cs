@@ -53,9 +53,8 @@ public class FBFriendChallengeResult : FBLetter
 		if(!string.IsNullOrEmpty(result.Error))
 		{
 			Debug.LogError(result.Error);
-			// On a failed delete, OnExecuteEnd is not called.
-			return;
 		}
+		// Letter handling ends here, whether or not the delete succeeded.
 		FBLetterBox.Instance.OnExecuteEnd();
 	}
 }
