@@ -71,7 +71,11 @@ public class FriendChallengeLeaderboardScreenScript : Singleton<FriendChallengeL
 				{
 					entry.Init(index + 1,friend,ldEntry,this);
 					entry.gameObject.SetActive(true);				
-				}			
+				}
+				else
+				{
+					entry.gameObject.SetActive(false);
+				}
 			}
 		}
 	}
