@@ -258,6 +258,19 @@ public class FacebookTests : OnlineTest
         Engine.RunSeconds(0.5f);
         Assert.Equal(10, Profile.economy.currentFuel);
         Assert.Empty(SocialGraph.RequestsTo(Ann));
+
+        // A gift taken meanwhile on the player's other phone: its delete fails, and the busy
+        // screen still closes.
+        Run("send " + Inbox + "/Close OnClick");
+        SignOut();
+        Send(Bob, Ann, "FuelConfirm", OGActionType.Send, "fuel", "{\"version\":0}");
+        SignIn(Ann);
+        UseFuel(2);
+        OpenInbox();
+        FB.API("/" + SocialGraph.RequestsTo(Ann).Single().Id, HttpMethod.DELETE, null);
+        Run("send " + Row0 + "/Package OnClick", "send " + Inbox + "/Accept OnClick");
+        Engine.RunSeconds(0.5f);
+        Assert.False(Active("Game/UI/BusyScreen"));
     }
 
     [Fact]
@@ -388,6 +401,10 @@ public class FacebookTests : OnlineTest
         Engine.RunSeconds(0.5f);
         Assert.Equal("Post a score on this tier first, then you can challenge your friends.", Label("Game/UI/MessageBox/Label"));
         Assert.Empty(SocialGraph.RequestsTo(Ann));
+        // The screen is not left busy: sending again asks again.
+        Run("send Game/UI/MessageBox/OK OnClick", "send " + Challenge + "/Send OnClick");
+        Engine.RunSeconds(0.5f);
+        Assert.True(Active("Game/UI/MessageBox"));
         Run("send Game/UI/MessageBox/OK OnClick", "send " + Challenge + "/Close OnClick");
         BackToTheStart();
         SignOut();
