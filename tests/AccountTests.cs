@@ -1,4 +1,4 @@
-// Job 30: the account - registration through the sign-in screens and the birth date picker, the
+// The account - registration through the sign-in screens and the birth date picker, the
 // confirmation mail, sign-in (a wrong password refused), password recovery, the confirmation mail
 // again, log out; the birthday present paid once a year.
 using System;

@@ -1,4 +1,4 @@
-// Job 34: achievements - unlocks reach Google Play while the player is signed in there and are
+// Achievements - unlocks reach Google Play while the player is signed in there and are
 // dropped when not; the list opens from My Profile.
 using System.Linq;
 using Facebook;

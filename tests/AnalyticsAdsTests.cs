@@ -1,4 +1,4 @@
-// Analytics and ads (job 39): MainAnalytics events reach the Flurry stand-in; interstitials are
+// Analytics and ads: MainAnalytics events reach the Flurry stand-in; interstitials are
 // cached and shown on AddsManager's timers (the "Add Settings" of the game settings), and not
 // cached in the race's finish states.
 using System.Collections.Generic;

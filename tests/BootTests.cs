@@ -1,4 +1,4 @@
-// Job 1: the game starts (GameManager, the managers, the data tables, the profile), the menu enters
+// The game starts (GameManager, the managers, the data tables, the profile), the menu enters
 // its start state and the status bar shows the profile.
 using System;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// Job 31: the cloud profile - uploaded after saves, downloaded at sign-in and on another device,
+// The cloud profile - uploaded after saves, downloaded at sign-in and on another device,
 // the device versions deciding which copy wins, server-issued codes applied once.
 using System;
 using OBRIFEN;

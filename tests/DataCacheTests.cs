@@ -1,4 +1,4 @@
-// Job 3: every data table is written to its cache file (BaseGameData.DumpToDisk) and read back
+// Every data table is written to its cache file (BaseGameData.DumpToDisk) and read back
 // (LoadFromDisk) through its importer's Save/Load; at the next start TryLoadLocalCache takes the
 // cache over the shipped table.
 using System.Collections.Generic;

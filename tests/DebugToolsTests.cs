@@ -1,4 +1,4 @@
-// Debug tools (job 41): the money cheat and the cash screen, the time-scale keys, the FPS counter
+// Debug tools: the money cheat and the cash screen, the time-scale keys, the FPS counter
 // and the quality switch it drives, and the debug reload of a level through LoadLevelScene.
 using UnityEngine;
 using Xunit;

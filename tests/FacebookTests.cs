@@ -1,4 +1,4 @@
-// Job 33, Facebook: sign-in and linking, friends and their pictures, the inbox (fuel requests and
+// Facebook: sign-in and linking, friends and their pictures, the inbox (fuel requests and
 // gifts, challenges, results), friend challenges with ghosts, the friend leaderboard and sharing,
 // run through the scene's buttons against the social graph stand-in and the game server stand-in.
 using System.IO;

@@ -1,4 +1,4 @@
-// Garage display (job 43): the menu camera's positions per screen, the garage bike and rider
+// Garage display: the menu camera's positions per screen, the garage bike and rider
 // rebuilt when the selection changes, the dealer's showroom bike, the decal view points, the
 // colour picker's live paint, and the gyro tilt.
 using OBRIFEN;

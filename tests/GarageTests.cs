@@ -1,4 +1,4 @@
-// The garage (jobs 5-10): the bike dealer, my bikes, part upgrades, deliveries, customizing and the
+// The garage: the bike dealer, my bikes, part upgrades, deliveries, customizing and the
 // mechanic, played through the menu screens of data/scenes/core/garage*.txt as the player taps them.
 using System.Linq;
 using OBRIFEN;

@@ -1,4 +1,4 @@
-// Ghosts (job 26): the Friend race is recorded (RaceRecorder) and its time posted with the
+// Ghosts: the Friend race is recorded (RaceRecorder) and its time posted with the
 // recording to the tier's Friend board; a friend's challenge (or the friend leaderboard's picks)
 // brings the recording back as a racer (RacePlayback) that replays it in a later race, run
 // against the social graph and game server stand-ins.

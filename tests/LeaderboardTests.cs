@@ -1,4 +1,4 @@
-// Job 32: leaderboards - the profile totals uploaded after saves, race times uploaded as the race
+// Leaderboards - the profile totals uploaded after saves, race times uploaded as the race
 // finish does, the friends' leaderboards opened from My Profile and the race selection, the My
 // Profile screen's stats and stunts.
 using System;

@@ -1,4 +1,4 @@
-// Localisation (job 38): texts by term from data/Localization/terms.tsv, through the Localize
+// Localisation: texts by term from data/Localization/terms.tsv, through the Localize
 // component and MonsterUtility.Localize; an unknown term as each of them handles it.
 using UnityEngine;
 using Xunit;

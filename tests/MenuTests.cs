@@ -1,4 +1,4 @@
-// Job 4: menu navigation: switching screens, the back button and Android's back key, popups that
+// Menu navigation: switching screens, the back button and Android's back key, popups that
 // blur the menu camera (counted by GameManager), the status bar's buttons.
 using UnityEngine;
 using Xunit;

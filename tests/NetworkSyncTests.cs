@@ -1,4 +1,4 @@
-// Network sync (job 40): unconnected, the game's objects are all its own: net audio plays here,
+// Network sync: unconnected, the game's objects are all its own: net audio plays here,
 // pooled objects send no replication, synced transforms are not smoothed; the interpolators,
 // extrapolators and sync modes that smooth received values.
 using System.Linq;

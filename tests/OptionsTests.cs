@@ -1,4 +1,4 @@
-// Options (job 37): the options screen's version label, reset of the progress, the recording
+// Options: the options screen's version label, reset of the progress, the recording
 // switches where the device records, the account, Facebook and cloud sync buttons; the quality
 // settings by device.
 using UnityEngine;

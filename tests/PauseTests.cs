@@ -1,4 +1,4 @@
-// Pause (job 25): the HUD's pause button and the pause screen (resume, retry, quit), the app
+// Pause: the HUD's pause button and the pause screen (resume, retry, quit), the app
 // losing focus or going to the background (the host's pause and resume), the come-back reward
 // and the local notifications scheduled while the app is away.
 using System;

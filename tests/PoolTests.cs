@@ -1,4 +1,4 @@
-// Pools (job 42): PoolManager's prefab pools (the audio events' pool) spawn, recycle and grow;
+// Pools: PoolManager's prefab pools (the audio events' pool) spawn, recycle and grow;
 // SimplePool hands out its fixed set, SimplePoolManager copies a pool's root.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 2: the profile is saved, loaded at the next start and reset through MonsterProfileManager and
+// The profile is saved, loaded at the next start and reset through MonsterProfileManager and
 // PlayerProfilerManager; a file of another version is refused; an old (OBRIFEN_Beta, version 29)
 // binary profile is read and migrated.
 using System;

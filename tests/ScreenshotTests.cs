@@ -1,4 +1,4 @@
-// Screenshots (job 36): screenshots from the screenshot cameras, the race results' thumbnails and
+// Screenshots: screenshots from the screenshot cameras, the race results' thumbnails and
 // full-screen view, the photo album (browse, save to the gallery through the Android Native
 // stand-in, share), the in-race screenshot's pause, timeout and limit, and the Everyplay replay.
 using System.Linq;

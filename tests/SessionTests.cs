@@ -1,4 +1,4 @@
-// Job 29: the server session - device registration signed with the HMAC checksum, the access
+// The server session - device registration signed with the HMAC checksum, the access
 // token renewed when expired or refused, the server's time, the cookie kept across starts.
 using System;
 using System.Linq;

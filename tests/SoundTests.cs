@@ -1,4 +1,4 @@
-// Sound (job 35): audio events through the pool, clip choice, volume and pitch, limits, fades,
+// Sound: audio events through the pool, clip choice, volume and pitch, limits, fades,
 // categories, occlusion, the music tracks and the music and sound toggles kept in the options.
 using System.Collections.Generic;
 using System.Linq;

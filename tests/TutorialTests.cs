@@ -1,4 +1,4 @@
-// Tutorials (job 28): the start screen's Play runs the tutorial: the first two races with their
+// Tutorials: the start screen's Play runs the tutorial: the first two races with their
 // windows, the dealer, the tier map, upgrade and customize tutorials that the tutorial races' end
 // windows lead to, each step saved on the profile, and their one-time rewards.
 using System.Linq;
