@@ -8,10 +8,10 @@ public class AudioAnimationEvent : MonoBehaviour
 	/// </summary>
 	private void PlaySound(GameObject go)
 	{
-		if ((bool)go)
+		if (go)
 		{
 			IAudioEventData audioEventData = go.GetComponent<IAudioEventData>();
-			if ((bool)audioEventData)
+			if (audioEventData)
 			{
 				AudioManager.PlayAudioEvent(audioEventData.GetAudioEventData(), base.gameObject.transform);
 			}

@@ -30,10 +30,10 @@ public class MonsterArea : MonoBehaviour
 	{
 		// Searches the collider's children too, so a racer's body parts count; colliders with no
 		// MonsterMain are ignored.
-		MonsterMain componentInChildren = other.GetComponentInChildren<MonsterMain>();
-		if ((bool)componentInChildren)
+		MonsterMain monster = other.GetComponentInChildren<MonsterMain>();
+		if (monster)
 		{
-			OnMonsterEnterArea(componentInChildren);
+			OnMonsterEnterArea(monster);
 		}
 	}
 
@@ -47,10 +47,10 @@ public class MonsterArea : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		MonsterMain componentInChildren = other.GetComponentInChildren<MonsterMain>();
-		if ((bool)componentInChildren)
+		MonsterMain monster = other.GetComponentInChildren<MonsterMain>();
+		if (monster)
 		{
-			OnMonsterLeaveArea(componentInChildren);
+			OnMonsterLeaveArea(monster);
 		}
 	}
 

@@ -36,8 +36,8 @@ public class MonsterCameraArea : MonsterArea
 		{
 			if (active)
 			{
-				float num = curve.Evaluate(time);
-				AdvancedTime.scaleGame1 = num;
+				float scale = curve.Evaluate(time);
+				AdvancedTime.scaleGame1 = scale;
 				Keyframe keyframe = curve.keys[curve.length - 1];
 				// The last key's value is still written once before deactivating, so the scale
 				// ends exactly on the curve's final value.
@@ -46,7 +46,7 @@ public class MonsterCameraArea : MonsterArea
 					Deactivate();
 				}
 				time += dt;
-				return num;
+				return scale;
 			}
 			return -1f;
 		}
@@ -79,7 +79,7 @@ public class MonsterCameraArea : MonsterArea
 		{
 			monsterCameraController = base.transform.parent.gameObject.GetComponentInChildren<MonsterCameraController>();
 		}
-		if ((bool)monsterCameraController)
+		if (monsterCameraController)
 		{
 			monsterCameraController.Deactivate();
 		}

@@ -72,18 +72,18 @@ public class MonsterCameraAreaDistanceCurve : MonsterArea
 	/// </summary>
 	private void Start()
 	{
-		if ((bool)targetObject)
+		if (targetObject)
 		{
 			targetCamera = targetObject.GetComponentInChildren<Camera>();
-			targetCamera.gameObject.SetActive(value: false);
-			targetObject.SetActive(value: false);
+			targetCamera.gameObject.SetActive(false);
+			targetObject.SetActive(false);
 		}
-		if ((bool)curvePrefab)
+		if (curvePrefab)
 		{
-			CurveObject component = curvePrefab.GetComponent<CurveObject>();
-			if ((bool)component)
+			CurveObject curveObject = curvePrefab.GetComponent<CurveObject>();
+			if (curveObject)
 			{
-				curve = component.curve;
+				curve = curveObject.curve;
 			}
 		}
 	}
@@ -100,16 +100,16 @@ public class MonsterCameraAreaDistanceCurve : MonsterArea
 			Vector3 position = player.transform.position;
 			position.x = 0f;
 			position.y = 0f;
-			Vector3 position2 = base.transform.position;
-			position2.x = 0f;
-			position2.y = 0f;
+			Vector3 areaEnd = base.transform.position;
+			areaEnd.x = 0f;
+			areaEnd.y = 0f;
 			float z = base.collider.bounds.extents.z;
-			position2.z += z;
-			float distance = Vector3.Distance(position, position2);
-			float num = z * 2f;
+			areaEnd.z += z;
+			float distance = Vector3.Distance(position, areaEnd);
+			float length = z * 2f;
 			// Measured to the far edge: z extent 5 gives length 10; the player at the near edge
 			// scores 0 and at the far edge 1.
-			normalizeddist = 1f - distance / num;
+			normalizeddist = 1f - distance / length;
 			normalizeddist = Mathf.Clamp(normalizeddist, 0f, 1f);
 			// Needs curvePrefab with a CurveObject; otherwise curve is null and this throws.
 			blendvalue = curve.Evaluate(normalizeddist);

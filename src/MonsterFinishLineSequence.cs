@@ -31,23 +31,23 @@ public class MonsterFinishLineSequence : MonoBehaviour
 			Singleton<RaceManager>.Instance.OnRacerFinishSequenceStart(mm);
 			// 1000 is the starting gap; with no other racers the gap stays 1000 and the normal
 			// sequence is chosen unless closeDistance reaches it.
-			float num = 1000f;
+			float closestGap = 1000f;
 			for (int i = 0; i < Singleton<RaceManager>.Instance.racerList.Count; i++)
 			{
 				MonsterMain monsterMain = Singleton<RaceManager>.Instance.racerList[i];
 				if (monsterMain != mm)
 				{
-					float val = mm.gameObject.transform.position.z;
-					float val2 = monsterMain.gameObject.transform.position.z;
+					float playerZ = mm.gameObject.transform.position.z;
+					float otherZ = monsterMain.gameObject.transform.position.z;
 					// Gap is along z only, the track direction.
-					float num2 = Mathf.Abs(val2 - val);
-					if (num2 < num)
+					float gap = Mathf.Abs(otherZ - playerZ);
+					if (gap < closestGap)
 					{
-						num = num2;
+						closestGap = gap;
 					}
 				}
 			}
-			if (num <= closeDistance)
+			if (closestGap <= closeDistance)
 			{
 				activeSequence = closeFinishSequence[Random.Range(0, closeFinishSequence.Count)];
 				activeSequence.Activate();
@@ -70,7 +70,7 @@ public class MonsterFinishLineSequence : MonoBehaviour
 			MonsterArea deactivateArea = activeSequence.deactivateArea;
 			// A sequence with its own deactivateArea ends there, so the player can leave
 			// activateArea while it keeps playing.
-			if ((bool)deactivateArea)
+			if (deactivateArea)
 			{
 				deactivateArea.onMonsterLeaveAreaDelegate += OnMonsterLeaveArea;
 				activateArea.onMonsterLeaveAreaDelegate -= OnMonsterLeaveArea;
@@ -91,7 +91,7 @@ public class MonsterFinishLineSequence : MonoBehaviour
 	{
 		if (mm.controllerType == MonsterMain.ControllerType.Player)
 		{
-			if ((bool)activeSequence)
+			if (activeSequence)
 			{
 				activeSequence.Deactivate();
 			}
@@ -101,7 +101,7 @@ public class MonsterFinishLineSequence : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)activateArea)
+		if (activateArea)
 		{
 			activateArea.onMonsterEnterAreaDelegate += OnMonsterEnterArea;
 			activateArea.onMonsterLeaveAreaDelegate += OnMonsterLeaveArea;

@@ -27,8 +27,8 @@ public class BotImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{ 
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			BotImporter.BotSheet botSheet = new BotImporter.BotSheet();
 			botSheet.Load(br);
@@ -146,8 +146,8 @@ public class MonsterColorCustomizationImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{ 
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			MonsterColorCustomizationImporter.ColorSheet ds = new MonsterColorCustomizationImporter.ColorSheet();
 			ds.Load(br);
@@ -259,8 +259,8 @@ public class MonsterDecalCustomizationImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{ 
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			MonsterDecalCustomizationImporter.DecalSheet ds = new MonsterDecalCustomizationImporter.DecalSheet();
 			ds.Load(br);
@@ -348,8 +348,8 @@ public class MonsterGameSettingsImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{ 
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			MonsterGameSettingsImporter.GameSettingsSheet gss = new MonsterGameSettingsImporter.GameSettingsSheet();
 			gss.Load(br);
@@ -438,8 +438,8 @@ public class MonsterPlayerCostumeListImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{ 
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			MonsterPlayerCostumeListImporter.PlayerCostumeSheet pcs = new MonsterPlayerCostumeListImporter.PlayerCostumeSheet();
 			pcs.Load(br);
@@ -531,8 +531,8 @@ public class MonsterPlayerLevelUpImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{ 
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			MonsterPlayerLevelUpImporter.PlayerLevelUpSheet plevel = new MonsterPlayerLevelUpImporter.PlayerLevelUpSheet();
 			plevel.Load(br);
@@ -607,8 +607,8 @@ public class MonsterStuntImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{ 
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			MonsterStuntImporter.StuntSheet ss = new MonsterStuntImporter.StuntSheet();
 			ss.Load(br);
@@ -690,8 +690,8 @@ public class TrackImporter : BaseGameData
 	public override void Load(BinaryReader br)
 	{
 		this.sheets.Clear();
-		int num = br.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			TrackImporter.TrackSheet trackSheet = new TrackImporter.TrackSheet();
 			trackSheet.Load(br);

@@ -22,7 +22,7 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 	public override void Start()
 	{
 		// Without a GameManager the sequence does not register with RaceManager.
-		if ((bool)Singleton<GameManager>.Instance)
+		if (Singleton<GameManager>.Instance)
 		{
 			base.Start();
 			Singleton<RaceManager>.Instance.AddIntroSequence(this);
@@ -46,7 +46,7 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 			// the shared material.
 			imageMesh[i].material = new Material(imageMesh[i].material);
 		}
-		int num = 0;
+		int playbackIndex = 0;
 		// Playback racers map to playbackData in their order among playback racers, hence the
 		// separate counter.
 		for (int i = 0; i < Singleton<RaceManager>.Instance.racerList.Count; i++)
@@ -62,12 +62,12 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 			}
 			else if (monsterMain.controllerType == MonsterMain.ControllerType.Playback)
 			{
-				FBFriend fBFriend = Singleton<FBFriends>.Instance.FindFriendData(Singleton<RacePlayback>.Instance.playbackData[num].userID);
+				FBFriend fBFriend = Singleton<FBFriends>.Instance.FindFriendData(Singleton<RacePlayback>.Instance.playbackData[playbackIndex].userID);
 				if (fBFriend != null)
 				{
 					fBFriend.imageResource.resourceUsers.Add(OnUpdateImage);
 				}
-				num++;
+				playbackIndex++;
 			}
 		}
 	}
@@ -79,7 +79,7 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 	public void OnDisable()
 	{
 		registerResource = false;
-		int num = 0;
+		int playbackIndex = 0;
 		for (int i = 0; i < Singleton<RaceManager>.Instance.racerList.Count; i++)
 		{
 			MonsterMain monsterMain = Singleton<RaceManager>.Instance.racerList[i];
@@ -93,12 +93,12 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 			}
 			else if (monsterMain.controllerType == MonsterMain.ControllerType.Playback)
 			{
-				FBFriend fBFriend = Singleton<FBFriends>.Instance.FindFriendData(Singleton<RacePlayback>.Instance.playbackData[num].userID);
+				FBFriend fBFriend = Singleton<FBFriends>.Instance.FindFriendData(Singleton<RacePlayback>.Instance.playbackData[playbackIndex].userID);
 				if (fBFriend != null)
 				{
 					fBFriend.imageResource.resourceUsers.Remove(OnUpdateImage);
 				}
-				num++;
+				playbackIndex++;
 			}
 		}
 	}
@@ -109,8 +109,8 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 	/// </summary>
 	public void OnUpdateImage()
 	{
-		int num = 0;
-		int num2 = 0;
+		int playbackIndex = 0;
+		int botIndex = 0;
 		if (Singleton<RaceManager>.Instance.racerList.Count == 0)
 		{
 			return;
@@ -152,17 +152,17 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 				}
 				else
 				{
-					float num3 = Singleton<GameManager>.Instance.playerBikeData.GetVehicleBaseStats(Singleton<RaceManager>.Instance.currentRaceSetupData.predefinedBikeName).rating;
-					bikeRatings[i].text = Mathf.CeilToInt(num3).ToString();
+					float baseRating = Singleton<GameManager>.Instance.playerBikeData.GetVehicleBaseStats(Singleton<RaceManager>.Instance.currentRaceSetupData.predefinedBikeName).rating;
+					bikeRatings[i].text = Mathf.CeilToInt(baseRating).ToString();
 				}
 			}
 			else if (monsterMain.controllerType == MonsterMain.ControllerType.Playback)
 			{
-				FBFriend fBFriend = Singleton<FBFriends>.Instance.FindFriendData(Singleton<RacePlayback>.Instance.playbackData[num].userID);
+				FBFriend fBFriend = Singleton<FBFriends>.Instance.FindFriendData(Singleton<RacePlayback>.Instance.playbackData[playbackIndex].userID);
 				if (fBFriend != null)
 				{
 					names[i].text = fBFriend.shortname;
-					bikeRatings[i].text = Mathf.CeilToInt(Singleton<RacePlayback>.Instance.playbackData[num].bikeRating).ToString();
+					bikeRatings[i].text = Mathf.CeilToInt(Singleton<RacePlayback>.Instance.playbackData[playbackIndex].bikeRating).ToString();
 					fBFriend.imageResource.MarkAsUsed(true);
 					// A friend image still loading keeps the board's current texture; this runs
 					// again when the resource reports an update.
@@ -171,15 +171,15 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 						imageMesh[i].material.mainTexture = fBFriend.imageResource.texImage;
 					}
 				}
-				num++;
+				playbackIndex++;
 			}
 			else if (monsterMain.controllerType == MonsterMain.ControllerType.Bot)
 			{
 				imageMesh[i].material.mainTexture = Singleton<GameManager>.Instance.GetBotIcon(monsterMain.iconName);
 				// Bots map to botList by their order among bots.
-				names[i].text = Singleton<RaceManager>.Instance.currentRaceSetupData.botList[num2].Rider_Name;
-				bikeRatings[i].text = Singleton<RaceManager>.Instance.currentRaceSetupData.botList[num2].Start_Rating.ToString();
-				num2++;
+				names[i].text = Singleton<RaceManager>.Instance.currentRaceSetupData.botList[botIndex].Rider_Name;
+				bikeRatings[i].text = Singleton<RaceManager>.Instance.currentRaceSetupData.botList[botIndex].Start_Rating.ToString();
+				botIndex++;
 			}
 		}
 	}
@@ -191,11 +191,11 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 	{
 		for (int i = 0; i < boards.Length; i++)
 		{
-			boards[i].SetActive(value: false);
+			boards[i].SetActive(false);
 		}
 		for (int i = 0; i < Singleton<RaceManager>.Instance.racerList.Count; i++)
 		{
-			boards[i].SetActive(value: true);
+			boards[i].SetActive(true);
 		}
 		RegisterResource();
 		OnUpdateImage();
@@ -213,9 +213,9 @@ public class MonsterIntroSequence : RaceAnimatedSequenceScript
 				continue;
 			}
 			anim = boards[i].GetComponent<Animator>();
-			if ((bool)anim)
+			if (anim)
 			{
-				anim.SetBool("release", value: true);
+				anim.SetBool("release", true);
 			}
 		}
 	}

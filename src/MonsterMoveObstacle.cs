@@ -31,7 +31,7 @@ public class MonsterMoveObstacle : MonsterArea
 		if (mm.monsterMovement.activeJumpSettings.speed < requiredBikeSpeed * Singleton<GameManager>.Instance.globalModifiers.speedModifier)
 		{
 			moveObstacle = true;
-			if ((bool)shadow)
+			if (shadow)
 			{
 				shadow.speed = 1.6f;
 			}
@@ -40,7 +40,7 @@ public class MonsterMoveObstacle : MonsterArea
 
 	private void Start()
 	{
-		if ((bool)shadow)
+		if (shadow)
 		{
 			shadow.speed = 0f;
 		}
@@ -53,7 +53,7 @@ public class MonsterMoveObstacle : MonsterArea
 	{
 		if (moveObstacle)
 		{
-			if ((bool)audObstacleFall && !audObstacleFall.IsPlaying())
+			if (audObstacleFall && !audObstacleFall.IsPlaying())
 			{
 				audObstacleFall.Play();
 			}
@@ -61,13 +61,13 @@ public class MonsterMoveObstacle : MonsterArea
 			{
 				if (holeFiller.transform.localPosition.y <= heightToGo)
 				{
-					if ((bool)audObstacleColl && !audObstacleColl.IsPlaying())
+					if (audObstacleColl && !audObstacleColl.IsPlaying())
 					{
-						if ((bool)audObstacleFall) audObstacleFall.Stop(true);
+						if (audObstacleFall) audObstacleFall.Stop(true);
 						audObstacleColl.Play();
 					}
 					moveObstacle = false;
-					if ((bool)shadow)
+					if (shadow)
 					{
 						shadow.speed = 0f;
 					}
@@ -83,13 +83,13 @@ public class MonsterMoveObstacle : MonsterArea
 			}
 			else if (holeFiller.transform.localPosition.y >= heightToGo)
 			{
-				if ((bool)audObstacleColl && !audObstacleColl.IsPlaying())
+				if (audObstacleColl && !audObstacleColl.IsPlaying())
 				{
-					if ((bool)audObstacleFall) audObstacleFall.Stop(true);
+					if (audObstacleFall) audObstacleFall.Stop(true);
 					audObstacleColl.Play();
 				}
 				moveObstacle = false;
-				if ((bool)shadow)
+				if (shadow)
 				{
 					shadow.speed = 0f;
 				}

@@ -14,7 +14,7 @@ public class MonsterShowParticleArea : MonsterArea
 	{
 		for (int i = 0; i < objectsToShow.Count; i++)
 		{
-			objectsToShow[i].SetActive(value: false);
+			objectsToShow[i].SetActive(false);
 		}
 	}
 
@@ -26,7 +26,7 @@ public class MonsterShowParticleArea : MonsterArea
 		}
 		for (int i = 0; i < objectsToShow.Count; i++)
 		{
-			objectsToShow[i].SetActive(value: true);
+			objectsToShow[i].SetActive(true);
 			if (AudFlameBurst != null)
 			{
 				// Each sound deletes itself after playing, so repeated entries do not leave

@@ -38,7 +38,7 @@ public class MonsterSmashArea : MonsterArea
 		if (smash)
 		{
 			// played is never reset, so the swing sound plays once per object lifetime.
-			if ((bool)audObstacleSwing && !audObstacleSwing.IsPlaying() && !played)
+			if (audObstacleSwing && !audObstacleSwing.IsPlaying() && !played)
 			{
 				audObstacleSwing.Play();
 				played = true;

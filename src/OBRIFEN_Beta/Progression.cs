@@ -174,9 +174,9 @@ namespace OBRIFEN_Beta
     {
       get
       {
-        int num;
-        if (_lastPlayedTier.Length >= 2 && int.TryParse(_lastPlayedTier.Substring(_lastPlayedTier.Length - 2), out num))
-          return num;
+        int tierNum;
+        if (_lastPlayedTier.Length >= 2 && int.TryParse(_lastPlayedTier.Substring(_lastPlayedTier.Length - 2), out tierNum))
+          return tierNum;
         return 0;
       }
     }
