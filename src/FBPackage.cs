@@ -40,12 +40,8 @@ public class FBPackage : FBLetter
         if (!string.IsNullOrEmpty(result.Error))
         {
             Debug.LogError(result.Error);
-            FBLetterBox.Instance.OnExecuteEnd();
         }
-        else
-        {
-            // The inbox reloads and the busy screen opened by OnAccept closes on success or error.
-            FBLetterBox.Instance.OnExecuteEnd();
-        }
+        // The inbox reloads and the busy screen opened by OnAccept closes on success or error.
+        FBLetterBox.Instance.OnExecuteEnd();
     }
 }
