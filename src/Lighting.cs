@@ -126,8 +126,6 @@ public class Lighting : MonoBehaviour {
 
 
 				index++;
-				if (index >= aLight.Length)
-					break;
 			}
 			
 			yield return null;
