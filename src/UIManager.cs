@@ -338,7 +338,7 @@ public class UIManager : Singleton<UIManager> {
     {
         Color c;
         string txt;
-        if(type == RaceManager.EPlayerActionEvent.eJump){
+        if(type == RaceManager.EPlayerActionEvent.eStart){
             GetAccuracySettings(multiplierStartData, value, out c, out txt);
             
         }else{
@@ -356,7 +356,7 @@ public class UIManager : Singleton<UIManager> {
         int iScore;
         string txt = string.Empty;
         Color c = Color.white;
-        if(type == RaceManager.EPlayerActionEvent.eJump){
+        if(type == RaceManager.EPlayerActionEvent.eStart){
             iScore = GetAccuracySettings(multiplierStartData, accuracy, out c, out txt);
         }else{
             iScore = GetAccuracySettings(multiplierJumpData, accuracy, out c, out txt);

@@ -61,6 +61,7 @@ public class RaceSetupTests : RaceTest
         Countdown(-1);
         Assert.Equal(0, Stats.playerStartScore);
         Assert.Equal("InGame/loc_late", UIManager.Instance.multiplierStartData[0].name);
+        Assert.Equal("InGame/loc_late", UIManager.Instance.accuracyDisplay.labelLocalization.Term);
         Run("wait 1");
         Assert.True(Player.transform.position.z < boosted - 0.5f);
 
