@@ -374,18 +374,18 @@ public class TELRONEXManager : Singleton<TELRONEXManager> {
                         if(kvp.Value.reqArg.tryCounter >= 1) {
                             StartCoroutine(TestInternetConnection(true));
                         }
-                        // On the second timeout the request is dropped. Its callbacks run with
-                        // Unknown only if the connection flag is still set at this moment;
-                        // otherwise no callback runs for it.
+                        // On the second timeout the request is dropped. The connection message
+                        // shows only if the connection flag is still set at this moment; the
+                        // callbacks run with Unknown either way.
                         if(kvp.Value.reqArg.tryCounter >= 2) {
                             if(m_HasInternetConnection) {
                                 Singleton<GameManager>.Instance.simpleMessageBox.labelText.text = MonsterUtility.Localize("Menus/loc_message_internet_problem");
                                 Singleton<GameManager>.Instance.simpleMessageBox.openClose.Open();
                                 Singleton<GameManager>.Instance.simpleBusyScreen.Close();
-                                for(int i = 0; i < kvp.Value.reqArg.callbacks.Count; i++) {
-                                    RequestCallback callback = kvp.Value.reqArg.callbacks[i];
-                                    callback(kvp.Value, TELRONEXServerError.Value.Unknown);
-                                }
+                            }
+                            for(int i = 0; i < kvp.Value.reqArg.callbacks.Count; i++) {
+                                RequestCallback callback = kvp.Value.reqArg.callbacks[i];
+                                if(callback != null) callback(kvp.Value, TELRONEXServerError.Value.Unknown);
                             }
                         }
                         else {
