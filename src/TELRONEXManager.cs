@@ -360,10 +360,11 @@ public class TELRONEXManager : Singleton<TELRONEXManager> {
     }
 
     void UpdateRequests() {
-        // Keys are collected and removed after the loop, because removing from a Dictionary while
-        // enumerating it throws.
+        // Keys are collected and removed after the loop, because changing a Dictionary while
+        // enumerating it throws. The loop walks a copy: the resend and the connection test below
+        // add their requests as they start.
         List<WWW> remList = new List<WWW>();
-        foreach(KeyValuePair<WWW, RequestWrapper> kvp in m_ActiveRequests) {
+        foreach(KeyValuePair<WWW, RequestWrapper> kvp in new Dictionary<WWW, RequestWrapper>(m_ActiveRequests)) {
             // Requests without checkForTimeout are never removed here, however long they take.
             if((Time.time - kvp.Value.requestTime) > m_NetworkTimeout) {
                 if(kvp.Value.reqArg.checkForTimeout) {

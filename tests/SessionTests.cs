@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using Server;
+using UnityEngine;
 using Xunit;
 
 public class SessionTests : OnlineTest
@@ -123,5 +124,16 @@ public class SessionTests : OnlineTest
         Assert.Equal(TELRONEXManager.TELRONEXRegistration.None, Session.m_TELRONEXRegistration);
         Assert.Equal("There was a problem talking to the server. Please try again later.", Message);
         Assert.False(Singleton<GameManager>.Instance.m_SignInScreen01.gameObject.activeSelf);
+
+        // A network too slow for the answers (each outlasts the timeout): the registration is sent
+        // once more, then given up with the same message.
+        Run("send Game/UI/MessageBox/OK OnClick");
+        Session.m_NetworkTimeout = 0;
+        Run("send Game/UI/Menu/Start/SignInAccount OnClick");
+        Wait(1f);
+        Assert.Equal(3, Requests("/installations?checksum="));
+        Assert.Equal(TELRONEXManager.TELRONEXRegistration.None, Session.m_TELRONEXRegistration);
+        Assert.Equal("There was a problem talking to the server. Please try again later.", Message);
+        Assert.DoesNotContain(Engine.exceptions, e => (e.StackTrace ?? "").Contains("UpdateRequests"));
     }
 }
